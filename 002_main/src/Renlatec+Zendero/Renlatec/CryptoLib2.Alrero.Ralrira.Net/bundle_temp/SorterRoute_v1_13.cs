@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+using LordaLia.CryptoLib2.Alrero.Canonicals2;
+
+namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
+{
+    class SorterRoute_v1_13 : IComparer<OTPR_ROUTE_v1_13>
+    {
+        public int Compare(OTPR_ROUTE_v1_13 left, OTPR_ROUTE_v1_13 right)
+        {
+            return String.Compare(left.index, right.index);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Xml.Serialization;
+
+namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
+{
+    public class CONS_FDOC_SURPLUS
+    {
+        [XmlAttribute]
+        public string doc_date;
+        [XmlAttribute]
+        public string doc_num;
+        [XmlAttribute]
+        public string surplus_count;
+        [XmlAttribute]
+        public string surplus_date;
+        [XmlAttribute]
+        public string surplus_weight;
+        [XmlAttribute]
+        public string wagon_num;
+    }
+}

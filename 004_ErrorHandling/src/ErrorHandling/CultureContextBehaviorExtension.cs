@@ -1,0 +1,32 @@
+using System;
+using System.ServiceModel.Configuration;
+
+namespace LordaLia.WCFErrorHandlers
+{
+    /// <summary>
+    /// Behavior extension to enable in config.
+    /// </summary>
+    /// <seealso cref="System.ServiceModel.Configuration.BehaviorExtensionElement" />
+    public class CultureContextBehaviorExtension: BehaviorExtensionElement
+    {
+        /// <summary>
+        /// Gets the type of the behavior.
+        /// </summary>
+        /// <value>
+        /// The type of the behavior.
+        /// </value>
+        public override Type BehaviorType
+        {
+            get { return typeof(CultureContextBehavior); }
+        }
+
+        /// <summary>
+        /// Creates the behavior.
+        /// </summary>
+        /// <returns></returns>
+        protected override object CreateBehavior()
+        {
+            return new CultureContextBehavior();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Общие сведения о дополнительном сборе
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[Serializable]
+	public class AdditionalPaymentInfo
+	{
+		/// <summary>
+		/// Код
+		/// </summary>
+		[DataMember]
+		public String Code
+		{
+			get;
+			set;
+		}
+
+		/// <summary>
+		/// Наименование
+		/// </summary>
+		[DataMember]
+		public String Name
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Xml.Serialization;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using System.Runtime.Serialization;
+using WebOffice.Errors;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Заявительные ограничения грузоперевозчика - <see cref="Remarks"/>
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[MayBeAmplified]
+	[Serializable]
+	public class CarrierStatementInfo
+	{
+		#region Fields (3) 
+
+		/// <summary>
+		/// Код
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		[MaxLenValidator(4)]
+		public String Code { get; set; }
+
+		/// <summary>
+		/// Наименование
+		/// </summary>
+		[DataMember]
+		public String Name { get; set; }
+
+		/// <summary>
+		/// Признак необходимости текста
+		/// 1 - необходим текст
+		/// </summary>
+		[DataMember]
+		public bool? HasText { get; set; }
+
+		#endregion Fields 
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using WebOffice.Errors;
+using LordaLia.WebOffice.Dom;
+
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Справочник "Причина изменения даты поставок" (DELIVERY_DATE_CHANGE)
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[MayBeAmplified]
+	[Serializable]
+	public class DeliveryDateChangeInfo 
+	{
+		#region Properties 
+
+		/// <summary>
+		/// Код причины - CODE
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		public string Code { get; set; }
+
+		/// <summary>
+		/// Причина - NAME
+		/// </summary>
+		[DataMember]
+		public string Name { get; set; }
+
+		#endregion Properties 
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Xml.Serialization;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using WebOffice.Errors;
+using System.Runtime.Serialization;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Признак загрузки
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[MayBeAmplified]
+	[Serializable]
+	public class LoadSignKindInfo
+	{
+		#region Fields (3) 
+
+		/// <summary>
+		/// Код
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		[UIntValidator(2)]
+		public string Code { get; set; }
+
+		/// <summary>
+		/// Наименование
+		/// </summary>
+		[DataMember]
+		public string Name { get; set; }
+
+		#endregion Fields 
+	}
+}

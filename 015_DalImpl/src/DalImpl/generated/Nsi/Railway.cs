@@ -1,0 +1,40 @@
+using System;
+using System.Xml.Serialization;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using System.Runtime.Serialization;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Дорога
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[MayBeAmplified]
+	[Serializable]
+	public class Railway
+	{
+		#region Fields (4) 
+
+		/// <summary>
+		/// Код
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		public string Code { get; set; }
+
+		/// <summary>
+		/// Наименование
+		/// </summary>
+		[DataMember]
+		public string Name { get; set; }
+
+		/// <summary>
+		/// Сокращенное наименование ж/д в режиме санкций
+		/// </summary>
+		[DataMember]
+		public string ShortName { get; set; }
+
+		#endregion Fields 
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using System.Runtime.Serialization;
+using WebOffice.Errors;
+using System.Xml.Serialization;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Вид скорости
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[MayBeAmplified]
+	[Serializable]
+	public class SpeedKindInfo
+	{
+		#region Fields (3) 
+
+		/// <summary>
+		/// Код
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		[UIntValidator(1)]
+		public String Code { get; set; }
+
+		/// <summary>
+		/// Наименование
+		/// </summary>
+		[DataMember]
+		public String Name { get; set; }
+
+		#endregion Fields 
+	}
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Xml.Serialization;
+using LordaLia.Validation;
+using LordaLia.WebOffice.Dom.Utils;
+using System.Runtime.Serialization;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+	/// <summary>
+	/// Вид работы на станции. код типа работы <seealso cref="Operation.WorkKind"/>
+	/// </summary>
+	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[MayBeAmplified]
+	[Serializable]
+	public class StationWorkKindInfo
+	{
+		#region Fields (3) 
+
+		/// <summary>
+		/// Код
+		/// </summary>
+		[PrimaryKey]
+		[DataMember]
+		[MaxLenValidator(10)]
+		public string Code { get; set; }
+
+		/// <summary>
+		/// Наименование технологии
+		/// </summary>
+		[DataMember]
+		public string Name { get; set; }
+
+		#endregion Fields 
+	}
+}

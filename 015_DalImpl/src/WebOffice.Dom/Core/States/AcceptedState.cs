@@ -1,0 +1,6 @@
+namespace LordaLia.WebOffice.Dom.Core.States
+{
+  public class AcceptedState : ConsignmentDocumentStateBase
+  {
+  }
+}

@@ -1,0 +1,5 @@
+namespace LordaLia.WebOffice.Dom.Persistency {
+	public interface IVersioned {
+		int Revision { get; set; }
+	}
+}

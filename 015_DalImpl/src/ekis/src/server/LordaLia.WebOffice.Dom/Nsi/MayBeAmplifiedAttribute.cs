@@ -1,0 +1,9 @@
+using System;
+
+namespace LordaLia.WebOffice.Dom.Nsi
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public class MayBeAmplifiedAttribute : Attribute
+    {
+    }
+}

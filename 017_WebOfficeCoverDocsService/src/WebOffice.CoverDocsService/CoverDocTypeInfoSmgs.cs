@@ -1,0 +1,8 @@
+using LordaLia.WebOffice.Dom.Utils;
+
+namespace LordaLia.WebOffice
+{
+    public class CoverDocTypeInfoSmgs : CoverDocTypeInfo
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace LordaLia.Example
+{
+    /// <summary>The short example of each library: one verb per job, each reading the user's own input.</summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                Console.WriteLine("usage: LordaLia.Example.exe VERB ARGS... (see README.md)");
+                return 1;
+            }
+            var rest = new string[args.Length - 1];
+            Array.Copy(args, 1, rest, 0, rest.Length);
+            switch (args[0])
+            {
+                default:
+                    Console.WriteLine("unknown verb: " + args[0]);
+                    return 1;
+            }
+        }
+    }
+}

@@ -408,6 +408,30 @@ namespace LordaLia.CryptoDoc.Fdu92
 		#endregion
 	}
 
+	class Collector_v1_2 : IActor_v1_2
+	{
+		public List<SignData> Result = new List<SignData>();
+
+		#region IActor_v1_2 implementation
+
+		public void Process(EFdu92_v1_2 document, ApprovingData_v1_2 data)
+		{
+			this.Result.Add(new SignData(Fdu92Status.Approving, document.Signature, document.GetCanonicalData()));
+		}
+
+		public void Process(EFdu92_v1_2 document, AgreedData_v1_2 data)
+		{
+			this.Result.Add(new SignData(Fdu92Status.Agreed, document.Signature, document.GetCanonicalData()));
+		}
+
+		public void Process(EFdu92_v1_2 document, OneSideAcceptedData_v1_2 data)
+		{
+			this.Result.Add(new SignData(Fdu92Status.OneSide, document.Signature, document.GetCanonicalData()));
+		}
+
+		#endregion
+	}
+
 	[XmlRoot("approving", Namespace = @"uz:rwc:fdu-92:1.2")]
 	public class ApprovingData_v1_2 : BaseData_v1_2
 	{

@@ -364,6 +364,26 @@ namespace LordaLia.CryptoDoc.Fdu92
 		}
 	}
 
+	internal class Collector_v1_1 : IActor_v1_1
+	{
+		public List<SignData> Result = new List<SignData>();
+
+		public void Process(EFdu92_v1_1 document, ApprovingData_v1_1 data)
+		{
+			Result.Add(new SignData(Fdu92Status.Approving, document.Signature, document.GetCanonicalData()));
+		}
+
+		public void Process(EFdu92_v1_1 document, AgreedData_v1_1 data)
+		{
+			Result.Add(new SignData(Fdu92Status.Agreed, document.Signature, document.GetCanonicalData()));
+		}
+
+		public void Process(EFdu92_v1_1 document, OneSideAcceptedData_v1_1 data)
+		{
+			Result.Add(new SignData(Fdu92Status.OneSide, document.Signature, document.GetCanonicalData()));
+		}
+	}
+
 	[XmlRoot("approving", Namespace = "uz:rwc:fdu-92:1.1")]
 	public class ApprovingData_v1_1 : BaseData_v1_1
 	{

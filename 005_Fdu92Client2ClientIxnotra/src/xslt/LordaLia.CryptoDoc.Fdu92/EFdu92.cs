@@ -324,6 +324,26 @@ namespace LordaLia.CryptoDoc.Fdu92
         }
     }
 
+    class Collector : IActor
+    {
+        public List<SignData> Result = new List<SignData>();
+
+        public void Process(EFdu92 document, ApprovingData data)
+        {
+            this.Result.Add(new SignData(Fdu92Status.Approving, document.Signature, document.GetCanonicalData()));
+        }
+
+        public void Process(EFdu92 document, AgreedData data)
+        {
+            this.Result.Add(new SignData(Fdu92Status.Agreed, document.Signature, document.GetCanonicalData()));
+        }
+
+        public void Process(EFdu92 document, OneSideAcceptedData data)
+        {
+            this.Result.Add(new SignData(Fdu92Status.OneSide, document.Signature, document.GetCanonicalData()));
+        }
+    }
+
     [XmlRoot("approving", Namespace = "uz:rwc:fdu-92:1.0")]
     public class ApprovingData: BaseData
     {

@@ -1,6 +1,13 @@
 namespace LordaLia.CryptoDoc.Gu46
 {
     /// <summary>
+    /// Представляет собой общий интерфейс актеров всех версий.
+    /// </summary>
+    public interface IActorBase
+    {
+    }
+
+    /// <summary>
     /// Представляет собой интерфейс актеров.
     /// </summary>
     public interface IActor : IActorBase

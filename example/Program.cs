@@ -16,6 +16,8 @@ namespace LordaLia.Example
             Array.Copy(args, 1, rest, 0, rest.Length);
             switch (args[0])
             {
+                case "fdu92": return Fdu92Verb.Run(rest);
+                case "gu46": return Gu46Verb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

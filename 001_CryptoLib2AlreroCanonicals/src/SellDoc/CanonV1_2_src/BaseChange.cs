@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 
 
-using LordaLia.QualeNixDoc;
 
 namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 {

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using System.IO;
 
 
-using LordaLia.QualeNixDoc;
 
 
 

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using LordaLia.QualeNixDoc;
 
 namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 {

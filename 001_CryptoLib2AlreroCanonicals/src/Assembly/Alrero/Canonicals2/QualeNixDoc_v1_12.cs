@@ -17,7 +17,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 
         public static QualeNixDoc_v1_12 Deserialize(byte[] bytes)
         {
-            XmlSerializer ser = XmlParser.GetXmlSerializer(typeof(QualeNixDoc_v1_12));
+            XmlSerializer ser = XmlParser.GetXmlSerializer(typeof(QualeNixDoc_v1_12), null);
             using (MemoryStream ms = new MemoryStream(bytes))
             using (XmlReader xr = new XmlTextReader(ms) { XmlResolver = null })
                 return (QualeNixDoc_v1_12)ser.Deserialize(xr);

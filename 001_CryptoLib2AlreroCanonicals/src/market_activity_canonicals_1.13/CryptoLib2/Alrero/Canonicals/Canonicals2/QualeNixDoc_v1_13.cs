@@ -18,7 +18,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 
         public static QualeNixDoc_v1_13 Deserialize(byte[] bytes)
         {
-            XmlSerializer serializer = XmlParser.GetXmlSerializer(typeof(QualeNixDoc_v1_13));
+            XmlSerializer serializer = XmlParser.GetXmlSerializer(typeof(QualeNixDoc_v1_13), null);
 
             using (System.IO.MemoryStream memStream = new System.IO.MemoryStream(bytes))
             using (XmlReader xmlreader = new XmlTextReader(memStream) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })

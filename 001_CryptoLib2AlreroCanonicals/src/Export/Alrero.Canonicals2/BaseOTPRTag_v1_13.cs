@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Reflection;
 using System.Linq;
-using LordaLia.CryptoLib2.Alrero.XmlObjects2;
 
 namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 {

@@ -1490,27 +1490,35 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
         public string nom_sht;
     }
 
-    /// <summary>Специальные условия перевозки (СУП)</summary>
+    /// <summary>Специальные условия перевозки</summary>
     [XmlRoot("SPEC_COND")]
+    [SuppressMessage("ReSharper", "InconsistentNaming")]
     public class OTPR_SPEC_COND_v1_10 : BaseOTPRTag_v1_10
     {
-        /// <summary>Код условия</summary>
+        /// <summary>Код специального условия</summary>
         [XmlAttribute] public string code;
         /// <summary>Значение</summary>
         [XmlAttribute] public string val;
-        /// <summary>Код металлолома</summary>
-        [XmlAttribute] public string name_val;
-        /// <summary>Собственник металлолома</summary>
+        /// <summary>Наименование металлолома</summary>
         [XmlAttribute] public string name_metal;
+        /// <summary>Наименование значения</summary>
+        [XmlAttribute] public string name_val;
 
+        /// <summary>Инициализация экземпляра класса</summary>
         public OTPR_SPEC_COND_v1_10() { }
 
-        public OTPR_SPEC_COND_v1_10(string _code, string _val, string _scrap_metal_name, string _scrap_metal_owner, string _scrap_metal_code)
+        /// <summary>Инициализация экземпляра класса</summary>
+        /// <param name="_code">Код</param>
+        /// <param name="_val">Значение</param>
+        /// <param name="_name">Наименование (в каноническом документе не хранится)</param>
+        /// <param name="_name_metal">Наименование металлолома</param>
+        /// <param name="_name_val">Наименование значения</param>
+        public OTPR_SPEC_COND_v1_10(string _code, string _val, string _name, string _name_metal, string _name_val)
         {
             code = _code;
             val = _val;
-            name_metal = _scrap_metal_owner;
-            name_val = _scrap_metal_code;
+            name_metal = _name_metal;
+            name_val = _name_val;
         }
     }
 

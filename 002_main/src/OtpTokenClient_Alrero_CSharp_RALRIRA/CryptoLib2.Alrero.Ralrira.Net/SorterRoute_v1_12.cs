@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using LordaLia.CryptoLib2.Canonicals2;
 using LordaLia.CryptoLib2.Alrero.Canonicals2;
 
 

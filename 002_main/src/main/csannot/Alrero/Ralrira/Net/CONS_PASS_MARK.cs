@@ -1,0 +1,39 @@
+using System.Xml.Serialization;
+
+namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
+{
+    public class CONS_PASS_MARK
+    {
+        [XmlAttribute]
+        public string carrier_code;
+        [XmlAttribute]
+        public string carrier_name;
+        [XmlAttribute]
+        public string esr;
+        [XmlAttribute]
+        public string esr_name;
+        [XmlAttribute]
+        public string pass_date;
+        [XmlAttribute]
+        public string rw_smgs;
+
+        public bool IsEmpty()
+        {
+            if (
+                (this.carrier_code == null) &&
+                (this.carrier_name == null) &&
+                (this.esr == null) &&
+                (this.esr_name == null) &&
+                (this.pass_date == null) &&
+                (this.rw_smgs == null)
+            )
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -14,6 +14,15 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
         Uncredit = 6,
         Foreign = 7,
         Entered = 8,
-        Exited = 9
+        Exited = 9,
+        BILL_EDITED = 10,
+        BILL_NO_EDITED = 11,
+        CANCEL = 12,
+        STAMPS = 13,
+        Reconstructed = 14,
+        Rupture = 15,
+        ConfirmArrival = 16,
+        ConfirmArrivalWithAssyChange = 17,
+        ConfirmRefused = 18
     }
 }

@@ -390,7 +390,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (otpr.TAKS != null)
                 foreach (OTPR_TAKS_v1_10 taks in otpr.TAKS)
                 {
-                    if (taks.iskl_mode == ((int)OTPR_TAKS_v1_10.ISKL_MODE.IN_CALC).ToString("D"))
+                    if (taks.iskl_mode == ((int)OTPR_TAKS_v1_10.ISKL_MODE.AUTOMATIC).ToString("D"))
                     {
                         if (string.IsNullOrEmpty(result.tariff_code))
                             result.tariff_code = "";
@@ -399,7 +399,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
                         result.tariff_code += taks.iskl_tar;
                     }
-                    if (taks.iskl_mode == ((int)OTPR_TAKS_v1_10.ISKL_MODE.IN_HAND).ToString("D"))
+                    if (taks.iskl_mode == ((int)OTPR_TAKS_v1_10.ISKL_MODE.MANUAL).ToString("D"))
                     {
                         if (string.IsNullOrEmpty(result.hand_tariff_code))
                             result.hand_tariff_code = "";
@@ -410,18 +410,18 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     }
 
 
-                    if (taks.coeff_type == ((int)OTPR_TAKS_v1_10.COEFF_TYPE.V_AND_GU).ToString("D"))
+                    if (taks.coeff_type == ((int)OTPR_TAKS_v1_10.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString("D"))
                     {
-                        if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.IN_CALC).ToString("D"))
+                        if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.AUTOMATIC).ToString("D"))
                             result.coeff_hilo = taks.coeff_value;
-                        else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.IN_HAND).ToString("D"))
+                        else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.MANUAL).ToString("D"))
                             result.hand_coeff_hilo = taks.coeff_value;
                     }
                     else
                     {
-                        if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.IN_CALC).ToString("D"))
+                        if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.AUTOMATIC).ToString("D"))
                             result.coeff = taks.coeff_value;
-                        else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.IN_HAND).ToString("D"))
+                        else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_10.COEFF_MODE.MANUAL).ToString("D"))
                             result.hand_coeff = taks.coeff_value;
                     }
                 }
@@ -750,7 +750,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if (otpr_schemas == null || otpr_schemas.Count == 0) return null;
             string schema_string = "";
-            string pr_shc = is_manual ? ((int)OTPR_SCHEMA_v1_10.KIND_PR_SHC.MANUAL).ToString("D") : ((int)OTPR_SCHEMA_v1_10.KIND_PR_SHC.CALCULATION).ToString("D");
+            string pr_shc = is_manual ? ((int)OTPR_SCHEMA_v1_10.KIND_PR_SHC.MANUAL).ToString("D") : ((int)OTPR_SCHEMA_v1_10.KIND_PR_SHC.AUMOMATIC).ToString("D");
             foreach (OTPR_SCHEMA_v1_10 carry_sch_otpr in otpr_schemas)
             {
                 if (pr_shc != carry_sch_otpr.pr_sch) continue;
@@ -773,7 +773,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (otpr_current_clients == null) return;
 
             string otprclient_type_sender = ((int)OTPR_CLIENT_TYPE.SENDER).ToString("D");
-            string otprclient_type_RECIPIENT = ((int)OTPR_CLIENT_TYPE.RECIPIENT).ToString("D");
+            string otprclient_type_RECIPIENT = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString("D");
 
             CONS_RECIPIENT cons_recipient;
             if (otpr_first_clients != null)
@@ -881,7 +881,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (OTPR_PL_v1_10 otpr_payer in otpr_payers)
                 {
                     cons_payer = new CONS_PAYER();
-                    if (otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.BY_DEPARTURE).ToString("D") || otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.BY_ARRIVAL).ToString("D") || otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.MUTUALSETTLEMENT).ToString("D"))
+                    if (otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.DEPARTURE_PAYER).ToString("D") || otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.ARRIVAL_PAYER).ToString("D") || otpr_payer.type == ((int)OTPR_PL_v1_10.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString("D"))
                         cons_payer.direction = otpr_payer.type;
                     cons_payer.carrier_code = otpr_payer.carrier_kod;
                     cons_payer.carrier_name = otpr_payer.carrier_name;
@@ -1328,7 +1328,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             result.name_komp_recipient = otpr.name_strah_komp_recipient;
             result.nom_polis_recipient = otpr.nom_strah_polis_recipient;
 
-            OTPR_CLIENT_v1_10 RECIPIENT = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+            OTPR_CLIENT_v1_10 RECIPIENT = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (RECIPIENT != null)
             {
                 result.name = RECIPIENT.representative_pib;

@@ -21,31 +21,31 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             OTPR_v1_4 otpr;
             switch (change_kind)
             {
-                case QualeNixDocChangeKind.PROJECT:
+                case QualeNixDocChangeKind.Project:
                     otpr = new OTPR_As_ProjectDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.RESEND:
+                case QualeNixDocChangeKind.Resend:
                     otpr = new OTPR_As_ResendDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.REVIEWED:
+                case QualeNixDocChangeKind.Review:
                     otpr = new OTPR_As_ReviewedDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.ARRIVED:
+                case QualeNixDocChangeKind.Arrive:
                     otpr = new OTPR_As_ArrivedDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.UNCREDITED:
+                case QualeNixDocChangeKind.Uncredit:
                     otpr = new OTPR_As_UncreditedDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.FOREIGN:
+                case QualeNixDocChangeKind.Foreign:
                     otpr = new OTPR_As_ForeignDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.ENTERED:
+                case QualeNixDocChangeKind.Entered:
                     otpr = new OTPR_As_EnteredDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.EXITTED:
+                case QualeNixDocChangeKind.Exited:
                     otpr = new OTPR_As_ExitedDoc_v1_4();
                     break;
-                case QualeNixDocChangeKind.ACCEPTED:
+                case QualeNixDocChangeKind.Accept:
                     otpr = new OTPR_As_AcceptedDoc_v1_4();
                     break;
                 default:
@@ -144,15 +144,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if (cons.credit_time != null)
             {
-                return QualeNixDocChangeKind.UNCREDITED;
+                return QualeNixDocChangeKind.Uncredit;
             }
             else if (cons.CARGO_RECIPIENT != null)
             {
-                return QualeNixDocChangeKind.REVIEWED;
+                return QualeNixDocChangeKind.Review;
             }
             else if (cons.message_time != null)
             {
-                return QualeNixDocChangeKind.ARRIVED;
+                return QualeNixDocChangeKind.Arrive;
             }
             else if (cons.set_time != null)
             {
@@ -162,15 +162,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         if (wagon.is_removed == "1")
                         {
-                            return QualeNixDocChangeKind.RESEND;
+                            return QualeNixDocChangeKind.Resend;
                         }
                     }
                 }
-                return QualeNixDocChangeKind.ACCEPTED;
+                return QualeNixDocChangeKind.Accept;
             }
             else
             {
-                return QualeNixDocChangeKind.PROJECT;
+                return QualeNixDocChangeKind.Project;
             }
         }
 
@@ -288,8 +288,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 return otpr;
             }
 
-            OTPR_PL_v1_4 otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_4.TYPE.Sender);
-            OTPR_PL_v1_4 otpr_railway = FindOtprPayer(otpr, OTPR_PL_v1_4.TYPE.Recipient);
+            OTPR_PL_v1_4 otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_4.TYPE.DEPARTURE_PAYER);
+            OTPR_PL_v1_4 otpr_railway = FindOtprPayer(otpr, OTPR_PL_v1_4.TYPE.ARRIVAL_PAYER);
             OTPR_PL_v1_4 otpr_uz_payer = FindOtprUzPayer(otpr, true);
 
             foreach (CONS_PAYMENT cons_pay in cons_payments)
@@ -485,44 +485,44 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.coeff_value = cons.PAY_INFO.coeff;
-                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.Auto.ToString("D"); 
+                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.AUTOMATIC.ToString("D"); 
                     otpr_takses.Add(takse);
                 }
                 if (cons.PAY_INFO.hand_coeff != null)
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.coeff_value = cons.PAY_INFO.hand_coeff;
-                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.Manual_Way.ToString("D");
+                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.MANUAL.ToString("D");
                     otpr_takses.Add(takse);
                 }
                 if (cons.PAY_INFO.coeff_hilo != null)
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.Auto.ToString("D");
-                    takse.coeff_type = OTPR_TAKS_v1_4.COEFF_TYPE.HILO_COEFF.ToString("D");
+                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.AUTOMATIC.ToString("D");
+                    takse.coeff_type = OTPR_TAKS_v1_4.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     otpr_takses.Add(takse);
                 }
                 if (cons.PAY_INFO.hand_coeff_hilo != null)
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.Manual_Way.ToString("D");
-                    takse.coeff_type = OTPR_TAKS_v1_4.COEFF_TYPE.HILO_COEFF.ToString("D");
+                    takse.coeff_mode = OTPR_TAKS_v1_4.COEFF_MODE.MANUAL.ToString("D");
+                    takse.coeff_type = OTPR_TAKS_v1_4.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     otpr_takses.Add(takse);
                 }
                 if (cons.PAY_INFO.tariff_code != null)
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.iskl_tar = cons.PAY_INFO.tariff_code;
-                    takse.iskl_mode = OTPR_TAKS_v1_4.ISKL_MODE.Tariff_Calc.ToString("D");
+                    takse.iskl_mode = OTPR_TAKS_v1_4.ISKL_MODE.AUTOMATIC.ToString("D");
                     otpr_takses.Add(takse);
                 }
                 if (cons.PAY_INFO.hand_tariff_code != null)
                 {
                     var takse = new OTPR_TAKS_v1_4();
                     takse.iskl_tar = cons.PAY_INFO.hand_tariff_code;
-                    takse.iskl_mode = OTPR_TAKS_v1_4.ISKL_MODE.Manual_Way.ToString("D");
+                    takse.iskl_mode = OTPR_TAKS_v1_4.ISKL_MODE.MANUAL.ToString("D");
                     otpr_takses.Add(takse);
                 }
                 if (otpr_takses.Count > 0)
@@ -821,7 +821,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr.use_recipient_warrant = cargo_recipient.use_recipient_warrant;
             if (cargo_recipient.name != null)
             {
-                OTPR_CLIENT_v1_4 representative = GetClient(otpr, OTPR_CLIENT_TYPE.recipient);
+                OTPR_CLIENT_v1_4 representative = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (representative == null)
                 {
                     if (otpr.CLIENTS == null)
@@ -1368,8 +1368,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 otpr_schema = new OTPR_SCHEMA_v1_4();
                 otpr_schema.carry_sch = cons_schema;
                 otpr_schema.pr_sch = is_manual 
-                    ? OTPR_SCHEMA_v1_4.KIND_PR_SHC.Manual.ToString("D") 
-                    : OTPR_SCHEMA_v1_4.KIND_PR_SHC.Auto.ToString("D");
+                    ? OTPR_SCHEMA_v1_4.KIND_PR_SHC.MANUAL.ToString("D") 
+                    : OTPR_SCHEMA_v1_4.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(otpr_schema);
             }
 
@@ -1394,14 +1394,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_client.okpo = cons_client.edrpou;
             if (cons_client is CONS_SENDER)
             {
-                otpr_client.type = OTPR_CLIENT_TYPE.sender.ToString("D");
+                otpr_client.type = OTPR_CLIENT_TYPE.SENDER.ToString("D");
                 CONS_SENDER cons_sender_t = (CONS_SENDER)cons_client;
                 otpr_client.representative_pib = cons_sender_t.fio;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_4(cons_sender_t.LOC);
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                otpr_client.type = OTPR_CLIENT_TYPE.recipient.ToString("D");
+                otpr_client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT cons_recipient_t = (CONS_RECIPIENT)cons_client;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_4(cons_recipient_t.LOC);
             }
@@ -1438,7 +1438,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_payer.name_plat = cons_payer.name;
             if (otpr_payer.kod_adm != null && otpr_payer.kod_adm.Length > 0)
             {
-                otpr_payer.type = OTPR_PL_v1_4.TYPE.Sender_And_Recipient.ToString("D"); // case when payer belongs to railway
+                otpr_payer.type = OTPR_PL_v1_4.TYPE.TRANSIT_PAYER.ToString("D"); // case when payer belongs to railway
             }
             else
             {

@@ -1398,6 +1398,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
         public T_OTPR ToOTPR<T_ConsConvert, T_OTPR> (QualeNixDocChangeKind? change_kind) where T_ConsConvert: BaseConsignment2QualeNixDoc, new()
         {
+            // the edited bill takes the state that its own data shows
+            if (change_kind == QualeNixDocChangeKind.BILL_EDITED)
+                change_kind = null;
             T_ConsConvert cons2= new T_ConsConvert();
             cons2.Init(this);
             object otpr = cons2.ToOTPR(change_kind);

@@ -25,15 +25,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			OTPR_v1_7 otpr;
 			switch (change_kind)
 			{
-				case QualeNixDocChangeKind.PROJECT: otpr = new OTPR_As_ProjectDoc_v1_7(); break;
-				case QualeNixDocChangeKind.ACCEPTANCE: otpr = new OTPR_As_AcceptedDoc_v1_7(); break;
-				case QualeNixDocChangeKind.RESEND: otpr = new OTPR_As_ResendDoc_v1_7(); break;
-				case QualeNixDocChangeKind.ARRIVAL: otpr = new OTPR_As_ArrivedDoc_v1_7(); break;
-				case QualeNixDocChangeKind.REVIEW: otpr = new OTPR_As_ReviewedDoc_v1_7(); break;
-				case QualeNixDocChangeKind.UNCREDITED: otpr = new OTPR_As_UncreditedDoc_v1_7(); break;
-				case QualeNixDocChangeKind.FOREIGN: otpr = new OTPR_As_ForeignDoc_v1_7(); break;
-				case QualeNixDocChangeKind.ENTER: otpr = new OTPR_As_EnteredDoc_v1_7(); break;
-				case QualeNixDocChangeKind.EXIT: otpr = new OTPR_As_ExitedDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Project: otpr = new OTPR_As_ProjectDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Accept: otpr = new OTPR_As_AcceptedDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Resend: otpr = new OTPR_As_ResendDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Arrive: otpr = new OTPR_As_ArrivedDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Review: otpr = new OTPR_As_ReviewedDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Uncredit: otpr = new OTPR_As_UncreditedDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Foreign: otpr = new OTPR_As_ForeignDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Entered: otpr = new OTPR_As_EnteredDoc_v1_7(); break;
+				case QualeNixDocChangeKind.Exited: otpr = new OTPR_As_ExitedDoc_v1_7(); break;
 				default: throw new Exception("Unknown kind of QualeNixDoc changes.");
 			}
 
@@ -159,17 +159,17 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 		{
 			if (cons.credit_time != null || cons.finish_time != null)
 			{
-				return QualeNixDocChangeKind.UNCREDITED;
+				return QualeNixDocChangeKind.Uncredit;
 			}
 
 			if (cons.CARGO_RECIPIENT != null)
 			{
-				return QualeNixDocChangeKind.REVIEW;
+				return QualeNixDocChangeKind.Review;
 			}
 
 			if (cons.message_time != null)
 			{
-				return QualeNixDocChangeKind.ARRIVAL;
+				return QualeNixDocChangeKind.Arrive;
 			}
 
 			if (cons.set_time != null)
@@ -180,14 +180,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					{
 						if (w.is_removed == "1")
 						{
-							return QualeNixDocChangeKind.RESEND;
+							return QualeNixDocChangeKind.Resend;
 						}
 					}
 				}
-				return QualeNixDocChangeKind.ACCEPTANCE;
+				return QualeNixDocChangeKind.Accept;
 			}
 
-			return QualeNixDocChangeKind.PROJECT;
+			return QualeNixDocChangeKind.Project;
 		}
 
 		/// <summary>
@@ -450,8 +450,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 		{
 			if (cons_payments == null) return otpr;
 
-			OTPR_PL_v1_7 otpr_payer_dep = FindOtprPayer(otpr, OTPR_PL_v1_7.TYPE.SENDER);
-			OTPR_PL_v1_7 otpr_payer_arr = FindOtprPayer(otpr, OTPR_PL_v1_7.TYPE.RECIPIENT);
+			OTPR_PL_v1_7 otpr_payer_dep = FindOtprPayer(otpr, OTPR_PL_v1_7.TYPE.DEPARTURE_PAYER);
+			OTPR_PL_v1_7 otpr_payer_arr = FindOtprPayer(otpr, OTPR_PL_v1_7.TYPE.ARRIVAL_PAYER);
 			OTPR_PL_v1_7 otpr_payer_uz = FindOtprUzPayer(otpr, true);
 
 			foreach (CONS_PAYMENT p in cons_payments)
@@ -492,7 +492,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					otpr_pay.date = p.date;
 					otpr_pay.pr_avt = (p.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")
 						? OTPR_PAY_v1_7.PR_AVT.MANUAL
-						: OTPR_PAY_v1_7.PR_AVT.AUTO).ToString("D");
+						: OTPR_PAY_v1_7.PR_AVT.AUTOMATIC).ToString("D");
 				}
 				else { continue; }
 
@@ -645,7 +645,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.coeff_value = cons.PAY_INFO.coeff;
-					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MODE_RAIL_WAY/*"2"*/.ToString("D");
+					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.AUTOMATIC/*"2"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -653,7 +653,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.coeff_value = cons.PAY_INFO.hand_coeff;
-					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MODE_CLIENT/*"1"*/.ToString("D");
+					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MANUAL/*"1"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -661,8 +661,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.coeff_value = cons.PAY_INFO.coeff_hilo;
-					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MODE_RAIL_WAY/*"2"*/.ToString("D");
-					t.coeff_type = OTPR_TAKS_v1_7.COEFF_TYPE.TYPE_HILO/*"3"*/.ToString("D");
+					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.AUTOMATIC/*"2"*/.ToString("D");
+					t.coeff_type = OTPR_TAKS_v1_7.COEFF_TYPE.COEFF_TYPE3_UP_DOWN/*"3"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -670,8 +670,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MODE_CLIENT/*"1"*/.ToString("D");
-					t.coeff_type = OTPR_TAKS_v1_7.COEFF_TYPE.TYPE_HILO/*"3"*/.ToString("D");
+					t.coeff_mode = OTPR_TAKS_v1_7.COEFF_MODE.MANUAL/*"1"*/.ToString("D");
+					t.coeff_type = OTPR_TAKS_v1_7.COEFF_TYPE.COEFF_TYPE3_UP_DOWN/*"3"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -679,7 +679,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.iskl_tar = cons.PAY_INFO.tariff_code;
-					t.iskl_mode = OTPR_TAKS_v1_7.ISKL_MODE.MODE_RAIL_WAY/*"2"*/.ToString("D");
+					t.iskl_mode = OTPR_TAKS_v1_7.ISKL_MODE.AUTOMATIC/*"2"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -687,7 +687,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_7 t = new OTPR_TAKS_v1_7();
 					t.iskl_tar = cons.PAY_INFO.hand_tariff_code;
-					t.iskl_mode = OTPR_TAKS_v1_7.ISKL_MODE.MODE_CLIENT/*"1"*/.ToString("D");
+					t.iskl_mode = OTPR_TAKS_v1_7.ISKL_MODE.MANUAL/*"1"*/.ToString("D");
 					taks.Add(t);
 				}
 
@@ -1043,7 +1043,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			if (cargo_recipient.name != null)
 			{
 				//делаем ФИО предстаавителя для получателя
-				OTPR_CLIENT_v1_7 client_rec = GetClient(otpr, OTPR_CLIENT_TYPE.CARGO_RECIPIENT);
+				OTPR_CLIENT_v1_7 client_rec = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 				if (client_rec == null)
 				{
 					if (otpr.CLIENTS == null)
@@ -1618,7 +1618,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			{
 				OTPR_SCHEMA_v1_7 otpr_schema = new OTPR_SCHEMA_v1_7();
 				otpr_schema.carry_sch = cons_schema;
-				otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_7.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_7.KIND_PR_SHC.AUTO.ToString("D");
+				otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_7.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_7.KIND_PR_SHC.AUMOMATIC.ToString("D");
 				otpr_schemas.Add(otpr_schema);
 			}
 
@@ -1682,14 +1682,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
 			if (cons_client is CONS_SENDER)
 			{
-				otpr_client.type = OTPR_CLIENT_TYPE.CARGO_SENDER.ToString("D");
+				otpr_client.type = OTPR_CLIENT_TYPE.SENDER.ToString("D");
 				CONS_SENDER cons_sender = (CONS_SENDER)cons_client;
 				otpr_client.representative_pib = cons_sender.fio;
 				otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_7(cons_sender.LOC);
 			}
 			else if (cons_client is CONS_RECIPIENT)
 			{
-				otpr_client.type = OTPR_CLIENT_TYPE.CARGO_RECIPIENT.ToString("D");
+				otpr_client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 				CONS_RECIPIENT cons_recipient = (CONS_RECIPIENT)cons_client;
 				otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_7(cons_recipient.LOC);
 			}
@@ -1733,7 +1733,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			otpr_payer.podkod_exp = cons_payer.subcode;
 			otpr_payer.name_plat = cons_payer.name;
 			otpr_payer.sector_num = cons_payer.sector_num;
-			otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_7.TYPE.TRANSIT.ToString("D");
+			otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_7.TYPE.TRANSIT_PAYER.ToString("D");
 
 			if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
 			{

@@ -502,36 +502,36 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 
                 foreach (OTPR_TAKS_v1_11 taks in otpr.TAKS)
                 {
-                    if (taks.iskl_mode == OTPR_TAKS_v1_11.ISKL_MODE.AUTO.ToString("D"))
+                    if (taks.iskl_mode == OTPR_TAKS_v1_11.ISKL_MODE.AUTOMATIC.ToString("D"))
                     {
                         if (String.IsNullOrEmpty(pay_info.tariff_code)) { pay_info.tariff_code = ""; } else { pay_info.tariff_code += ","; }
                         pay_info.tariff_code += taks.iskl_tar;
                     }
 
-                    if (taks.iskl_mode == OTPR_TAKS_v1_11.ISKL_MODE.HAND.ToString("D"))
+                    if (taks.iskl_mode == OTPR_TAKS_v1_11.ISKL_MODE.MANUAL.ToString("D"))
                     {
                         if (String.IsNullOrEmpty(pay_info.hand_tariff_code)) { pay_info.hand_tariff_code = ""; } else { pay_info.hand_tariff_code += ","; }
                         pay_info.hand_tariff_code += taks.iskl_tar;
                     }
 
-                    if (taks.coeff_type == OTPR_TAKS_v1_11.COEFF_TYPE.HI_LO.ToString("D"))
+                    if (taks.coeff_type == OTPR_TAKS_v1_11.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D"))
                     {
-                        if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.AUTO.ToString("D"))
+                        if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             pay_info.coeff_hilo = taks.coeff_value;
                         }
-                        else if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.HAND.ToString("D"))
+                        else if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             pay_info.hand_coeff_hilo = taks.coeff_value;
                         }
                     }
                     else
                     {
-                        if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.AUTO.ToString("D"))
+                        if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             pay_info.coeff = taks.coeff_value;
                         }
-                        else if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.HAND.ToString("D"))
+                        else if (taks.coeff_mode == OTPR_TAKS_v1_11.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             pay_info.hand_coeff = taks.coeff_value;
                         }
@@ -978,7 +978,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             string result = "";
 
-            String strSchema = is_manual ? OTPR_SCHEMA_v1_11.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_11.KIND_PR_SHC.AUTO.ToString("D");
+            String strSchema = is_manual ? OTPR_SCHEMA_v1_11.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_11.KIND_PR_SHC.AUMOMATIC.ToString("D");
             foreach (OTPR_SCHEMA_v1_11 otpr_schema in otpr_schemas)
             {
                 if (strSchema != otpr_schema.pr_sch)
@@ -1001,8 +1001,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cons_sender = null;
             cons_recipients = null;
             if (otpr_clients == null) { return; }
-            string smsender = OTPR_CLIENT_TYPE.sender.ToString("D");
-            string recipient = OTPR_CLIENT_TYPE.recipient.ToString("D");
+            string smsender = OTPR_CLIENT_TYPE.SENDER.ToString("D");
+            string recipient = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 
             CONS_RECIPIENT cons_rec;
 
@@ -1124,7 +1124,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (OTPR_PL_v1_11 otpr_payers_element in otpr_payers)
                 {
                     payer = new CONS_PAYER();
-                    if ((otpr_payers_element.type == OTPR_PL_v1_11.TYPE.departure.ToString("D")) || (otpr_payers_element.type == OTPR_PL_v1_11.TYPE.arrival.ToString("D")) || (otpr_payers_element.type == OTPR_PL_v1_11.TYPE.arrival_with_client.ToString("D")))
+                    if ((otpr_payers_element.type == OTPR_PL_v1_11.TYPE.DEPARTURE_PAYER.ToString("D")) || (otpr_payers_element.type == OTPR_PL_v1_11.TYPE.ARRIVAL_PAYER.ToString("D")) || (otpr_payers_element.type == OTPR_PL_v1_11.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D")))
                     {
                         payer.direction = otpr_payers_element.type;
                     }
@@ -1709,7 +1709,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cons_recipient.name_komp_recipient = otpr.name_strah_komp_recipient;
             cons_recipient.nom_polis_recipient = otpr.nom_strah_polis_recipient;
 
-            OTPR_CLIENT_v1_11 cl = GetClient(otpr, OTPR_CLIENT_TYPE.recipient);
+            OTPR_CLIENT_v1_11 cl = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (cl != null)
             { 
                 cons_recipient.name = cl.representative_pib;

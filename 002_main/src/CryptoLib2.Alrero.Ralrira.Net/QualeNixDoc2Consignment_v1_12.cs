@@ -332,11 +332,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 if (otpr_payer.PAYS == null)
                     continue;
                 string direction;
-                if (otpr_payer.type == OTPR_PL_v1_12.TYPE.SENDER_ARRIVAL.ToString("D"))
+                if (otpr_payer.type == OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER.ToString("D"))
                     direction = CONS_PAYMENT.DIRECTION.ARRIVAL.ToString("D");
                 else
                     direction = CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D");
-                if (otpr_payer.type == OTPR_PL_v1_12.TYPE.ARRIVAL.ToString("D"))
+                if (otpr_payer.type == OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER.ToString("D"))
                     direction = CONS_PAYER.DIRECTION.BY_ARRIVAL.ToString("D");
                 CONS_PAYMENT pay556 = null;
                 if (cons.PAYMENTS != null)
@@ -424,7 +424,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (otpr.TAKS != null)
                 foreach (OTPR_TAKS_v1_12 taks in otpr.TAKS)
                 {
-                    if (taks.iskl_mode == OTPR_TAKS_v1_12.ISKL_MODE.HILO_MANUAL.ToString("D"))
+                    if (taks.iskl_mode == OTPR_TAKS_v1_12.ISKL_MODE.AUTOMATIC.ToString("D"))
                     {
                         if (string.IsNullOrEmpty(cons_pay_info.tariff_code))
                             cons_pay_info.tariff_code = "";
@@ -440,18 +440,18 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                             cons_pay_info.hand_tariff_code += ",";
                         cons_pay_info.hand_tariff_code += taks.iskl_tar;
                     };
-                    if (taks.coeff_type == OTPR_TAKS_v1_12.COEFF_TYPE.HILO.ToString("D"))
+                    if (taks.coeff_type == OTPR_TAKS_v1_12.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D"))
                     {
-                        if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D"))
+                        if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.AUTOMATIC.ToString("D"))
                             cons_pay_info.coeff_hilo = taks.coeff_value;
-                        else if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.AUTO.ToString("D"))
+                        else if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D"))
                             cons_pay_info.hand_coeff_hilo = taks.coeff_value;
                     }
                     else
                     {
-                        if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D"))
+                        if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.AUTOMATIC.ToString("D"))
                             cons_pay_info.coeff = taks.coeff_value;
-                        else if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.AUTO.ToString("D"))
+                        else if (taks.coeff_mode == OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D"))
                             cons_pay_info.hand_coeff = taks.coeff_value;
                     }
                 };
@@ -800,7 +800,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 return null;
 
             string carry_sch = "";
-            string pr_sch = is_manual ? OTPR_SCHEMA_v1_12.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_12.KIND_PR_SHC.AUTO.ToString("D");
+            string pr_sch = is_manual ? OTPR_SCHEMA_v1_12.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_12.KIND_PR_SHC.AUMOMATIC.ToString("D");
             foreach (OTPR_SCHEMA_v1_12 otpr_schema in otpr_schemas)
             {
                 if (pr_sch != otpr_schema.pr_sch)
@@ -819,7 +819,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if(otpr_clients == null)
                 return;
             string SENDER = OTPR_CLIENT_TYPE.SENDER.ToString("D");
-            string RECIPIENT = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+            string RECIPIENT = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 
             if (otpr_first_clients != null)
                 foreach(OTPR_CLIENT_v1_12 otpr_client in otpr_first_clients)
@@ -924,7 +924,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (OTPR_PL_v1_12 otpr_pl in otpr_payers)
                 {
                     payer = new CONS_PAYER();
-                    if (otpr_pl.type == OTPR_PL_v1_12.TYPE.SENDER_DEPARTURE.ToString("D") || otpr_pl.type == OTPR_PL_v1_12.TYPE.SENDER_ARRIVAL.ToString("D") || otpr_pl.type ==  OTPR_PL_v1_12.TYPE.SENDER_50_50.ToString("D"))
+                    if (otpr_pl.type == OTPR_PL_v1_12.TYPE.DEPARTURE_PAYER.ToString("D") || otpr_pl.type == OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER.ToString("D") || otpr_pl.type ==  OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D"))
                         payer.direction = otpr_pl.type;
                     payer.carrier_code = otpr_pl.carrier_kod;
                     payer.carrier_name = otpr_pl.carrier_name;
@@ -1401,7 +1401,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cons_cargo_recipient.name_komp_recipient = otpr.name_strah_komp_recipient;
             cons_cargo_recipient.nom_polis_recipient = otpr.nom_strah_polis_recipient;
 
-            OTPR_CLIENT_v1_12 otpr_client = GetClient(otpr, LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.RECIPIENT);
+            OTPR_CLIENT_v1_12 otpr_client = GetClient(otpr, LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.RECEPIENT);
             if (otpr_client != null)
                 cons_cargo_recipient.name = otpr_client.representative_pib;
             if (cons_cargo_recipient.IsEmpty())

@@ -23,23 +23,23 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             switch(change_kind)
             {
-            case QualeNixDocChangeKind.AS_PROJECT_DOC:
+            case QualeNixDocChangeKind.Project:
                 otpr = new OTPR_As_ProjectDoc_v1_8();break;// Проекта
-            case QualeNixDocChangeKind.AS_RESEND_DOC:
+            case QualeNixDocChangeKind.Resend:
                 otpr = new OTPR_As_ResendDoc_v1_8();break;// Доотоварення
-            case QualeNixDocChangeKind.AS_REVIEWED_DOC:
+            case QualeNixDocChangeKind.Review:
                 otpr = new OTPR_As_ReviewedDoc_v1_8();break;// Переоформлення
-            case QualeNixDocChangeKind.AS_ARRIVED_DOC:
+            case QualeNixDocChangeKind.Arrive:
                 otpr = new OTPR_As_ArrivedDoc_v1_8();break;// Прибуття
-            case QualeNixDocChangeKind.AS_UNCREDITED_DOC:
+            case QualeNixDocChangeKind.Uncredit:
                 otpr = new OTPR_As_UncreditedDoc_v1_8();break;// Зарахування розбіжностей
-            case QualeNixDocChangeKind.AS_FOREIGN_DOC:
+            case QualeNixDocChangeKind.Foreign:
                 otpr = new OTPR_As_ForeignDoc_v1_8();break;// Змiни пiсля митного контролю
-            case QualeNixDocChangeKind.AS_ENTERED_DOC:
+            case QualeNixDocChangeKind.Entered:
                 otpr = new OTPR_As_EnteredDoc_v1_8();break;// Вступ у зону навантаження
-            case QualeNixDocChangeKind.AS_EXITED_DOC:
+            case QualeNixDocChangeKind.Exited:
                 otpr = new OTPR_As_ExitedDoc_v1_8();break;// Вихiд з зони вивантаження;
-            case QualeNixDocChangeKind.AS_ACCEPTED_DOC:
+            case QualeNixDocChangeKind.Accept:
                 otpr = new OTPR_As_AcceptedDoc_v1_8();break;// Приймання
             default:
                 throw new Exception("Unknown kind of QualeNixDoc changes.");
@@ -166,11 +166,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         QualeNixDocChangeKind AutoDetectLastDocumentState()
         {
             // определяет что это будет за документация
-            if(cons.credit_time != null || cons.finish_time != null) return QualeNixDocChangeKind.AS_UNCREDITED_DOC;// 60-я зачисление;
-            if(cons.CARGO_RECIPIENT != null) return QualeNixDocChangeKind.AS_REVIEWED_DOC;// 13-я переоформления - сообщение о грузополучателе.
-            if(cons.message_time != null) return QualeNixDocChangeKind.AS_ARRIVED_DOC;// 85-я прибытия;
-            if(cons.set_time != null) return cons.WAGONS != null && cons.WAGONS.Count > 1 && cons.WAGONS.Any(elm => elm.is_removed == "1") ? QualeNixDocChangeKind.AS_RESEND_DOC : QualeNixDocChangeKind.AS_ACCEPTED_DOC;// 01-е - после приемки; 37-й доотоварения - если есть снятый вагон.
-            return QualeNixDocChangeKind.AS_PROJECT_DOC;
+            if(cons.credit_time != null || cons.finish_time != null) return QualeNixDocChangeKind.Uncredit;// 60-я зачисление;
+            if(cons.CARGO_RECIPIENT != null) return QualeNixDocChangeKind.Review;// 13-я переоформления - сообщение о грузополучателе.
+            if(cons.message_time != null) return QualeNixDocChangeKind.Arrive;// 85-я прибытия;
+            if(cons.set_time != null) return cons.WAGONS != null && cons.WAGONS.Count > 1 && cons.WAGONS.Any(elm => elm.is_removed == "1") ? QualeNixDocChangeKind.Resend : QualeNixDocChangeKind.Accept;// 01-е - после приемки; 37-й доотоварения - если есть снятый вагон.
+            return QualeNixDocChangeKind.Project;
         }
 
         OTPR_REISSUE_v1_8 ReissueInfo(CONSIGNMENT cons)
@@ -410,8 +410,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             DeleteDublicateArrivalPayments(cons_payments);
 
-            var depar_payer = FindOtprPayer(otpr, OTPR_PL_v1_8.TYPE.DEPARTURE);
-            var arriv_payer = FindOtprPayer(otpr, OTPR_PL_v1_8.TYPE.ARRIVAL);
+            var depar_payer = FindOtprPayer(otpr, OTPR_PL_v1_8.TYPE.DEPARTURE_PAYER);
+            var arriv_payer = FindOtprPayer(otpr, OTPR_PL_v1_8.TYPE.ARRIVAL_PAYER);
             var uz_payer = FindOtprUzPayer(otpr, true);
 
             foreach(CONS_PAYMENT cons_pay in cons_payments)// заполняем сборы
@@ -447,7 +447,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                                 otpr_pay.currency = "980";
                             otpr_pay.stn = cons_pay.stn;              // код ЕСР
                             otpr_pay.date = cons_pay.date;
-                            otpr_pay.pr_avt = (cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")) ? OTPR_PAY_v1_8.PR_AVT.AUTO.ToString("D") : OTPR_PAY_v1_8.PR_AVT.AUTO_FROM_DISTENTION.ToString("D");
+                            otpr_pay.pr_avt = (cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")) ? OTPR_PAY_v1_8.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_8.PR_AVT.AUTOMATIC.ToString("D");
                             if(cons_pay.direction == CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D"))
                             {
                                 if(depar_payer != null)
@@ -586,7 +586,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
                     otpr_taks.coeff_value = cons.PAY_INFO.coeff;
-                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.CALCULATION.ToString("D");
+                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.AUTOMATIC.ToString("D");
                     AddIsklTariff(otpr_taks, ref otpr_iskl_tariff);
                     otpr_taks_arr.Add(otpr_taks);
                 }
@@ -595,7 +595,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
                     otpr_taks.coeff_value = cons.PAY_INFO.hand_coeff;
-                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.HAND.ToString("D");
+                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.MANUAL.ToString("D");
                     AddIsklTariff(otpr_taks, ref otpr_iskl_tariff);
                     otpr_taks_arr.Add(otpr_taks);
                 }
@@ -604,8 +604,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
                     otpr_taks.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.CALCULATION.ToString("D");
-                    otpr_taks.coeff_type = OTPR_TAKS_v1_8.COEFF_TYPE.AGRAVATING.ToString("D");
+                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.AUTOMATIC.ToString("D");
+                    otpr_taks.coeff_type = OTPR_TAKS_v1_8.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(otpr_taks, ref otpr_iskl_tariff);
                     otpr_taks_arr.Add(otpr_taks);
                 }
@@ -614,8 +614,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
                     otpr_taks.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.HAND.ToString("D");
-                    otpr_taks.coeff_type = OTPR_TAKS_v1_8.COEFF_TYPE.AGRAVATING.ToString("D");
+                    otpr_taks.coeff_mode = OTPR_TAKS_v1_8.COEFF_MODE.MANUAL.ToString("D");
+                    otpr_taks.coeff_type = OTPR_TAKS_v1_8.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(otpr_taks, ref otpr_iskl_tariff);
                     otpr_taks_arr.Add(otpr_taks);
                 }
@@ -655,7 +655,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach(var item in cons_tariff.Split(','))
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
-                    otpr_taks.iskl_mode = OTPR_TAKS_v1_8.ISKL_MODE.AUTO.ToString("D");
+                    otpr_taks.iskl_mode = OTPR_TAKS_v1_8.ISKL_MODE.AUTOMATIC.ToString("D");
                     otpr_taks.iskl_tar = item;
                     res.Add(otpr_taks);
                 }
@@ -667,7 +667,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach(var item in cons_hand_tariff.Split(','))
                 {
                     var otpr_taks = new OTPR_TAKS_v1_8();
-                    otpr_taks.iskl_mode = OTPR_TAKS_v1_8.ISKL_MODE.HAND.ToString("D");
+                    otpr_taks.iskl_mode = OTPR_TAKS_v1_8.ISKL_MODE.MANUAL.ToString("D");
                     otpr_taks.iskl_tar = item;
                     res.Add(otpr_taks);
                 }
@@ -951,7 +951,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr.use_recipient_warrant = cargo_recipient.use_recipient_warrant;
             if(cargo_recipient.name != null)
             {
-                var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+                var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if(client == null)
                 {
                     if(otpr.CLIENTS == null)
@@ -1533,7 +1533,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 var otpr_schema = new OTPR_SCHEMA_v1_8();
                 otpr_schema.carry_sch = item;
-                otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_8.KIND_PR_SHC.SHC.ToString("D") : OTPR_SCHEMA_v1_8.KIND_PR_SHC.AUTO.ToString("D");
+                otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_8.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_8.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(otpr_schema);
             }
             return otpr_schemas.Count > 0 ? otpr_schemas : null;
@@ -1584,7 +1584,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if(cons_client is CONS_RECIPIENT)
             {
-                otpr_client.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+                otpr_client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT cons_recipient = (CONS_RECIPIENT)cons_client;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_8(cons_recipient.LOC);
             }
@@ -1620,7 +1620,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_payer.podkod_exp = cons_payer.subcode;
             otpr_payer.name_plat = cons_payer.name;
             otpr_payer.sector_num = cons_payer.sector_num;
-            otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_8.TYPE.RECEIVER.ToString("D");
+            otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_8.TYPE.ARRIVAL_PAYER.ToString("D");
             if(cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
             {
                 otpr_payer.LOCALIZATION = new List<OTPR_PL_LOC_v1_8>();

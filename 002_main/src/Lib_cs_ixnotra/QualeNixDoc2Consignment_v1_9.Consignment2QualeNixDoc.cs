@@ -482,7 +482,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			{
 				foreach (OTPR_TAKS_v1_9 taks in otpr.TAKS)
 				{
-					if (taks.iskl_mode == ((int)OTPR_TAKS_v1_9.ISKL_MODE.HARD).ToString())
+					if (taks.iskl_mode == ((int)OTPR_TAKS_v1_9.ISKL_MODE.AUTOMATIC).ToString())
 					{
 						if (string.IsNullOrEmpty(pay_info.tariff_code))
 						{
@@ -494,7 +494,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 						}
 						pay_info.tariff_code += taks.iskl_tar;
 					}
-					if (taks.iskl_mode == ((int)OTPR_TAKS_v1_9.ISKL_MODE.HAND).ToString())
+					if (taks.iskl_mode == ((int)OTPR_TAKS_v1_9.ISKL_MODE.MANUAL).ToString())
 					{
 						if (string.IsNullOrEmpty(pay_info.hand_tariff_code))
 						{
@@ -506,24 +506,24 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 						}
 						pay_info.hand_tariff_code += taks.iskl_tar;
 					}
-					if (taks.coeff_type == ((int)OTPR_TAKS_v1_9.COEFF_TYPE.NEGAB).ToString())
+					if (taks.coeff_type == ((int)OTPR_TAKS_v1_9.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString())
 					{
-						if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.HARD).ToString())
+						if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.AUTOMATIC).ToString())
 						{
 							pay_info.coeff_hilo = taks.coeff_value;
 						}
-						else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.HAND).ToString())
+						else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.MANUAL).ToString())
 						{
 							pay_info.hand_coeff_hilo = taks.coeff_value;
 						}
 					}
 					else
 					{
-						if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.HARD).ToString())
+						if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.AUTOMATIC).ToString())
 						{
 							pay_info.coeff = taks.coeff_value;
 						}
-						else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.HAND).ToString())
+						else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_9.COEFF_MODE.MANUAL).ToString())
 						{
 							pay_info.hand_coeff = taks.coeff_value;
 						}
@@ -949,11 +949,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			string handOrHardMode;
 			if (is_manual)
 			{
-				handOrHardMode = ((int)OTPR_SCHEMA_v1_9.KIND_PR_SHC.HAND).ToString();
+				handOrHardMode = ((int)OTPR_SCHEMA_v1_9.KIND_PR_SHC.MANUAL).ToString();
 			}
 			else
 			{
-				handOrHardMode = ((int)OTPR_SCHEMA_v1_9.KIND_PR_SHC.HARD).ToString();
+				handOrHardMode = ((int)OTPR_SCHEMA_v1_9.KIND_PR_SHC.AUMOMATIC).ToString();
 			}
 			foreach (OTPR_SCHEMA_v1_9 schema in otpr_schemas)
 			{
@@ -1001,7 +1001,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					cons_sender.fio = otpr_client.representative_pib;
 					cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(otpr_client.CLIENT_LOC);
 				}
-				else if (otpr_client.type == ((int)OTPR_CLIENT_TYPE.RECIPIENT).ToString())
+				else if (otpr_client.type == ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString())
 				{
 					CONS_RECIPIENT recipient_bd = new CONS_RECIPIENT();
 					recipient_bd.direction = ((int)CONS_CLIENT.DIRECTION.BY_DEPARTURE).ToString();
@@ -1076,9 +1076,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				foreach (OTPR_PL_v1_9 otpr_payer in otpr_payers)
 				{
 					CONS_PAYER cons_payer = new CONS_PAYER();
-					if (otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.VAL_PLAT_OUT).ToString() ||
-						otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.VAL_PLAT_IN).ToString() ||
-						otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.DOP_PLAT).ToString())
+					if (otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.DEPARTURE_PAYER).ToString() ||
+						otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.ARRIVAL_PAYER).ToString() ||
+						otpr_payer.type == ((int)OTPR_PL_v1_9.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString())
 					{
 						cons_payer.direction = otpr_payer.type;
 					}
@@ -1591,7 +1591,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			rec.strah_komp_recipient = otpr.strah_komp_recipient;
 			rec.name_komp_recipient = otpr.name_strah_komp_recipient;
 			rec.nom_polis_recipient = otpr.nom_strah_polis_recipient;
-			OTPR_CLIENT_v1_9 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+			OTPR_CLIENT_v1_9 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 			if (client != null)
 			{
 				rec.name = client.representative_pib;

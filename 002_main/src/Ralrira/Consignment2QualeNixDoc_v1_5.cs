@@ -12,15 +12,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 
 			OTPR_v1_5 otpr;
 			switch (change_kind.Value) {
-				case QualeNixDocChangeKind.kind_project: otpr = new OTPR_As_ProjectDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_resend: otpr = new OTPR_As_ResendDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_reviewed: otpr = new OTPR_As_ReviewedDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_arrived: otpr = new OTPR_As_ArrivedDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_noncredit: otpr = new OTPR_As_UncreditedDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_foreign: otpr = new OTPR_As_ForeignDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_enter: otpr = new OTPR_As_EnteredDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_exit: otpr = new OTPR_As_ExitedDoc_v1_5(); break;
-				case QualeNixDocChangeKind.kind_accepted: otpr = new OTPR_As_AcceptedDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Project: otpr = new OTPR_As_ProjectDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Resend: otpr = new OTPR_As_ResendDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Review: otpr = new OTPR_As_ReviewedDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Arrive: otpr = new OTPR_As_ArrivedDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Uncredit: otpr = new OTPR_As_UncreditedDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Foreign: otpr = new OTPR_As_ForeignDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Entered: otpr = new OTPR_As_EnteredDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Exited: otpr = new OTPR_As_ExitedDoc_v1_5(); break;
+				case QualeNixDocChangeKind.Accept: otpr = new OTPR_As_AcceptedDoc_v1_5(); break;
 				default: throw new System.Exception("Unknown kind of QualeNixDoc changes.");
 			}
 
@@ -113,27 +113,27 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 
 		QualeNixDocChangeKind AutoDetectLastDocumentState() {
 			if (cons.credit_time != null) {
-				return QualeNixDocChangeKind.kind_noncredit;
+				return QualeNixDocChangeKind.Uncredit;
 			}
 			if (cons.CARGO_RECIPIENT != null) {
-				return QualeNixDocChangeKind.kind_reviewed;
+				return QualeNixDocChangeKind.Review;
 			}
 			if (cons.message_time != null) {
-				return QualeNixDocChangeKind.kind_arrived;
+				return QualeNixDocChangeKind.Arrive;
 			}
 			if (cons.set_time != null) {
 				if (cons.WAGONS != null && cons.WAGONS.Count > 1) {
 					foreach (var wagon in cons.WAGONS) {
 						if (wagon.is_removed == "1") {
-							return QualeNixDocChangeKind.kind_resend;
+							return QualeNixDocChangeKind.Resend;
 						}
 					}
 				}
 
-				return QualeNixDocChangeKind.kind_accepted;
+				return QualeNixDocChangeKind.Accept;
 			}
 
-			return QualeNixDocChangeKind.kind_project;
+			return QualeNixDocChangeKind.Project;
 		}
 
 		OTPR_REFUSE_EPD_v1_5 RefuseEPD2Otpr(CONS_REFUSE_EPD cons_refuse_epd) {
@@ -352,8 +352,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 
 			DeleteDublicateArrivalPayments(cons_payments);
 
-			var departure_payer = FindOtprPayer(otpr, OTPR_PL_v1_5.TYPE.DEPARTURE);
-			var arrival_payer = FindOtprPayer(otpr, OTPR_PL_v1_5.TYPE.ARRIVAL);
+			var departure_payer = FindOtprPayer(otpr, OTPR_PL_v1_5.TYPE.DEPARTURE_PAYER);
+			var arrival_payer = FindOtprPayer(otpr, OTPR_PL_v1_5.TYPE.ARRIVAL_PAYER);
 			var uz_payer = FindOtprUzPayer(otpr, true);
 
 			foreach (var cons_payment in cons_payments) {
@@ -380,7 +380,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 							}
 							payment.stn = cons_payment.stn;
 							payment.date = cons_payment.date;
-							payment.pr_avt = (cons_payment.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")) ? OTPR_PAY_v1_5.PR_AVT.change.ToString("D") : OTPR_PAY_v1_5.PR_AVT.auto.ToString("D");
+							payment.pr_avt = (cons_payment.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")) ? OTPR_PAY_v1_5.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_5.PR_AVT.AUTOMATIC.ToString("D");
 
 							if (cons_payment.direction == CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D")) {
 								if (departure_payer != null) {
@@ -497,30 +497,30 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 				if (cons.PAY_INFO.coeff != null) {
 					var coeff = new OTPR_TAKS_v1_5();
 					coeff.coeff_value = cons.PAY_INFO.coeff;
-					coeff.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.auto_change.ToString("D");
+					coeff.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.AUTOMATIC.ToString("D");
 					AddIsklTariff(coeff, ref tariff);
 					ret.Add(coeff);
 				}
 				if (cons.PAY_INFO.hand_coeff != null) {
 					var coeff = new OTPR_TAKS_v1_5();
 					coeff.coeff_value = cons.PAY_INFO.hand_coeff;
-					coeff.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.manual.ToString("D");
+					coeff.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.MANUAL.ToString("D");
 					AddIsklTariff(coeff, ref tariff);
 					ret.Add(coeff);
 				}
 				if (cons.PAY_INFO.coeff_hilo != null) {
 					var coeff_hilo = new OTPR_TAKS_v1_5();
 					coeff_hilo.coeff_value = cons.PAY_INFO.coeff_hilo;
-					coeff_hilo.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.auto_change.ToString("D");
-					coeff_hilo.coeff_type = OTPR_TAKS_v1_5.COEFF_TYPE.hilo.ToString("D");
+					coeff_hilo.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.AUTOMATIC.ToString("D");
+					coeff_hilo.coeff_type = OTPR_TAKS_v1_5.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					AddIsklTariff(coeff_hilo, ref tariff);
 					ret.Add(coeff_hilo);
 				}
 				if (cons.PAY_INFO.hand_coeff_hilo != null) {
 					var coeff_hilo = new OTPR_TAKS_v1_5();
 					coeff_hilo.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-					coeff_hilo.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.manual.ToString("D");
-					coeff_hilo.coeff_type = OTPR_TAKS_v1_5.COEFF_TYPE.hilo.ToString("D");
+					coeff_hilo.coeff_mode = OTPR_TAKS_v1_5.COEFF_MODE.MANUAL.ToString("D");
+					coeff_hilo.coeff_type = OTPR_TAKS_v1_5.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					AddIsklTariff(coeff_hilo, ref tariff);
 					ret.Add(coeff_hilo);
 				}
@@ -559,7 +559,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 				var parts = cons_tariff.Split(',');
 				foreach (var part in parts) {
 					var taks = new OTPR_TAKS_v1_5();
-					taks.iskl_mode = OTPR_TAKS_v1_5.ISKL_MODE.auto_change.ToString("D");
+					taks.iskl_mode = OTPR_TAKS_v1_5.ISKL_MODE.AUTOMATIC.ToString("D");
 					taks.iskl_tar = part;
 					ret.Add(taks);
 				}
@@ -571,7 +571,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 				var parts = cons_hand_tariff.Split(',');
 				foreach (var part in parts) {
 					var taks = new OTPR_TAKS_v1_5();
-					taks.iskl_mode = OTPR_TAKS_v1_5.ISKL_MODE.manual.ToString("D");
+					taks.iskl_mode = OTPR_TAKS_v1_5.ISKL_MODE.MANUAL.ToString("D");
 					taks.iskl_tar = part;
 					ret.Add(taks);
 				}
@@ -850,7 +850,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 			otpr.use_recipient_warrant = cargo_recipient.use_recipient_warrant;
 
 			if (cargo_recipient.name != null) {
-				var o_r = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+				var o_r = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 				if (o_r == null) {
 					otpr.CLIENTS = new System.Collections.Generic.List<OTPR_CLIENT_v1_5>();
 					otpr.CLIENTS.Add(new OTPR_CLIENT_v1_5());
@@ -1381,7 +1381,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 			foreach (var schema in schemas) {
 				var elem = new OTPR_SCHEMA_v1_5();
 				elem.carry_sch = schema;
-				elem.pr_sch = is_manual ? OTPR_SCHEMA_v1_5.KIND_PR_SHC.hand.ToString("D") : OTPR_SCHEMA_v1_5.KIND_PR_SHC.smgs.ToString("D");
+				elem.pr_sch = is_manual ? OTPR_SCHEMA_v1_5.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_5.KIND_PR_SHC.AUMOMATIC.ToString("D");
 				otpr_schemas.Add(elem);
 			}
 
@@ -1426,7 +1426,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 				ret.representative_pib = sender.fio;
 				ret.CLIENT_LOC = ToOtprClientLoc_v1_5(sender.LOC);
 			} else if (cons_client is CONS_RECIPIENT) {
-				ret.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+				ret.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 				var recipient = (CONS_RECIPIENT)cons_client;
 				ret.CLIENT_LOC = ToOtprClientLoc_v1_5(recipient.LOC);
 			}
@@ -1461,7 +1461,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 			ret.podkod_exp = cons_payer.subcode;
 			ret.name_plat = cons_payer.name;
 			ret.sector_num = cons_payer.sector_num;
-			ret.type = cons_payer.direction ?? OTPR_PL_v1_5.TYPE.UNDEFINED.ToString("D");
+			ret.type = cons_payer.direction ?? OTPR_PL_v1_5.TYPE.TRANSIT_PAYER.ToString("D");
 
 			if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0) {
 				ret.LOCALIZATION = new System.Collections.Generic.List<OTPR_PL_LOC_v1_5>();

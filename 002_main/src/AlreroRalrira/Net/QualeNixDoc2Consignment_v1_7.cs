@@ -480,30 +480,30 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 foreach (OTPR_TAKS_v1_7 taks in otpr.TAKS)
                 {
-                    if (taks.iskl_mode == OTPR_TAKS_v1_7.ISKL_MODE.CARGO.ToString("D"))
+                    if (taks.iskl_mode == OTPR_TAKS_v1_7.ISKL_MODE.AUTOMATIC.ToString("D"))
                     {
                         pay_info.tariff_code = taks.iskl_tar;
                     }
-                    else if (taks.iskl_mode == OTPR_TAKS_v1_7.ISKL_MODE.HAND.ToString("D"))
+                    else if (taks.iskl_mode == OTPR_TAKS_v1_7.ISKL_MODE.MANUAL.ToString("D"))
                     {
                         pay_info.hand_tariff_code = taks.iskl_tar;
                     }
-                    else if (taks.coeff_type == OTPR_TAKS_v1_7.COEFF_TYPE.HILO.ToString("D"))
+                    else if (taks.coeff_type == OTPR_TAKS_v1_7.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D"))
                     {
-                        if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.CARGO.ToString("D"))
+                        if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             pay_info.coeff_hilo = taks.coeff_value;
                         }
-                        else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.HAND.ToString("D"))
+                        else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             pay_info.hand_coeff_hilo = taks.coeff_value;
                         }
                     }
-                    else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.CARGO.ToString("D"))
+                    else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.AUTOMATIC.ToString("D"))
                     {
                         pay_info.coeff = taks.coeff_value;
                     }
-                    else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.HAND.ToString("D"))
+                    else if (taks.coeff_mode == OTPR_TAKS_v1_7.COEFF_MODE.MANUAL.ToString("D"))
                     {
                         pay_info.hand_coeff = taks.coeff_value;
                     }
@@ -953,7 +953,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 return null;
             }
             string result = "";
-            string seek_role = is_manual ? OTPR_SCHEMA_v1_7.KIND_PR_SHC.HAND.ToString("D") : OTPR_SCHEMA_v1_7.KIND_PR_SHC.CARRY.ToString("D");
+            string seek_role = is_manual ? OTPR_SCHEMA_v1_7.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_7.KIND_PR_SHC.AUMOMATIC.ToString("D");
             foreach (OTPR_SCHEMA_v1_7 otpr_sch in otpr_schemas)
             {
                 if (seek_role == otpr_sch.pr_sch)
@@ -979,7 +979,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             CONS_RECIPIENT rec1, rec2;
             foreach (OTPR_CLIENT_v1_7 client in otpr_clients)
             {
-                if (client.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_SENDER.ToString("D"))
+                if (client.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.SENDER.ToString("D"))
                 {
                     cons_sender = new CONS_SENDER();
                     cons_sender.code = client.kod;
@@ -1001,7 +1001,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(client.CLIENT_LOC);
 
                 }
-                else if (client.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_RECIPIENT.ToString("D"))
+                else if (client.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D"))
                 {
                     rec1 = new CONS_RECIPIENT();
                     rec1.direction = CONS_CLIENT.DIRECTION.BY_DEPARTURE.ToString("D");
@@ -1081,7 +1081,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (OTPR_PL_v1_7 o_payer in otpr_payers)
                 {
                     payer = new CONS_PAYER();
-                    if (o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.DEPARTURE.ToString("D") || o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.ARRIVAL.ToString("D") || o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.DELIVERY.ToString("D"))
+                    if (o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.DEPARTURE_PAYER.ToString("D") || o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.ARRIVAL_PAYER.ToString("D") || o_payer.type == LordaLia.CryptoLib2.Alrero.Canonicals2.OTPR_PL_v1_7.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D"))
                     {
                         payer.direction = o_payer.type;
                     }
@@ -1577,7 +1577,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cargo_recipient.deliv_note = otpr.deliv_note;
             cargo_recipient.use_recipient_warrant = otpr.use_recipient_warrant;
 
-            OTPR_CLIENT_v1_7 otpr_recip = GetClient(otpr, OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_RECIPIENT);
+            OTPR_CLIENT_v1_7 otpr_recip = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (otpr_recip != null)
             {
                 cargo_recipient.name = otpr_recip.representative_pib;

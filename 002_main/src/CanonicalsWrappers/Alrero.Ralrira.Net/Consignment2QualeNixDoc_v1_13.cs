@@ -23,47 +23,47 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             switch (change_kind)
             {
-                case QualeNixDocChangeKind.AS_PROJECT_DOC:
+                case QualeNixDocChangeKind.Project:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ProjectDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_RESEND_DOC:
+                case QualeNixDocChangeKind.Resend:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ResendDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_REVIEWED_DOC:
+                case QualeNixDocChangeKind.Review:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ReviewedDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_ARRIVED_DOC:
+                case QualeNixDocChangeKind.Arrive:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ArrivedDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_UNCREDITED_DOC:
+                case QualeNixDocChangeKind.Uncredit:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_UncreditedDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_FOREIGN_DOC:
+                case QualeNixDocChangeKind.Foreign:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ForeignDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_ENTERED_DOC:
+                case QualeNixDocChangeKind.Entered:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_EnteredDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_EXITED_DOC:
+                case QualeNixDocChangeKind.Exited:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_ExitedDoc_v1_13();
                         break;
                     }
-                case QualeNixDocChangeKind.AS_ACCEPTED_DOC:
+                case QualeNixDocChangeKind.Accept:
                     {
                         otpr = new Alrero.Canonicals2.OTPR_As_AcceptedDoc_v1_13();
                         break;
@@ -237,7 +237,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     }
                     else
                     {
-                        otpr.osum = CalcPayerSum(otpr.GetPayer(OTPR_PL_v1_13.TYPE.SENDER_PAYER));
+                        otpr.osum = CalcPayerSum(otpr.GetPayer(OTPR_PL_v1_13.TYPE.DEPARTURE_PAYER));
                     }
                 }
 
@@ -245,7 +245,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 if (otpr.osum != null)
                 {
                     // sum_pereb
-                    OTPR_PL_v1_13 carrier_payer = otpr.GetPayer(OTPR_PL_v1_13.TYPE.CARRIER_PAYER);
+                    OTPR_PL_v1_13 carrier_payer = otpr.GetPayer(OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER);
                     if (carrier_payer != null)
                     {
                         otpr.sum_pereb = CalcSumPereb(carrier_payer);
@@ -272,15 +272,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if ((cons.credit_time != null) || (cons.finish_time != null))
             {
-                return QualeNixDocChangeKind.AS_UNCREDITED_DOC;
+                return QualeNixDocChangeKind.Uncredit;
             }
             if (cons.CARGO_RECIPIENT != null)
             {
-                return QualeNixDocChangeKind.AS_REVIEWED_DOC;
+                return QualeNixDocChangeKind.Review;
             }
             if (cons.message_time != null)
             {
-                return QualeNixDocChangeKind.AS_ARRIVED_DOC;
+                return QualeNixDocChangeKind.Arrive;
             }
             if (cons.set_time != null)
             {
@@ -290,13 +290,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         if (wag.is_removed == "1")
                         {
-                            return QualeNixDocChangeKind.AS_RESEND_DOC;
+                            return QualeNixDocChangeKind.Resend;
                         }
                     }
                 }
-                return QualeNixDocChangeKind.AS_ACCEPTED_DOC;
+                return QualeNixDocChangeKind.Accept;
             }
-            return QualeNixDocChangeKind.AS_PROJECT_DOC;
+            return QualeNixDocChangeKind.Project;
         }
 
         private OTPR_CLIENT_v1_13 ToOtprClient(CONS_CLIENT cons_client)
@@ -322,7 +322,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                c.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+                c.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT recipient = (CONS_RECIPIENT)cons_client;
                 c.CLIENT_LOC = ToOtprClientLoc_v1_13(recipient.LOC);
             }
@@ -363,7 +363,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                c.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+                c.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT recipient = (CONS_RECIPIENT)cons_client;
                 c.CLIENT_LOC = ToOtprClientLoc_v1_13(recipient.LOC);
             }
@@ -718,12 +718,12 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             string dep_dir = CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D");
             string arr_dir = CONS_PAYMENT.DIRECTION.ARRIVAL.ToString("D");
 
-            OTPR_PL_v1_13 frt_sender_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.SENDER_PAYER);
+            OTPR_PL_v1_13 frt_sender_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.DEPARTURE_PAYER);
             if (frt_sender_payer == null)
             {
-                frt_sender_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.SENDER_PAYER_IN_MOVE);
+                frt_sender_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.TRANSIT_PAYER);
             }
-            OTPR_PL_v1_13 carrier_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.CARRIER_PAYER);
+            OTPR_PL_v1_13 carrier_payer = FindOtprPayer(otpr, OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER);
             OTPR_PL_v1_13 uz_payer = FindOtprUzPayer(otpr, true);
 
 
@@ -773,7 +773,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 pay.date = p.date;
                 pay.pr_avt = p.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")
                     ? OTPR_PAY_v1_13.PR_AVT.MANUAL.ToString("D")
-                    : OTPR_PAY_v1_13.PR_AVT.AUTO.ToString("D");
+                    : OTPR_PAY_v1_13.PR_AVT.AUTOMATIC.ToString("D");
 
                 // плательщики
                 if ((p.direction == dep_dir) || PaysDB.IsArrivingPayForDeparturePayer(pay.kod, pay.pr_avt))
@@ -937,7 +937,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         OTPR_TAKS_v1_13 t = new OTPR_TAKS_v1_13();
                         t.coeff_value = cons.PAY_INFO.coeff;
-                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.CSS.ToString("D");
+                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.AUTOMATIC.ToString("D");
                         AddIsklTariff(t, ref tarifs_isc);
                         otpr_taks_list.Add(t);
                     }
@@ -945,7 +945,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         OTPR_TAKS_v1_13 t = new OTPR_TAKS_v1_13();
                         t.coeff_value = cons.PAY_INFO.hand_coeff;
-                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.SSO.ToString("D");
+                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D");
                         AddIsklTariff(t, ref tarifs_isc);
                         otpr_taks_list.Add(t);
                     }
@@ -954,8 +954,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         OTPR_TAKS_v1_13 t = new OTPR_TAKS_v1_13();
                         t.coeff_value = cons.PAY_INFO.coeff_hilo;
-                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.CSS.ToString("D");
-                        t.coeff_type = OTPR_TAKS_v1_13.COEFF_TYPE.SSOP.ToString("D");
+                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.AUTOMATIC.ToString("D");
+                        t.coeff_type = OTPR_TAKS_v1_13.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                         AddIsklTariff(t, ref tarifs_isc);
                         otpr_taks_list.Add(t);
                     }
@@ -963,8 +963,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         OTPR_TAKS_v1_13 t = new OTPR_TAKS_v1_13();
                         t.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.SSO.ToString("D");
-                        t.coeff_type = OTPR_TAKS_v1_13.COEFF_TYPE.SSOP.ToString("D");
+                        t.coeff_mode = OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D");
+                        t.coeff_type = OTPR_TAKS_v1_13.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                         AddIsklTariff(t, ref tarifs_isc);
                         otpr_taks_list.Add(t);
                     }
@@ -1012,7 +1012,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (string item in tar_items)
                 {
                     OTPR_TAKS_v1_13 tt = new OTPR_TAKS_v1_13();
-                    tt.iskl_mode = OTPR_TAKS_v1_13.ISKL_MODE.AUTO.ToString("D");
+                    tt.iskl_mode = OTPR_TAKS_v1_13.ISKL_MODE.AUTOMATIC.ToString("D");
                     tt.iskl_tar = item;
                     res.Add(tt);
                 }
@@ -1381,7 +1381,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr.use_recipient_warrant = cargo_recipient.use_recipient_warrant;
             if (cargo_recipient.name != null)
             {
-                OTPR_CLIENT_v1_13 recipient_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_13 recipient_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (recipient_client == null)
                 {
                     if (otpr.CLIENTS == null)
@@ -2252,7 +2252,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 schema = new OTPR_SCHEMA_v1_13();
                 schema.carry_sch = carry_sch;
-                schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_13.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_13.KIND_PR_SHC.AUTO.ToString("D");
+                schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_13.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_13.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(schema);
             }
             if (otpr_schemas.Count > 0)
@@ -2336,7 +2336,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             p.podkod_exp = cons_payer.subcode;
             p.name_plat = cons_payer.name;
             p.sector_num = cons_payer.sector_num;
-            p.type = cons_payer.direction ?? OTPR_PL_v1_13.TYPE.RECIPIENT_PAYER.ToString("D");
+            p.type = cons_payer.direction ?? OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER.ToString("D");
             if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
             {
                 p.LOCALIZATION = new List<OTPR_PL_LOC_v1_13>();

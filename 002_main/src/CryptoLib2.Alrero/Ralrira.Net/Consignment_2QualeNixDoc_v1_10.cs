@@ -31,47 +31,47 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             OTPR_v1_10 otpr;
             switch (change_kind)
             {
-                case QualeNixDocChangeKind.PROJECT:
+                case QualeNixDocChangeKind.Project:
                     {
                         otpr = new OTPR_As_ProjectDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.UPDATED:
+                case QualeNixDocChangeKind.Resend:
                     {
                         otpr = new OTPR_As_ResendDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.REVIEWED:
+                case QualeNixDocChangeKind.Review:
                     {
                         otpr = new OTPR_As_ReviewedDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.ARRIVED:
+                case QualeNixDocChangeKind.Arrive:
                     {
                         otpr = new OTPR_As_ArrivedDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.UNCREDITED:
+                case QualeNixDocChangeKind.Uncredit:
                     {
                         otpr = new OTPR_As_UncreditedDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.FOREIGN:
+                case QualeNixDocChangeKind.Foreign:
                     {
                         otpr = new OTPR_As_ForeignDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.ENTERED:
+                case QualeNixDocChangeKind.Entered:
                     {
                         otpr = new OTPR_As_EnteredDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.EXITED:
+                case QualeNixDocChangeKind.Exited:
                     {
                         otpr = new OTPR_As_ExitedDoc_v1_10();
                         break;
                     }
-                case QualeNixDocChangeKind.ACCEPTED:
+                case QualeNixDocChangeKind.Accept:
                     {
                         otpr = new OTPR_As_AcceptedDoc_v1_10();
                         break;
@@ -222,17 +222,17 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             // формат как минимум 6 или более
             if ((cons.credit_time != null) || (cons.finish_time != null))
             {
-                return QualeNixDocChangeKind.UNCREDITED;
+                return QualeNixDocChangeKind.Uncredit;
             }
 
             if ((cons.CARGO_RECIPIENT != null))
             {
-                return QualeNixDocChangeKind.REVIEWED;
+                return QualeNixDocChangeKind.Review;
             }
 
             if (cons.message_time != null)
             {
-                return QualeNixDocChangeKind.ARRIVED;
+                return QualeNixDocChangeKind.Arrive;
             }
 
             // Для формата мин. 4
@@ -245,16 +245,16 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         if (wagon.is_removed == "1")
                         {
-                            return QualeNixDocChangeKind.UPDATED;
+                            return QualeNixDocChangeKind.Resend;
                         }
                     }
                 }
 
-                return QualeNixDocChangeKind.ACCEPTED;
+                return QualeNixDocChangeKind.Accept;
             }
 
             // Для формата мин. 1
-            return QualeNixDocChangeKind.PROJECT;
+            return QualeNixDocChangeKind.Project;
         }
 
         /// <summary>
@@ -758,7 +758,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     OTPR_TAKS_v1_10 taks = new OTPR_TAKS_v1_10();
                     taks.coeff_value = cons.PAY_INFO.coeff;
-                    taks.coeff_mode = OTPR_TAKS_v1_10.COEFF_MODE.USUAL.ToString("D");
+                    taks.coeff_mode = OTPR_TAKS_v1_10.COEFF_MODE.AUTOMATIC.ToString("D");
                     AddIsklTariff(taks, ref tariff_list);
                     taks_list.Add(taks);
                 }
@@ -776,8 +776,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     OTPR_TAKS_v1_10 taks = new OTPR_TAKS_v1_10();
                     taks.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    taks.coeff_mode = OTPR_TAKS_v1_10.COEFF_MODE.USUAL.ToString("D");
-                    taks.coeff_type = OTPR_TAKS_v1_10.COEFF_TYPE.LOHI.ToString("D");
+                    taks.coeff_mode = OTPR_TAKS_v1_10.COEFF_MODE.AUTOMATIC.ToString("D");
+                    taks.coeff_type = OTPR_TAKS_v1_10.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref tariff_list);
                     taks_list.Add(taks);
                 }
@@ -787,7 +787,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     OTPR_TAKS_v1_10 taks = new OTPR_TAKS_v1_10();
                     taks.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
                     taks.coeff_mode = OTPR_TAKS_v1_10.COEFF_MODE.MANUAL.ToString("D");
-                    taks.coeff_type = OTPR_TAKS_v1_10.COEFF_TYPE.LOHI.ToString("D");
+                    taks.coeff_type = OTPR_TAKS_v1_10.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref tariff_list);
                     taks_list.Add(taks);
                 }
@@ -837,7 +837,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (string iskl_tar in cons_tariff_list)
                 {
                     OTPR_TAKS_v1_10 otpr_taks = new OTPR_TAKS_v1_10();
-                    otpr_taks.iskl_mode = OTPR_TAKS_v1_10.ISKL_MODE.USUAL.ToString("D");
+                    otpr_taks.iskl_mode = OTPR_TAKS_v1_10.ISKL_MODE.AUTOMATIC.ToString("D");
                     otpr_taks.iskl_tar = iskl_tar;
                     taks.Add(otpr_taks);
                 }
@@ -1204,7 +1204,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             // ФИО представителя передается только в составе клиента-получателя
             if (cargo_recipient.name != null)
             {
-                OTPR_CLIENT_v1_10 otpr_payer = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_10 otpr_payer = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (otpr_payer == null)
                 {
                     otpr.CLIENTS = new List<OTPR_CLIENT_v1_10>();
@@ -1890,7 +1890,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 OTPR_SCHEMA_v1_10 schema = new OTPR_SCHEMA_v1_10();
                 schema.carry_sch = cons_schema;
-                schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_10.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_10.KIND_PR_SHC.AUTOMATIC.ToString("D");
+                schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_10.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_10.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(schema);
             }
             if (otpr_schemas.Count > 0)
@@ -1991,7 +1991,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                client.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+                client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT cons_recipient = (CONS_RECIPIENT)cons_client;
                 client.CLIENT_LOC = ToOtprClientLoc_v1_10(cons_recipient.LOC);
             }
@@ -2029,7 +2029,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             payer.podkod_exp          = cons_payer.subcode;
             payer.name_plat           = cons_payer.name; // Наименование плательщика
             payer.sector_num          = cons_payer.sector_num;
-            payer.type                = cons_payer.direction ?? OTPR_PL_v1_10.TYPE.OTHER.ToString("D");
+            payer.type                = cons_payer.direction ?? OTPR_PL_v1_10.TYPE.TRANSIT_PAYER.ToString("D");
             if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
             {
                 payer.LOCALIZATION = new List<OTPR_PL_LOC_v1_10>();

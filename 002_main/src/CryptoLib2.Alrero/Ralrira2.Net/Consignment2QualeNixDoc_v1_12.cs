@@ -22,31 +22,31 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             T.OTPR_v1_12 otpr;
             switch (change_kind.GetValueOrDefault())
             {
-                case QualeNixDocChangeKind.ProjectDoc:
+                case QualeNixDocChangeKind.Project:
                     otpr = new OTPR_As_ProjectDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.ResendDoc:
+                case QualeNixDocChangeKind.Resend:
                     otpr = new OTPR_As_ResendDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.ReviewedDoc:
+                case QualeNixDocChangeKind.Review:
                     otpr = new OTPR_As_ReviewedDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.ArrivedDoc:
+                case QualeNixDocChangeKind.Arrive:
                     otpr = new OTPR_As_ArrivedDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.UncreditedDoc:
+                case QualeNixDocChangeKind.Uncredit:
                     otpr = new OTPR_As_UncreditedDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.ForeignDoc:
+                case QualeNixDocChangeKind.Foreign:
                     otpr = new OTPR_As_ForeignDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.EnteredDoc:
+                case QualeNixDocChangeKind.Entered:
                     otpr = new OTPR_As_EnteredDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.ExitedDoc:
+                case QualeNixDocChangeKind.Exited:
                     otpr = new OTPR_As_ExitedDoc_v1_12();
                     break;
-                case QualeNixDocChangeKind.AcceptedDoc:
+                case QualeNixDocChangeKind.Accept:
                     otpr = new OTPR_As_AcceptedDoc_v1_12();
                     break;
                 default:
@@ -115,15 +115,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons.RECIPIENT != null)
             {
                 // Сначала ищем получателя по прибытию, если не найден, то берем получателя по отправлению.
-                T.CONS_CLIENT recipient = null;
-                foreach (T.CONS_CLIENT c in cons.RECIPIENT)
+                CONS_CLIENT recipient = null;
+                foreach (CONS_CLIENT c in cons.RECIPIENT)
                 {
-                    if (c.direction == T.CONS_CLIENT.DIRECTION.BY_ARRIVAL.ToString("D"))
+                    if (c.direction == CONS_CLIENT.DIRECTION.BY_ARRIVAL.ToString("D"))
                     {
                         recipient = c;
                         break;
                     }
-                    if (c.direction == T.CONS_CLIENT.DIRECTION.BY_DEPARTURE.ToString("D"))
+                    if (c.direction == CONS_CLIENT.DIRECTION.BY_DEPARTURE.ToString("D"))
                     {
                         recipient = c;
                     }
@@ -179,13 +179,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 }
                 else
                 {
-                    otpr.osum = CalcPayerSum(otpr.GetPayer(T.OTPR_PL_v1_12.TYPE.OTPR_PL_TYPE_SENDER));
+                    otpr.osum = CalcPayerSum(otpr.GetPayer(T.OTPR_PL_v1_12.TYPE.DEPARTURE_PAYER));
                 }
             }
 
             if (otpr.osum != null)
             {
-                var payer = otpr.GetPayer(T.OTPR_PL_v1_12.TYPE.OTPR_PL_TYPE_RECIPIENT);
+                var payer = otpr.GetPayer(T.OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER);
                 if (payer != null)
                 {
                     otpr.sum_pereb = CalcSumPereb(payer);
@@ -215,18 +215,18 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if (cons.credit_time != null || cons.finish_time != null)
             {
-                return QualeNixDocChangeKind.UncreditedDoc; 
+                return QualeNixDocChangeKind.Uncredit; 
             }
 
             // Если есть данные о получателе груза -> документ считается проверенным.
             if (cons.CARGO_RECIPIENT != null)
             {
-                return QualeNixDocChangeKind.ReviewedDoc;
+                return QualeNixDocChangeKind.Review;
             }
 
             if (cons.message_time != null)
             {
-                return QualeNixDocChangeKind.ArrivedDoc;
+                return QualeNixDocChangeKind.Arrive;
             }
 
             if (cons.set_time != null)
@@ -238,15 +238,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         if (w.is_removed == "1")
                         {
-                            return QualeNixDocChangeKind.ResendDoc;
+                            return QualeNixDocChangeKind.Resend;
                         }
                     }
                 }
-                return QualeNixDocChangeKind.AcceptedDoc;
+                return QualeNixDocChangeKind.Accept;
             }
 
             // Документ ПРОЕКТ.
-            return QualeNixDocChangeKind.ProjectDoc;
+            return QualeNixDocChangeKind.Project;
         }
 
 
@@ -271,14 +271,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_client.okpo = cons_client.edrpou;
             if (cons_client is CONS_SENDER)
             {
-                otpr_client.type = T.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_SENDER.ToString("D");
+                otpr_client.type = T.OTPR_CLIENT_TYPE.SENDER.ToString("D");
                 CONS_SENDER sender = (CONS_SENDER)cons_client;
                 otpr_client.representative_pib = sender.fio;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_12(sender.LOC);
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                otpr_client.type = T.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_RECIPIENT.ToString("D");
+                otpr_client.type = T.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT recipient = (CONS_RECIPIENT)cons_client;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_12(recipient.LOC);
             }
@@ -606,8 +606,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             DeleteDublicateArrivalPayments(cons_payments);
             string departure = CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D");
             string arrival = CONS_PAYMENT.DIRECTION.ARRIVAL.ToString("D");
-            OTPR_PL_v1_12 otpr_payer_sender = FindOtprPayer(otpr, T.OTPR_PL_v1_12.TYPE.OTPR_PL_TYPE_SENDER);
-            OTPR_PL_v1_12 otpr_payer_recipient = FindOtprPayer(otpr, T.OTPR_PL_v1_12.TYPE.OTPR_PL_TYPE_RECIPIENT);
+            OTPR_PL_v1_12 otpr_payer_sender = FindOtprPayer(otpr, T.OTPR_PL_v1_12.TYPE.DEPARTURE_PAYER);
+            OTPR_PL_v1_12 otpr_payer_recipient = FindOtprPayer(otpr, T.OTPR_PL_v1_12.TYPE.ARRIVAL_PAYER);
             OTPR_PL_v1_12 otpr_uz_payer = FindOtprUzPayer(otpr, true);            
             foreach (CONS_PAYMENT cons_payment in cons_payments)
             {
@@ -649,8 +649,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                             pays.stn = cons_payment.stn;
                             pays.date = cons_payment.date;
                             pays.pr_avt = cons_payment.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D")
-                                                                    ? T.OTPR_PAY_v1_12.PR_AVT.PR_AVT_MANUAL.ToString("D")
-                                                                    : T.OTPR_PAY_v1_12.PR_AVT.PR_AVT_AUTOMATICALLY.ToString("D");
+                                                                    ? T.OTPR_PAY_v1_12.PR_AVT.MANUAL.ToString("D")
+                                                                    : T.OTPR_PAY_v1_12.PR_AVT.AUTOMATIC.ToString("D");
                             // 1. Оплаты от отправителя либо оплаты, относимые на плательщика по отправлению.
                             if (cons_payment.direction == departure || PaysDB.IsArrivingPayForDeparturePayer(pays.kod, pays.pr_avt))
                             {
@@ -805,7 +805,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var taks = new OTPR_TAKS_v1_12();
                     taks.coeff_value = cons.PAY_INFO.coeff;
-                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.OTPR_TAKS_COEFF_MODE_AUTO.ToString("D");
+                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.AUTOMATIC.ToString("D");
                     AddIsklTariff(taks, ref tariff);
                     tasrif_list.Add(taks);
                 }
@@ -813,7 +813,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var taks = new OTPR_TAKS_v1_12();
                     taks.coeff_value = cons.PAY_INFO.hand_coeff;
-                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.OTPR_TAKS_COEFF_MODE_MANUAL.ToString("D");
+                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D");
                     AddIsklTariff(taks, ref tariff);
                     tasrif_list.Add(taks);
                 }
@@ -821,8 +821,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var taks = new OTPR_TAKS_v1_12();
                     taks.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.OTPR_TAKS_COEFF_MODE_AUTO.ToString("D");
-                    taks.coeff_type = T.OTPR_TAKS_v1_12.COEFF_TYPE.OTPR_TAKS_COEFF_TYPE_AUTO_LO.ToString("D");
+                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.AUTOMATIC.ToString("D");
+                    taks.coeff_type = T.OTPR_TAKS_v1_12.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref tariff);
                     tasrif_list.Add(taks);
                 }
@@ -830,8 +830,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var taks = new OTPR_TAKS_v1_12();
                     taks.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.OTPR_TAKS_COEFF_MODE_MANUAL.ToString("D");
-                    taks.coeff_type = T.OTPR_TAKS_v1_12.COEFF_TYPE.OTPR_TAKS_COEFF_TYPE_AUTO_LO.ToString("D");
+                    taks.coeff_mode = T.OTPR_TAKS_v1_12.COEFF_MODE.MANUAL.ToString("D");
+                    taks.coeff_type = T.OTPR_TAKS_v1_12.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref tariff);
                     tasrif_list.Add(taks);
                 }
@@ -878,7 +878,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (string code in tariff_str)
                 {
                     OTPR_TAKS_v1_12 t = new OTPR_TAKS_v1_12();
-                    t.iskl_mode = T.OTPR_TAKS_v1_12.ISKL_MODE.ISKL_MODE_AUTO.ToString("D");
+                    t.iskl_mode = T.OTPR_TAKS_v1_12.ISKL_MODE.AUTOMATIC.ToString("D");
                     t.iskl_tar = code;
                     tariff.Add(t);
                 }
@@ -894,7 +894,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (string code in tariff_str)
                 {
                     OTPR_TAKS_v1_12 t = new OTPR_TAKS_v1_12();
-                    t.iskl_mode = T.OTPR_TAKS_v1_12.ISKL_MODE.ISKL_MODE_MANUAL.ToString("D");
+                    t.iskl_mode = T.OTPR_TAKS_v1_12.ISKL_MODE.MANUAL.ToString("D");
                     t.iskl_tar = code;
                     tariff.Add(t);
                 }
@@ -1241,7 +1241,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cargo_recipient.name != null)
             {
                 T.OTPR_CLIENT_v1_12 client;
-                client = GetClient(otpr, T.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_RECIPIENT);
+                client = GetClient(otpr, T.OTPR_CLIENT_TYPE.RECEPIENT);
                 if (client == null)
                 {
                     if (otpr.CLIENTS == null)
@@ -1946,8 +1946,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 schema = new T.OTPR_SCHEMA_v1_12();
                 schema.carry_sch = s;
                 schema.pr_sch = is_manual
-                                ? T.OTPR_SCHEMA_v1_12.KIND_PR_SHC.KIND_PR_SHC_MANUAL.ToString("D")
-                                : T.OTPR_SCHEMA_v1_12.KIND_PR_SHC.KIND_PR_SHC_AUTO.ToString("D");
+                                ? T.OTPR_SCHEMA_v1_12.KIND_PR_SHC.MANUAL.ToString("D")
+                                : T.OTPR_SCHEMA_v1_12.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(schema);
             }
             if (otpr_schemas.Count > 0)
@@ -2047,14 +2047,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_client.okpo = cons_client.edrpou;
             if (cons_client is CONS_SENDER)
             {
-                otpr_client.type = T.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_SENDER.ToString("D");
+                otpr_client.type = T.OTPR_CLIENT_TYPE.SENDER.ToString("D");
                 CONS_SENDER sender = (CONS_SENDER)cons_client;
                 otpr_client.representative_pib = sender.fio;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_12(sender.LOC);
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                otpr_client.type = T.OTPR_CLIENT_TYPE.OTPR_CLIENT_TYPE_RECIPIENT.ToString("D");
+                otpr_client.type = T.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT recipient = (CONS_RECIPIENT)cons_client;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_12(recipient.LOC);
             }
@@ -2074,7 +2074,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_payer.podkod_exp = cons_payer.subcode;
             otpr_payer.name_plat = cons_payer.name;
             otpr_payer.sector_num = cons_payer.sector_num;
-            otpr_payer.type = cons_payer.direction ?? T.OTPR_PL_v1_12.TYPE.OTPR_PL_TYPE_OTHER.ToString("D");
+            otpr_payer.type = cons_payer.direction ?? T.OTPR_PL_v1_12.TYPE.TRANSIT_PAYER.ToString("D");
             if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
             {
                 otpr_payer.LOCALIZATION = new List<OTPR_PL_LOC_v1_12>();

@@ -379,7 +379,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_13 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -404,7 +404,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_12 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -429,7 +429,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_11 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -454,7 +454,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_10 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -479,7 +479,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_9 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -504,7 +504,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_8 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -529,7 +529,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_7 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -554,7 +554,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_6 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -579,7 +579,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_5 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -604,7 +604,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_4 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -629,7 +629,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_3 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -656,7 +656,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (old_otpr == null || new_otpr == null)
                         return null;
 
-                    if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                    if (_change_kind == QualeNixDocChangeKind.Arrive)
                     {
                         BaseChange_v1_2 changes = GenerateArriveChanges(cons, old_otpr);
                         _DiffConsAndQualeNixDoc = changes.Serialize(new UTF8Encoding(false), false);
@@ -711,7 +711,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_13 prev_otpr = ((QualeNixDoc_v1_13)doc).ToOTPR() as OTPR_v1_13;
                         BaseChange_v1_13 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -728,7 +728,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_12 prev_otpr = ((QualeNixDoc_v1_12)doc).ToOTPR() as OTPR_v1_12;
                         BaseChange_v1_12 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -745,7 +745,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_11 prev_otpr = ((QualeNixDoc_v1_11)doc).ToOTPR() as OTPR_v1_11;
                         BaseChange_v1_11 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -762,7 +762,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_10 prev_otpr = ((QualeNixDoc_v1_10)doc).ToOTPR() as OTPR_v1_10;
                         BaseChange_v1_10 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -779,7 +779,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_9 prev_otpr = ((QualeNixDoc_v1_9)doc).ToOTPR() as OTPR_v1_9;
                         BaseChange_v1_9 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -796,7 +796,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_8 prev_otpr = ((QualeNixDoc_v1_8)doc).ToOTPR() as OTPR_v1_8;
                         BaseChange_v1_8 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -813,7 +813,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_7 prev_otpr = ((QualeNixDoc_v1_7)doc).ToOTPR() as OTPR_v1_7;
                         BaseChange_v1_7 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -830,7 +830,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_6 prev_otpr = ((QualeNixDoc_v1_6)doc).ToOTPR() as OTPR_v1_6;
                         BaseChange_v1_6 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -847,7 +847,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_5 prev_otpr = ((QualeNixDoc_v1_5)doc).ToOTPR() as OTPR_v1_5;
                         BaseChange_v1_5 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -864,7 +864,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_4 prev_otpr = ((QualeNixDoc_v1_4)doc).ToOTPR() as OTPR_v1_4;
                         BaseChange_v1_4 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -881,7 +881,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_3 prev_otpr = ((QualeNixDoc_v1_3)doc).ToOTPR() as OTPR_v1_3;
                         BaseChange_v1_3 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -900,7 +900,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         OTPR_v1_2 prev_otpr = (OTPR_v1_2)((QualeNixDoc_v1_2)doc).ToOTPR();
                         BaseChange_v1_2 changesInDoc;
 
-                        if (_change_kind == QualeNixDocChangeKind.ARRIVE)
+                        if (_change_kind == QualeNixDocChangeKind.Arrive)
                         {
                             changesInDoc = GenerateArriveChanges(GetIxnotraConsignment(), prev_otpr);
                         }
@@ -943,7 +943,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_2 recipient_action = null;
-                OTPR_CLIENT_v1_2 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_2 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_2 cons_rwc = new Consignment2QualeNixDoc_v1_2();
                 if (cl == null)
                 {
@@ -1003,7 +1003,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_3 recipient_action = null;
-                OTPR_CLIENT_v1_3 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_3 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_3 cons_rwc = new Consignment2QualeNixDoc_v1_3();
                 if (cl == null)
                 {
@@ -1063,7 +1063,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_4 recipient_action = null;
-                OTPR_CLIENT_v1_4 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_4 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_4 cons_rwc = new Consignment2QualeNixDoc_v1_4();
                 if (cl == null)
                 {
@@ -1123,7 +1123,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_5 recipient_action = null;
-                OTPR_CLIENT_v1_5 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_5 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_5 cons_rwc = new Consignment2QualeNixDoc_v1_5();
                 if (cl == null)
                 {
@@ -1183,7 +1183,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_6 recipient_action = null;
-                OTPR_CLIENT_v1_6 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_6 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_6 cons_rwc = new Consignment2QualeNixDoc_v1_6();
                 if (cl == null)
                 {
@@ -1243,7 +1243,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_7 recipient_action = null;
-                OTPR_CLIENT_v1_7 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_7 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_7 cons_rwc = new Consignment2QualeNixDoc_v1_7();
                 if (cl == null)
                 {
@@ -1303,7 +1303,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_8 recipient_action = null;
-                OTPR_CLIENT_v1_8 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_8 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_8 cons_rwc = new Consignment2QualeNixDoc_v1_8();
                 if (cl == null)
                 {
@@ -1341,7 +1341,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             OTPR_v1_13 old_prev_OTPR = new OTPR_v1_13();
             OTPR_v1_13 new_OTPR = new OTPR_v1_13();
 
-            OTPR_v1_13 cons_data = new_cons.ToOTPR<Consignment2QualeNixDoc_v1_13, OTPR_v1_13>(QualeNixDocChangeKind.ARRIVE);
+            OTPR_v1_13 cons_data = new_cons.ToOTPR<Consignment2QualeNixDoc_v1_13, OTPR_v1_13>(QualeNixDocChangeKind.Arrive);
             if (prev_OTPR.SHTEMPELS != null) old_prev_OTPR.SHTEMPELS = new List<OTPR_SHTEMPEL_v1_13>(prev_OTPR.SHTEMPELS);
             if (cons_data.SHTEMPELS != null) new_OTPR.SHTEMPELS = new List<OTPR_SHTEMPEL_v1_13>(cons_data.SHTEMPELS);
             if (prev_OTPR.CLIENTS != null) old_prev_OTPR.CLIENTS = new List<OTPR_CLIENT_v1_13>(prev_OTPR.CLIENTS);
@@ -1349,7 +1349,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             new_OTPR.date_pr = cons_data.date_pr;
             new_OTPR.date_grpol = cons_data.date_grpol;
 
-            BaseChange_v1_13 changes = QualeNixDoc_v1_13.GetChanges(old_prev_OTPR, new_OTPR, QualeNixDocChangeKind.ARRIVE);
+            BaseChange_v1_13 changes = QualeNixDoc_v1_13.GetChanges(old_prev_OTPR, new_OTPR, QualeNixDocChangeKind.Arrive);
 
             return changes;
         }
@@ -1359,7 +1359,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             OTPR_v1_12 old_prev_OTPR = new OTPR_v1_12();
             OTPR_v1_12 new_OTPR = new OTPR_v1_12();
 
-            OTPR_v1_12 cons_data = new_cons.ToOTPR<Consignment2QualeNixDoc_v1_12, OTPR_v1_12>(QualeNixDocChangeKind.ARRIVE);
+            OTPR_v1_12 cons_data = new_cons.ToOTPR<Consignment2QualeNixDoc_v1_12, OTPR_v1_12>(QualeNixDocChangeKind.Arrive);
             if (prev_OTPR.SHTEMPELS != null)
                 old_prev_OTPR.SHTEMPELS = new List<OTPR_SHTEMPEL_v1_12>(prev_OTPR.SHTEMPELS);
             if (cons_data.SHTEMPELS != null)
@@ -1371,7 +1371,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             new_OTPR.date_pr = cons_data.date_pr;
             new_OTPR.date_grpol = cons_data.date_grpol;
 
-            BaseChange_v1_12 changes = QualeNixDoc_v1_12.GetChanges(old_prev_OTPR, new_OTPR, QualeNixDocChangeKind.ARRIVE);
+            BaseChange_v1_12 changes = QualeNixDoc_v1_12.GetChanges(old_prev_OTPR, new_OTPR, QualeNixDocChangeKind.Arrive);
 
             return changes;
         }
@@ -1403,7 +1403,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_11 recipient_action = null;
-                OTPR_CLIENT_v1_11 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_11 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_11 cons_rwc = new Consignment2QualeNixDoc_v1_11();
                 if (cl == null)
                 {
@@ -1463,7 +1463,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_10 recipient_action = null;
-                OTPR_CLIENT_v1_10 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_10 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_10 cons_rwc = new Consignment2QualeNixDoc_v1_10();
                 if (cl == null)
                 {
@@ -1523,7 +1523,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_recipient != null)
             {
                 CorrectAction_v1_9 recipient_action = null;
-                OTPR_CLIENT_v1_9 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_9 cl = prev_OTPR.GetClient(OTPR_CLIENT_TYPE.RECEPIENT);
                 Consignment2QualeNixDoc_v1_9 cons_rwc = new Consignment2QualeNixDoc_v1_9();
                 if (cl == null)
                 {

@@ -29,19 +29,19 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     otpr = new OTPR_As_ResendDoc_v1_3();
                     break;
 
-                case QualeNixDocChangeKind.Reviewed:
+                case QualeNixDocChangeKind.Review:
                     otpr = new OTPR_As_ReviewedDoc_v1_3();
                     break;
 
-                case QualeNixDocChangeKind.Arrived:
+                case QualeNixDocChangeKind.Arrive:
                     otpr = new OTPR_As_ArrivedDoc_v1_3();
                     break;
 
-                case QualeNixDocChangeKind.Uncredited:
+                case QualeNixDocChangeKind.Uncredit:
                     otpr = new OTPR_As_UncreditedDoc_v1_3();
                     break;
 
-                case QualeNixDocChangeKind.FromForeignRailway:
+                case QualeNixDocChangeKind.Foreign:
                     otpr = new OTPR_As_ForeignDoc_v1_3();
                     break;
 
@@ -53,7 +53,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     otpr = new OTPR_As_ExitedDoc_v1_3();
                     break;
 
-                case QualeNixDocChangeKind.Accepted:
+                case QualeNixDocChangeKind.Accept:
                     otpr = new OTPR_As_AcceptedDoc_v1_3();
                     break;
 
@@ -178,13 +178,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         private QualeNixDocChangeKind AutoDetectLastDocumentState()
         {
             if (cons.credit_time != null)
-                return QualeNixDocChangeKind.Uncredited;
+                return QualeNixDocChangeKind.Uncredit;
 
             if (cons.CARGO_RECIPIENT != null)
-                return QualeNixDocChangeKind.Reviewed;
+                return QualeNixDocChangeKind.Review;
 
             if (cons.message_time != null)
-                return QualeNixDocChangeKind.Arrived;
+                return QualeNixDocChangeKind.Arrive;
 
             if (cons.set_time != null)
             {
@@ -196,7 +196,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                             return QualeNixDocChangeKind.Resend;
                     }
                 }
-                return QualeNixDocChangeKind.Accepted;
+                return QualeNixDocChangeKind.Accept;
             }
 
             return QualeNixDocChangeKind.Project;
@@ -246,8 +246,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_payments == null)
                 return otpr;
 
-            OTPR_PL_v1_3 departure_payers = FindOtprPayer(otpr, OTPR_PL_v1_3.TYPE.DEPARTURE);
-            OTPR_PL_v1_3 arrival_payers = FindOtprPayer(otpr, OTPR_PL_v1_3.TYPE.ARRIVAL);
+            OTPR_PL_v1_3 departure_payers = FindOtprPayer(otpr, OTPR_PL_v1_3.TYPE.DEPARTURE_PAYER);
+            OTPR_PL_v1_3 arrival_payers = FindOtprPayer(otpr, OTPR_PL_v1_3.TYPE.ARRIVAL_PAYER);
 
             foreach (var cpay in cons_payments)
             {
@@ -390,7 +390,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     var tax = new OTPR_TAKS_v1_3();
                     tax.coeff_value = cons.PAY_INFO.coeff_hilo;
                     tax.coeff_mode = ((int)OTPR_TAKS_v1_3.COEFF_MODE.AUTOMATIC).ToString("D");
-                    tax.coeff_type = ((int)OTPR_TAKS_v1_3.COEFF_TYPE.HI_LO).ToString("D");
+                    tax.coeff_type = ((int)OTPR_TAKS_v1_3.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString("D");
                     taxs.Add(tax);
                 }
                 if (cons.PAY_INFO.hand_coeff_hilo != null)
@@ -398,7 +398,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     var tax = new OTPR_TAKS_v1_3();
                     tax.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
                     tax.coeff_mode = ((int)OTPR_TAKS_v1_3.COEFF_MODE.MANUAL).ToString("D");
-                    tax.coeff_type = ((int)OTPR_TAKS_v1_3.COEFF_TYPE.HI_LO).ToString("D");
+                    tax.coeff_type = ((int)OTPR_TAKS_v1_3.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString("D");
                     taxs.Add(tax);
                 }
                 if (cons.PAY_INFO.tariff_code != null)
@@ -798,7 +798,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cargo_recipient.name != null)
             {
                 // Ставим клиентов для овердуманных
-                var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+                var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (client == null)
                 {
                     otpr.CLIENTS = new List<OTPR_CLIENT_v1_3>();
@@ -1329,7 +1329,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 new_schema = new OTPR_SCHEMA_v1_3();
                 new_schema.carry_sch = s;
-                new_schema.pr_sch = (is_manual ? ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.MANUAL).ToString("D") : ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.AUTOMATIC).ToString("D"));
+                new_schema.pr_sch = (is_manual ? ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.MANUAL).ToString("D") : ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.AUMOMATIC).ToString("D"));
                 otpr_schemas.Add(new_schema);
             }
 
@@ -1367,7 +1367,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if (consRecipient != null)
             {
-                otpr_client.type = ((int)OTPR_CLIENT_TYPE.RECIPIENT).ToString("D"); // "2"
+                otpr_client.type = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString("D"); // "2"
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_3(consRecipient.LOC);
             }
             return otpr_client;
@@ -1402,7 +1402,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_payer.name_plat = cons_payer.name;
 
             if (otpr_payer.kod_adm != null && otpr_payer.kod_adm.Length > 0)
-                otpr_payer.type = ((int)OTPR_PL_v1_3.TYPE.FOREIGN).ToString("D"); // "2"
+                otpr_payer.type = ((int)OTPR_PL_v1_3.TYPE.TRANSIT_PAYER).ToString("D"); // "2"
             else
                 otpr_payer.type = cons_payer.direction;
 

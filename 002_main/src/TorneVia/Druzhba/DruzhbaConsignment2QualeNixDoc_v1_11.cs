@@ -15,15 +15,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if (cons.credit_time != null || cons.finish_time != null)
             {
-                return QualeNixDocChangeKind.UNCREDITED; 
+                return QualeNixDocChangeKind.Uncredit; 
             }
             if (cons.CARGO_RECIPIENT != null)
             {
-                return QualeNixDocChangeKind.REVIEWED;
+                return QualeNixDocChangeKind.Review;
             }
             if (cons.message_time != null)
             {
-                return QualeNixDocChangeKind.ARRIVED;
+                return QualeNixDocChangeKind.Arrive;
             }
             if (cons.set_time != null)
             {
@@ -33,13 +33,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     {
                         if (w.is_removed == "1")
                         {
-                            return QualeNixDocChangeKind.RESEND;
+                            return QualeNixDocChangeKind.Resend;
                         }
                     }
                 }
-                return QualeNixDocChangeKind.ACCEPTED;
+                return QualeNixDocChangeKind.Accept;
             }
-            return QualeNixDocChangeKind.PROJECT;
+            return QualeNixDocChangeKind.Project;
         }
 
         #region override methods
@@ -54,31 +54,31 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             switch (change_kind)
             {
-                case QualeNixDocChangeKind.PROJECT:
+                case QualeNixDocChangeKind.Project:
                     otpr = new OTPR_As_ProjectDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.RESEND:
+                case QualeNixDocChangeKind.Resend:
                     otpr = new OTPR_As_ResendDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.REVIEWED:
+                case QualeNixDocChangeKind.Review:
                     otpr = new OTPR_As_ReviewedDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.ARRIVED:
+                case QualeNixDocChangeKind.Arrive:
                     otpr = new OTPR_As_ArrivedDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.UNCREDITED:
+                case QualeNixDocChangeKind.Uncredit:
                     otpr = new OTPR_As_UncreditedDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.FOREIGN:
+                case QualeNixDocChangeKind.Foreign:
                     otpr = new OTPR_As_ForeignDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.ENTERED:
+                case QualeNixDocChangeKind.Entered:
                     otpr = new OTPR_As_EnteredDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.EXITED:
+                case QualeNixDocChangeKind.Exited:
                     otpr = new OTPR_As_ExitedDoc_v1_11();
                     break;
-                case QualeNixDocChangeKind.ACCEPTED:
+                case QualeNixDocChangeKind.Accept:
                     otpr = new OTPR_As_AcceptedDoc_v1_11();
                     break;
                 default:
@@ -193,13 +193,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 }
                 else
                 {
-                    otpr.osum = CalcPayerSum(otpr.GetPayer(OTPR_PL_v1_11.TYPE.SENDER));
+                    otpr.osum = CalcPayerSum(otpr.GetPayer(OTPR_PL_v1_11.TYPE.DEPARTURE_PAYER));
                 }
             }
 
             if (otpr.osum != null)
             {
-                OTPR_PL_v1_11 recip = otpr.GetPayer(OTPR_PL_v1_11.TYPE.RECIPIENT);
+                OTPR_PL_v1_11 recip = otpr.GetPayer(OTPR_PL_v1_11.TYPE.ARRIVAL_PAYER);
                 if (recip != null)
                 {
                     otpr.sum_pereb = CalcSumPereb(recip);
@@ -536,8 +536,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             string DEPARTURE = CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D");
             string ARRIVAL = CONS_PAYMENT.DIRECTION.ARRIVAL.ToString("D");
 
-            OTPR_PL_v1_11 dep_otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_11.TYPE.SENDER);
-            OTPR_PL_v1_11 arr_otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_11.TYPE.RECIPIENT);
+            OTPR_PL_v1_11 dep_otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_11.TYPE.DEPARTURE_PAYER);
+            OTPR_PL_v1_11 arr_otpr_payer = FindOtprPayer(otpr, OTPR_PL_v1_11.TYPE.ARRIVAL_PAYER);
 
             OTPR_PL_v1_11 uz_payer = FindOtprUzPayer(otpr, true);
             foreach (CONS_PAYMENT cons_payment in cons_payments)
@@ -580,7 +580,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     }
                     otpr_pay.stn = cons_payment.stn;
                     otpr_pay.date = cons_payment.date;
-                    otpr_pay.pr_avt = cons_payment.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? OTPR_PAY_v1_11.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_11.PR_AVT.AUTO.ToString("D");
+                    otpr_pay.pr_avt = cons_payment.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? OTPR_PAY_v1_11.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_11.PR_AVT.AUTOMATIC.ToString("D");
 
                     // wrong direction payments must be thrown to appropriate payer
                     if (cons_payment.direction == DEPARTURE || PaysDB.IsArrivingPayForDeparturePayer(otpr_pay.kod, otpr_pay.pr_avt))
@@ -747,7 +747,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     OTPR_TAKS_v1_11 taks = new OTPR_TAKS_v1_11();
                     taks.coeff_value = cons.PAY_INFO.coeff;
-                    taks.coeff_mode = OTPR_TAKS_v1_11.COEFF_MODE.AUTO.ToString("D");
+                    taks.coeff_mode = OTPR_TAKS_v1_11.COEFF_MODE.AUTOMATIC.ToString("D");
                     AddIsklTariff(taks, ref otpr_iskl_tariffs);
                     taks_l.Add(taks);
                 }
@@ -765,8 +765,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     OTPR_TAKS_v1_11 taks = new OTPR_TAKS_v1_11();
                     taks.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    taks.coeff_mode = OTPR_TAKS_v1_11.COEFF_MODE.AUTO.ToString("D");
-                    taks.coeff_type = OTPR_TAKS_v1_11.COEFF_TYPE.RESPONSIBILITY.ToString("D");
+                    taks.coeff_mode = OTPR_TAKS_v1_11.COEFF_MODE.AUTOMATIC.ToString("D");
+                    taks.coeff_type = OTPR_TAKS_v1_11.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref otpr_iskl_tariffs);
                     taks_l.Add(taks);
                 }
@@ -776,7 +776,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     OTPR_TAKS_v1_11 taks = new OTPR_TAKS_v1_11();
                     taks.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
                     taks.coeff_mode = OTPR_TAKS_v1_11.COEFF_MODE.MANUAL.ToString("D");
-                    taks.coeff_type = OTPR_TAKS_v1_11.COEFF_TYPE.RESPONSIBILITY.ToString("D");
+                    taks.coeff_type = OTPR_TAKS_v1_11.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
                     AddIsklTariff(taks, ref otpr_iskl_tariffs);
                     taks_l.Add(taks);
                 }
@@ -825,7 +825,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (string c in codes)
                 {
                     OTPR_TAKS_v1_11 taks = new OTPR_TAKS_v1_11();
-                    taks.iskl_mode = OTPR_TAKS_v1_11.ISKL_MODE.AUTO.ToString("D");
+                    taks.iskl_mode = OTPR_TAKS_v1_11.ISKL_MODE.AUTOMATIC.ToString("D");
                     taks.iskl_tar = c;
                     taks_tariff_l.Add(taks);
                 }
@@ -1204,7 +1204,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             if (cargo_recipient.name != null)
             {
-                OTPR_CLIENT_v1_11 representative_man = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+                OTPR_CLIENT_v1_11 representative_man = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (representative_man == null)
                 {
                     otpr.CLIENTS = new List<OTPR_CLIENT_v1_11>();
@@ -1920,8 +1920,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 OTPR_SCHEMA_v1_11 sc = new OTPR_SCHEMA_v1_11();
                 sc.carry_sch = s;
-                sc.pr_sch = is_manual ? OTPR_SCHEMA_v1_11.KIND_PR_SHC.SCHEMA_v7_v9.ToString("D") 
-                                      : OTPR_SCHEMA_v1_11.KIND_PR_SHC.AUTO_SHC_v11.ToString("D");
+                sc.pr_sch = is_manual ? OTPR_SCHEMA_v1_11.KIND_PR_SHC.MANUAL.ToString("D") 
+                                      : OTPR_SCHEMA_v1_11.KIND_PR_SHC.AUMOMATIC.ToString("D");
                 otpr_schemas.Add(sc);
             }
 
@@ -2029,7 +2029,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                client.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+                client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                 CONS_RECIPIENT cr = (CONS_RECIPIENT)cons_client;
                 client.CLIENT_LOC = ToOtprClientLoc_v1_11(cr.LOC);
             }

@@ -410,38 +410,38 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 foreach (OTPR_TAKS_v1_8 taks_v in otpr.TAKS)
                 {
-                    if (taks_v.iskl_mode == OTPR_TAKS_v1_8.ISKL_MODE.COMMON.ToString("D"))
+                    if (taks_v.iskl_mode == OTPR_TAKS_v1_8.ISKL_MODE.AUTOMATIC.ToString("D"))
                     {
                         if (string.IsNullOrEmpty(result.tariff_code)) result.tariff_code = "";
                         else result.tariff_code += ",";
                         result.tariff_code += taks_v.iskl_tar;
                     }
 
-                    if (taks_v.iskl_mode == OTPR_TAKS_v1_8.ISKL_MODE.HANDLED.ToString("D"))
+                    if (taks_v.iskl_mode == OTPR_TAKS_v1_8.ISKL_MODE.MANUAL.ToString("D"))
                     {
                         if (string.IsNullOrEmpty(result.hand_tariff_code)) result.hand_tariff_code = "";
                         else result.hand_tariff_code += ",";
                         result.hand_tariff_code += taks_v.iskl_tar;
                     }
 
-                    if (taks_v.coeff_type == OTPR_TAKS_v1_8.COEFF_TYPE.HILO.ToString("D"))
+                    if (taks_v.coeff_type == OTPR_TAKS_v1_8.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D"))
                     {
-                        if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.COMMON.ToString("D"))
+                        if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             result.coeff_hilo = taks_v.coeff_value;
                         }
-                        else if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.HANDLED.ToString("D"))
+                        else if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             result.hand_coeff_hilo = taks_v.coeff_value;
                         }
                     }
                     else
                     {
-                        if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.COMMON.ToString("D"))
+                        if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             result.coeff = taks_v.coeff_value;
                         }
-                        else if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.HANDLED.ToString("D"))
+                        else if (taks_v.coeff_mode == OTPR_TAKS_v1_8.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             result.hand_coeff = taks_v.coeff_value;
                         }
@@ -774,7 +774,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         {
             if (otpr_schemas == null || otpr_schemas.Count == 0) return null;
             string result = "";
-            string needSchemaProp = is_manual ? OTPR_SCHEMA_v1_8.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_8.KIND_PR_SHC.AVTOMAT.ToString("D");
+            string needSchemaProp = is_manual ? OTPR_SCHEMA_v1_8.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_8.KIND_PR_SHC.AUMOMATIC.ToString("D");
             foreach (OTPR_SCHEMA_v1_8 schema in otpr_schemas)
             {
                 if (needSchemaProp != schema.pr_sch) continue;
@@ -813,7 +813,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     cons_sender.fio = otpr_client.representative_pib;
                     cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(otpr_client.CLIENT_LOC);
                 }
-                else if (otpr_client.type == OTPR_CLIENT_TYPE.RECIPIENT.ToString("D"))
+                else if (otpr_client.type == OTPR_CLIENT_TYPE.RECEPIENT.ToString("D"))
                 {
                     CONS_RECIPIENT r1 = new CONS_RECIPIENT();
                     r1.direction = CONS_CLIENT.DIRECTION.BY_DEPARTURE.ToString("D");
@@ -885,9 +885,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (OTPR_PL_v1_8 otpr_payer in otpr_payers)
                 {
                     CONS_PAYER cons_payer = new CONS_PAYER();
-                    if (otpr_payer.type == OTPR_PL_v1_8.TYPE.DEPARTURE.ToString("D")
-                        || otpr_payer.type == OTPR_PL_v1_8.TYPE.ARRIVAL.ToString("D")
-                        || otpr_payer.type == OTPR_PL_v1_8.TYPE.BY_ARRIVAL.ToString("D"))
+                    if (otpr_payer.type == OTPR_PL_v1_8.TYPE.DEPARTURE_PAYER.ToString("D")
+                        || otpr_payer.type == OTPR_PL_v1_8.TYPE.ARRIVAL_PAYER.ToString("D")
+                        || otpr_payer.type == OTPR_PL_v1_8.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D"))
                     {
                         cons_payer.direction = otpr_payer.type;
                     }
@@ -1357,7 +1357,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             result.deliv_note = otpr.deliv_note;
             result.use_recipient_warrant = otpr.use_recipient_warrant;
 
-            var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+            var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (client != null)
             {
                 result.name = client.representative_pib;

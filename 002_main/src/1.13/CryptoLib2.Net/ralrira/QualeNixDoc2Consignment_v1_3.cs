@@ -226,7 +226,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
       {
         foreach (OTPR_TAKS_v1_3 otpr_taks in otpr.TAKS)
         {
-          if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_3.ISKL_MODE.AUTO).ToString("D"))
+          if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_3.ISKL_MODE.AUTOMATIC).ToString("D"))
           {
             pay_info.tariff_code = otpr_taks.iskl_tar;
           }
@@ -235,9 +235,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             pay_info.hand_tariff_code = otpr_taks.iskl_tar;
           }
 
-          else if (otpr_taks.coeff_type == ((int)OTPR_TAKS_v1_3.COEFF_TYPE.DISTANCE_COEEF).ToString("D"))
+          else if (otpr_taks.coeff_type == ((int)OTPR_TAKS_v1_3.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString("D"))
           {
-            if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_3.COEFF_MODE.AUTO).ToString("D"))
+            if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_3.COEFF_MODE.AUTOMATIC).ToString("D"))
             {
               pay_info.coeff_hilo = otpr_taks.coeff_value;
             }
@@ -247,7 +247,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
           }
 
-          else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_3.COEFF_MODE.AUTO).ToString("D"))
+          else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_3.COEFF_MODE.AUTOMATIC).ToString("D"))
           {
             pay_info.coeff = otpr_taks.coeff_value;
           }
@@ -691,7 +691,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
       if (otpr_schemas == null || otpr_schemas.Count == 0) return null;
       string res = "";
       string pr = is_manual ? ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.MANUAL).ToString("D") :
-        ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.AUTO).ToString("D");
+        ((int)OTPR_SCHEMA_v1_3.KIND_PR_SHC.AUMOMATIC).ToString("D");
       foreach (OTPR_SCHEMA_v1_3 sch in otpr_schemas)
       {
         if (pr != sch.pr_sch) continue;
@@ -725,7 +725,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
           cons_sender.fio = client.representative_pib;
           cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(client.CLIENT_LOC);
         }
-        else if (client.type == ((int)OTPR_CLIENT_TYPE.RECIPIENT).ToString("D"))
+        else if (client.type == ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString("D"))
         {
           var cons_recipient = new CONS_RECIPIENT();
           cons_recipient.direction = CONS_CLIENT.DIRECTION.BY_DEPARTURE.ToString("D");
@@ -788,9 +788,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         foreach (OTPR_PL_v1_3 otpr_payer in otpr_payers)
         {
           var cons_payer = new CONS_PAYER();
-          if (otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.NONE).ToString("D") ||
-            otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.FROM).ToString("D") ||
-            otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.TO).ToString("D"))
+          if (otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.DEPARTURE_PAYER).ToString("D") ||
+            otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.ARRIVAL_PAYER).ToString("D") ||
+            otpr_payer.type == ((int)OTPR_PL_v1_3.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString("D"))
             cons_payer.direction = otpr_payer.type;
           cons_payer.code = otpr_payer.kod_plat;
           cons_payer.subcode = otpr_payer.podkod_exp;
@@ -1172,7 +1172,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
       t.warrant_num = otpr.nom_dover;
       t.warrant_date = otpr.date_dover;
       t.deliv_note = otpr.deliv_note;
-      OTPR_CLIENT_v1_3 otprt_dov = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+      OTPR_CLIENT_v1_3 otprt_dov = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
       if (otprt_dov != null)
       {
         t.name = otprt_dov.representative_pib;

@@ -295,26 +295,26 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			{
                 foreach (OTPR_TAKS_v1_4 otpr_taks in otpr.TAKS)
 				{
-					if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_4.ISKL_MODE.FOR_ENTRY1).ToString())
+					if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_4.ISKL_MODE.AUTOMATIC).ToString())
 						pay_info.tariff_code = otpr_taks.iskl_tar;
-					else if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_4.ISKL_MODE.FOR_MANUAL_ENTRY).ToString())
+					else if (otpr_taks.iskl_mode == ((int)OTPR_TAKS_v1_4.ISKL_MODE.MANUAL).ToString())
 						pay_info.hand_tariff_code = otpr_taks.iskl_tar;
-					else if (otpr_taks.coeff_type == ((int)OTPR_TAKS_v1_4.COEFF_TYPE.TARIFF_COEFFICIENT).ToString())
+					else if (otpr_taks.coeff_type == ((int)OTPR_TAKS_v1_4.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString())
 					{
-						if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.FOR_ENTRY1).ToString())
+						if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.AUTOMATIC).ToString())
 						{
 							pay_info.coeff_hilo = otpr_taks.coeff_value;
 						}
-						else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.FOR_MANUAL_ENTRY).ToString())
+						else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.MANUAL).ToString())
 						{
 							pay_info.hand_coeff_hilo = otpr_taks.coeff_value;
 						}
 					}
-					else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.FOR_ENTRY1).ToString())
+					else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.AUTOMATIC).ToString())
 					{
 						pay_info.coeff = otpr_taks.coeff_value;
 					}
-					else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.FOR_MANUAL_ENTRY).ToString())
+					else if (otpr_taks.coeff_mode == ((int)OTPR_TAKS_v1_4.COEFF_MODE.MANUAL).ToString())
 					{
 						pay_info.hand_coeff = otpr_taks.coeff_value;
 					}
@@ -687,8 +687,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
 			string output = "";
 
-			string kind_pr = is_manual ? ((int)OTPR_SCHEMA_v1_4.KIND_PR_SHC.FOR_MANUAL_INPUT).ToString() :
-				((int)OTPR_SCHEMA_v1_4.KIND_PR_SHC.FOR_INPUT_1).ToString();
+			string kind_pr = is_manual ? ((int)OTPR_SCHEMA_v1_4.KIND_PR_SHC.MANUAL).ToString() :
+				((int)OTPR_SCHEMA_v1_4.KIND_PR_SHC.AUMOMATIC).ToString();
 
             foreach (OTPR_SCHEMA_v1_4 otpr_schema in otpr_schemas)
 			{
@@ -730,7 +730,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					cons_sender.fio = otpr_client.representative_pib;
 					cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(otpr_client.CLIENT_LOC);
 				}
-				else if (otpr_client.type == ((int)OTPR_CLIENT_TYPE.RECIPIENT).ToString())
+				else if (otpr_client.type == ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString())
 				{
 					CONS_RECIPIENT cons_recipient;
 
@@ -803,9 +803,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					CONS_PAYER cons_payer = new CONS_PAYER();
 
-					if (otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.DEPARTULE).ToString() ||
-						otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.ARRIVAL).ToString() ||
-						otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.ARRIVAL_DEPARTURE).ToString()
+					if (otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.DEPARTURE_PAYER).ToString() ||
+						otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.ARRIVAL_PAYER).ToString() ||
+						otpr_payer.type == ((int)OTPR_PL_v1_4.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString()
 						)
 						cons_payer.direction = otpr_payer.type;
 					cons_payer.code = otpr_payer.kod_plat;
@@ -1242,7 +1242,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cargo_recipient.deliv_note = otpr.deliv_note;
             cargo_recipient.use_recipient_warrant = otpr.use_recipient_warrant;
 
-			OTPR_CLIENT_v1_4 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+			OTPR_CLIENT_v1_4 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 			if (client != null)
 				cargo_recipient.name = client.representative_pib;
 

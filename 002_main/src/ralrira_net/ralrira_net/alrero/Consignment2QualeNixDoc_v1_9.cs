@@ -24,15 +24,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
 			switch (change_kind.Value)
 			{
-				case QualeNixDocChangeKind.As_Project: otpr = new OTPR_As_ProjectDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Resend: otpr = new OTPR_As_ResendDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Reviewed: otpr = new OTPR_As_ReviewedDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Arrived: otpr = new OTPR_As_ArrivedDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Uncredited: otpr = new OTPR_As_UncreditedDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Foreign: otpr = new OTPR_As_ForeignDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Entered: otpr = new OTPR_As_EnteredDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Exited: otpr = new OTPR_As_ExitedDoc_v1_9(); break;
-				case QualeNixDocChangeKind.As_Accepted: otpr = new OTPR_As_AcceptedDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Project: otpr = new OTPR_As_ProjectDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Resend: otpr = new OTPR_As_ResendDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Review: otpr = new OTPR_As_ReviewedDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Arrive: otpr = new OTPR_As_ArrivedDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Uncredit: otpr = new OTPR_As_UncreditedDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Foreign: otpr = new OTPR_As_ForeignDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Entered: otpr = new OTPR_As_EnteredDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Exited: otpr = new OTPR_As_ExitedDoc_v1_9(); break;
+				case QualeNixDocChangeKind.Accept: otpr = new OTPR_As_AcceptedDoc_v1_9(); break;
 				default: throw new Exception("Unknown kind of QualeNixDoc changes.");
 			}
 
@@ -158,18 +158,18 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			// Если печать УЗ и скан запр записанные накладной или перегрузка вагона
 			if (cons.credit_time != null || cons.finish_time != null)
 			{
-				return QualeNixDocChangeKind.As_Uncredited;
+				return QualeNixDocChangeKind.Uncredit;
 			}
 			// Если получен груз
 			if (cons.CARGO_RECIPIENT != null)
 			{
-				return QualeNixDocChangeKind.As_Reviewed;
+				return QualeNixDocChangeKind.Review;
 			}
 			// Если получены рез пров переговоров (выгрузка) или номер уведомления		
 			// В проекте УЗ с транссимво при варианте проекта имеется GRPOL - ну и что делать?
 			if (cons.message_time != null)
 			{
-				return QualeNixDocChangeKind.As_Arrived;
+				return QualeNixDocChangeKind.Arrive;
 			}
 			// Если  введены данные накладной о прибытии (уборка вагонов + время отправки головного вагона з вецом УЗ-ВС)
 			// (или настройка передачи УЗ-ВС при отправлении документа)
@@ -180,11 +180,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				if (cons.WAGONS != null && cons.WAGONS.Count > 1)
 					foreach (CONS_WAGON wagon in cons.WAGONS)
 						if (wagon.is_removed == "1")
-							return QualeNixDocChangeKind.As_Resend;
-				return QualeNixDocChangeKind.As_Accepted;
+							return QualeNixDocChangeKind.Resend;
+				return QualeNixDocChangeKind.Accept;
 			}
 			// Если не получено ни одно сообщение по накладной и закрыта печать проекта
-			return QualeNixDocChangeKind.As_Project;
+			return QualeNixDocChangeKind.Project;
 		}
 
 		private OTPR_REISSUE_v1_9 ReissueInfo(CONSIGNMENT cons)
@@ -453,8 +453,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			// они проходят по справочнику платежей как разные коды - однако по документу проходят как равнозначные
 			DeleteDublicateArrivalPayments(cons_payments);
 
-			OTPR_PL_v1_9 otprDepPayer = FindOtprPayer(otpr, OTPR_PL_v1_9.TYPE.DEPARTURE);
-			OTPR_PL_v1_9 otprArrPayer = FindOtprPayer(otpr, OTPR_PL_v1_9.TYPE.ARRIVAL);
+			OTPR_PL_v1_9 otprDepPayer = FindOtprPayer(otpr, OTPR_PL_v1_9.TYPE.DEPARTURE_PAYER);
+			OTPR_PL_v1_9 otprArrPayer = FindOtprPayer(otpr, OTPR_PL_v1_9.TYPE.ARRIVAL_PAYER);
 			OTPR_PL_v1_9 otprUzPayer = FindOtprUzPayer(otpr, true);
 			foreach (CONS_PAYMENT cons_pay in cons_payments)
 			{
@@ -495,7 +495,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 						pay.currency = "980";
 					pay.stn = cons_pay.stn;
 					pay.date = cons_pay.date;
-					pay.pr_avt = cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? OTPR_PAY_v1_9.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_9.PR_AVT.AUTO.ToString("D");
+					pay.pr_avt = cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? OTPR_PAY_v1_9.PR_AVT.MANUAL.ToString("D") : OTPR_PAY_v1_9.PR_AVT.AUTOMATIC.ToString("D");
 
 					// Дополняем отправительский плательщик
 					if (cons_pay.direction == CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D"))
@@ -639,7 +639,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_9 taks_v1_9 = new OTPR_TAKS_v1_9();
 					taks_v1_9.coeff_value = cons.PAY_INFO.coeff;
-					taks_v1_9.coeff_mode = OTPR_TAKS_v1_9.COEFF_MODE.AUTO.ToString("D");
+					taks_v1_9.coeff_mode = OTPR_TAKS_v1_9.COEFF_MODE.AUTOMATIC.ToString("D");
 					AddIsklTariff(taks_v1_9, ref isklTariff);
 					OTPR_TAKSs.Add(taks_v1_9);
 				}
@@ -655,8 +655,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					OTPR_TAKS_v1_9 taks_v1_9 = new OTPR_TAKS_v1_9();
 					taks_v1_9.coeff_value = cons.PAY_INFO.coeff_hilo;
-					taks_v1_9.coeff_mode = OTPR_TAKS_v1_9.COEFF_MODE.AUTO.ToString("D");
-					taks_v1_9.coeff_type = OTPR_TAKS_v1_9.COEFF_TYPE.HILO.ToString("D");
+					taks_v1_9.coeff_mode = OTPR_TAKS_v1_9.COEFF_MODE.AUTOMATIC.ToString("D");
+					taks_v1_9.coeff_type = OTPR_TAKS_v1_9.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					AddIsklTariff(taks_v1_9, ref isklTariff);
 					OTPR_TAKSs.Add(taks_v1_9);
 				}
@@ -665,7 +665,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					OTPR_TAKS_v1_9 taks_v1_9 = new OTPR_TAKS_v1_9();
 					taks_v1_9.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
 					taks_v1_9.coeff_mode = OTPR_TAKS_v1_9.COEFF_MODE.MANUAL.ToString("D");
-					taks_v1_9.coeff_type = OTPR_TAKS_v1_9.COEFF_TYPE.HILO.ToString("D");
+					taks_v1_9.coeff_type = OTPR_TAKS_v1_9.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					AddIsklTariff(taks_v1_9, ref isklTariff);
 					OTPR_TAKSs.Add(taks_v1_9);
 				}
@@ -704,7 +704,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				foreach (string tariff_name in tokens)
 				{
 					OTPR_TAKS_v1_9 taks_v1_9 = new OTPR_TAKS_v1_9();
-					taks_v1_9.iskl_mode = OTPR_TAKS_v1_9.ISKL_MODE.AUTO.ToString("D");
+					taks_v1_9.iskl_mode = OTPR_TAKS_v1_9.ISKL_MODE.AUTOMATIC.ToString("D");
 					taks_v1_9.iskl_tar = tariff_name;
 					result.Add(taks_v1_9);
 				}
@@ -1014,7 +1014,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
 			if (cargo_recipient.name != null)
 			{
-				OTPR_CLIENT_v1_9 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+				OTPR_CLIENT_v1_9 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 				if (client == null)
 				{
 					otpr.CLIENTS = new List<OTPR_CLIENT_v1_9>();
@@ -1586,7 +1586,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			{
 				OTPR_SCHEMA_v1_9 otpr_schema = new OTPR_SCHEMA_v1_9();
 				otpr_schema.carry_sch = sch;
-				otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_9.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_9.KIND_PR_SHC.AUTO.ToString("D");
+				otpr_schema.pr_sch = is_manual ? OTPR_SCHEMA_v1_9.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_9.KIND_PR_SHC.AUMOMATIC.ToString("D");
 				otpr_schemas.Add(otpr_schema);
 			}
 			if (otpr_schemas.Count > 0)
@@ -1643,7 +1643,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			}
 			else if (cons_client is CONS_RECIPIENT)
 			{
-				otpr_client.type = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+				otpr_client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 				CONS_RECIPIENT recip = (CONS_RECIPIENT)cons_client;
 				otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_9(recip.LOC);
 			}
@@ -1682,7 +1682,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			otpr_payer.name_plat = cons_payer.name;
 			otpr_payer.sector_num = cons_payer.sector_num;
 			// Fo NOT PAY //
-			otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_9.TYPE.NOT_PAY.ToString("D");
+			otpr_payer.type = cons_payer.direction ?? OTPR_PL_v1_9.TYPE.TRANSIT_PAYER.ToString("D");
 
 			if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
 			{

@@ -230,22 +230,22 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 foreach (OTPR_TAKS_v1_2 taks in otpr.TAKS)
                 {
-                    if (taks.iskl_mode == ((int)(OTPR_TAKS_v1_2.ISKL_MODE.PR_ALRERO)).ToString())
+                    if (taks.iskl_mode == ((int)(OTPR_TAKS_v1_2.ISKL_MODE.AUTOMATIC)).ToString())
                         pinfo.tariff_code = taks.iskl_tar;
-                    else if (taks.iskl_mode == ((int)(OTPR_TAKS_v1_2.ISKL_MODE.PR_HAND)).ToString())
+                    else if (taks.iskl_mode == ((int)(OTPR_TAKS_v1_2.ISKL_MODE.MANUAL)).ToString())
                         pinfo.hand_tariff_code = taks.iskl_tar;
-                    else if (taks.coeff_type == ((int)(OTPR_TAKS_v1_2.COEFF_TYPE.SPECIAL)).ToString())
+                    else if (taks.coeff_type == ((int)(OTPR_TAKS_v1_2.COEFF_TYPE.COEFF_TYPE3_UP_DOWN)).ToString())
                     {
-                        if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.PR_ALRERO)).ToString())
+                        if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.AUTOMATIC)).ToString())
                             pinfo.coeff_hilo = taks.coeff_value;
-                        else if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.PR_HAND)).ToString())
+                        else if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.MANUAL)).ToString())
                             pinfo.hand_coeff_hilo = taks.coeff_value;
                     }
                     else
                     {
-                        if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.PR_ALRERO)).ToString())
+                        if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.AUTOMATIC)).ToString())
                             pinfo.coeff = taks.coeff_value;
-                        else if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.PR_HAND)).ToString())
+                        else if (taks.coeff_mode == ((int)(OTPR_TAKS_v1_2.COEFF_MODE.MANUAL)).ToString())
                             pinfo.hand_coeff = taks.coeff_value;
                     }
                 }
@@ -689,7 +689,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (otpr_schemas == null || otpr_schemas.Count == 0)
                 return null;
             StringBuilder schemas = new StringBuilder();
-            string hand_mode = is_manual ? ((int)(OTPR_SCHEMA_v1_2.KIND_PR_SHC.HAND)).ToString() : ((int)(OTPR_SCHEMA_v1_2.KIND_PR_SHC.AUTO)).ToString();
+            string hand_mode = is_manual ? ((int)(OTPR_SCHEMA_v1_2.KIND_PR_SHC.MANUAL)).ToString() : ((int)(OTPR_SCHEMA_v1_2.KIND_PR_SHC.AUMOMATIC)).ToString();
 			foreach (OTPR_SCHEMA_v1_2 sc in otpr_schemas)
 			{
 				if (hand_mode == sc.pr_sch)
@@ -729,7 +729,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					cons_sender.fio = client.representative_pib;
 					cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(client.CLIENT_LOC);
 				}
-				else if (client.type == ((int)(OTPR_CLIENT_TYPE.RECIPIENT)).ToString())
+				else if (client.type == ((int)(OTPR_CLIENT_TYPE.RECEPIENT)).ToString())
 				{
 					CONS_RECIPIENT recipient_from = new CONS_RECIPIENT();
 					recipient_from.direction = ((int)(CONS_CLIENT.DIRECTION.BY_DEPARTURE)).ToString();
@@ -1171,7 +1171,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			r.warrant_date = otpr.date_dover;
 			r.deliv_note = otpr.deliv_note;
 
-			OTPR_CLIENT_v1_2 otpr_rec = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+			OTPR_CLIENT_v1_2 otpr_rec = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 			if (otpr_rec != null)
 				r.name = otpr_rec.representative_pib;
 			

@@ -567,30 +567,30 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 	        {
                 foreach (OTPR_TAKS_v1_6 taks in otpr.TAKS)
                 {
-	                if(taks.iskl_mode == ((int)OTPR_TAKS_v1_6.ISKL_MODE.BY_TARIFF).ToString())
+	                if(taks.iskl_mode == ((int)OTPR_TAKS_v1_6.ISKL_MODE.AUTOMATIC).ToString())
 	                {
 		                payInfo.tariff_code = taks.iskl_tar;
 	                }
-	                else if (taks.iskl_mode == ((int)OTPR_TAKS_v1_6.ISKL_MODE.BY_TARIFF_FOR_CALC).ToString())
+	                else if (taks.iskl_mode == ((int)OTPR_TAKS_v1_6.ISKL_MODE.MANUAL).ToString())
 	                {
 		                payInfo.hand_tariff_code = taks.iskl_tar;
 	                }
-	                else if (taks.coeff_type == ((int)OTPR_TAKS_v1_6.COEFF_TYPE.ABOVE_MIN).ToString())
+	                else if (taks.coeff_type == ((int)OTPR_TAKS_v1_6.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString())
 	                {
-		                if(taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.MANUAL).ToString())
+		                if(taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.AUTOMATIC).ToString())
 		                {
 			                payInfo.coeff_hilo = taks.coeff_value;
 		                }
-		                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.AUTO_CALC).ToString())
+		                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.MANUAL).ToString())
 		                {
 			                payInfo.hand_coeff_hilo = taks.coeff_value;
 		                }
 	                }
-	                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.MANUAL).ToString())
+	                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.AUTOMATIC).ToString())
 	                {
 		                payInfo.coeff = taks.coeff_value;
 	                }
-	                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.AUTO_CALC).ToString())
+	                else if (taks.coeff_mode == ((int)OTPR_TAKS_v1_6.COEFF_MODE.MANUAL).ToString())
 	                {
 		                payInfo.hand_coeff = taks.coeff_value;
 	                }
@@ -1095,7 +1095,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             String result = "";
 
-            String type = is_manual ? ((int)OTPR_SCHEMA_v1_6.KIND_PR_SHC.MANIPULATIVE).ToString() :((int)OTPR_SCHEMA_v1_6.KIND_PR_SHC.BASIC).ToString();
+            String type = is_manual ? ((int)OTPR_SCHEMA_v1_6.KIND_PR_SHC.MANUAL).ToString() :((int)OTPR_SCHEMA_v1_6.KIND_PR_SHC.AUMOMATIC).ToString();
             foreach (OTPR_SCHEMA_v1_6 otpr_schema in otpr_schemas)
             {
                 if (type != otpr_schema.pr_sch)
@@ -1126,7 +1126,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             foreach (OTPR_CLIENT_v1_6 client in otpr_clients)
             {
-                if (client.type == ((int)OTPR_CLIENT_TYPE.IS_SENDER).ToString())
+                if (client.type == ((int)OTPR_CLIENT_TYPE.SENDER).ToString())
                 {
                     cons_sender = new CONS_SENDER();
                     cons_sender.code = client.kod;
@@ -1147,7 +1147,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(client.CLIENT_LOC);
                 
                 }
-                else if (client.type == ((int)OTPR_CLIENT_TYPE.IS_RECIPIENT).ToString())
+                else if (client.type == ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString())
                 {
                     CONS_RECIPIENT recip1 = new CONS_RECIPIENT();
                     recip1.direction = ((int)CONS_CLIENT.DIRECTION.BY_DEPARTURE).ToString();
@@ -1235,9 +1235,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     CONS_PAYER cons_payer = new CONS_PAYER();
                     
-                    if (otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.SEND).ToString() || 
-                        otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.RECEIVE).ToString() ||
-                        otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.ARCHIVE).ToString())
+                    if (otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.DEPARTURE_PAYER).ToString() || 
+                        otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.ARRIVAL_PAYER).ToString() ||
+                        otpr_payer.type == ((int)OTPR_PL_v1_6.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString())
                     {
                         cons_payer.direction = otpr_payer.type;
                     }
@@ -1826,7 +1826,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             recipient.deliv_note = otpr.deliv_note;
             recipient.use_recipient_warrant = otpr.use_recipient_warrant;
 
-            OTPR_CLIENT_v1_6 client = GetClient(otpr, OTPR_CLIENT_TYPE.IS_RECIPIENT);
+            OTPR_CLIENT_v1_6 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (client != null)
             {
                 recipient.name = client.representative_pib;

@@ -24,32 +24,32 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             switch (change_kind.Value)
             {
-                case QualeNixDocChangeKind.StatementCreated:
+                case QualeNixDocChangeKind.Project:
                     {
                         otpr = new OTPR_As_ProjectDoc_v1_2();
                         break;
                     }
-                case QualeNixDocChangeKind.WagonRemoved:
+                case QualeNixDocChangeKind.Resend:
                     {
                         otpr = new OTPR_As_ResendDoc_v1_2();
                         break;
                     }
-                case QualeNixDocChangeKind.DocRecivedByRecipient:
+                case QualeNixDocChangeKind.Review:
                     {
                         otpr = new OTPR_As_ReviewedDoc_v1_2();
                         break;
                     }
-                case QualeNixDocChangeKind.DocArrived:
+                case QualeNixDocChangeKind.Arrive:
                     {
                         otpr = new OTPR_As_ArrivedDoc_v1_2();
                         break;
                     }
-                case QualeNixDocChangeKind.DocUncredited:
+                case QualeNixDocChangeKind.Uncredit:
                     {
                         otpr = new OTPR_As_UncreditedDoc_v1_2();
                         break;
                     }
-                case QualeNixDocChangeKind.DocSent:
+                case QualeNixDocChangeKind.Accept:
                     {
                         otpr = new OTPR_As_AcceptedDoc_v1_2();
                         break;
@@ -251,11 +251,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
         private QualeNixDocChangeKind AutoDetectLastDocumentState()
         {
             if (cons.credit_time != null)
-                return QualeNixDocChangeKind.DocUncredited;
+                return QualeNixDocChangeKind.Uncredit;
             else if (cons.CARGO_RECIPIENT != null)
-                return QualeNixDocChangeKind.DocRecivedByRecipient;
+                return QualeNixDocChangeKind.Review;
             else if (cons.message_time != null)
-                return QualeNixDocChangeKind.DocArrived;
+                return QualeNixDocChangeKind.Arrive;
             else if (cons.set_time != null)
             {
                 if (cons.WAGONS != null && cons.WAGONS.Count > 1)
@@ -263,13 +263,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     foreach (CONS_WAGON wagon in cons.WAGONS)
                     {
                         if (wagon.is_removed == "1")
-                            return QualeNixDocChangeKind.WagonRemoved;
+                            return QualeNixDocChangeKind.Resend;
                     }
                 }
-                return QualeNixDocChangeKind.DocSent;
+                return QualeNixDocChangeKind.Accept;
             }
             else
-                return QualeNixDocChangeKind.StatementCreated;
+                return QualeNixDocChangeKind.Project;
         }
 
         private OTPR_v1_2 ConsCategory2Otpr(CONSIGNMENT cons, OTPR_v1_2 otpr)
@@ -324,8 +324,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_payments == null)
                 return otpr;
 
-            OTPR_PL_v1_2 otpr_payer_sender = FindOtprPayer(otpr, OTPR_PL_v1_2.TYPE.DEPARTURE);
-            OTPR_PL_v1_2 otpr_payer_recipient = FindOtprPayer(otpr, OTPR_PL_v1_2.TYPE.ARRIVAL);
+            OTPR_PL_v1_2 otpr_payer_sender = FindOtprPayer(otpr, OTPR_PL_v1_2.TYPE.DEPARTURE_PAYER);
+            OTPR_PL_v1_2 otpr_payer_recipient = FindOtprPayer(otpr, OTPR_PL_v1_2.TYPE.ARRIVAL_PAYER);
 
             foreach (CONS_PAYMENT cons_pay in cons_payments)
             {
@@ -349,7 +349,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 }
 
                 otpr_pay.summa = ConsSum2OtprSum(cons_pay.sum);
-                otpr_pay.pr_avt = (cons_pay.hand_mode == ((int)CONS_PAYMENT.HAND_MODE.MANUAL).ToString() ? ((int)OTPR_PAY_v1_2.PR_AVT.Manual).ToString() : ((int)OTPR_PAY_v1_2.PR_AVT.Code).ToString());
+                otpr_pay.pr_avt = (cons_pay.hand_mode == ((int)CONS_PAYMENT.HAND_MODE.MANUAL).ToString() ? ((int)OTPR_PAY_v1_2.PR_AVT.MANUAL).ToString() : ((int)OTPR_PAY_v1_2.PR_AVT.AUTOMATIC).ToString());
 
                 if (cons_pay.direction == ((int)CONS_PAYMENT.DIRECTION.DEPARTURE).ToString())
                 {
@@ -469,44 +469,44 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.coeff_value = cons.PAY_INFO.coeff;
-                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.System).ToString();
+                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.AUTOMATIC).ToString();
                     taks.Add(taks_elem);
                 }
                 if (cons.PAY_INFO.hand_coeff != null)
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.coeff_value = cons.PAY_INFO.hand_coeff;
-                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.Manual).ToString();
+                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.MANUAL).ToString();
                     taks.Add(taks_elem);
                 }
                 if (cons.PAY_INFO.coeff_hilo != null)
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.coeff_value = cons.PAY_INFO.coeff_hilo;
-                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.System).ToString();
-                    taks_elem.coeff_type = ((int)OTPR_TAKS_v1_2.COEFF_TYPE.GOST).ToString();
+                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.AUTOMATIC).ToString();
+                    taks_elem.coeff_type = ((int)OTPR_TAKS_v1_2.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString();
                     taks.Add(taks_elem);
                 }
                 if (cons.PAY_INFO.hand_coeff_hilo != null)
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
-                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.Manual).ToString();
-                    taks_elem.coeff_type = ((int)OTPR_TAKS_v1_2.COEFF_TYPE.GOST).ToString();
+                    taks_elem.coeff_mode = ((int)OTPR_TAKS_v1_2.COEFF_MODE.MANUAL).ToString();
+                    taks_elem.coeff_type = ((int)OTPR_TAKS_v1_2.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString();
                     taks.Add(taks_elem);
                 }
                 if (cons.PAY_INFO.tariff_code != null)
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.iskl_tar = cons.PAY_INFO.tariff_code;
-                    taks_elem.iskl_mode = ((int)OTPR_TAKS_v1_2.ISKL_MODE.System).ToString();
+                    taks_elem.iskl_mode = ((int)OTPR_TAKS_v1_2.ISKL_MODE.AUTOMATIC).ToString();
                     taks.Add(taks_elem);
                 }
                 if (cons.PAY_INFO.hand_tariff_code != null)
                 {
                     var taks_elem = new OTPR_TAKS_v1_2();
                     taks_elem.iskl_tar = cons.PAY_INFO.hand_tariff_code;
-                    taks_elem.iskl_mode = ((int)OTPR_TAKS_v1_2.ISKL_MODE.Manual).ToString();
+                    taks_elem.iskl_mode = ((int)OTPR_TAKS_v1_2.ISKL_MODE.MANUAL).ToString();
                     taks.Add(taks_elem);
                 }
 
@@ -896,7 +896,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             // 50 REPRESENTATIVE_PIB (данные по таблице BILLS.RECAIVED_BY_PERSON)(A): Представитель получателя груза
             if (cargo_recipient.name != null)
             {
-                OTPR_CLIENT_v1_2 otpr_client = GetClient(otpr, OTPR_CLIENT_TYPE.Recipient);
+                OTPR_CLIENT_v1_2 otpr_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (otpr_client == null)
                 {
                     otpr.CLIENTS = new List<OTPR_CLIENT_v1_2>();
@@ -1476,7 +1476,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 var otpr_schema = new OTPR_SCHEMA_v1_2();
                 otpr_schema.carry_sch = str_schema;
-                otpr_schema.pr_sch = (is_manual ? ((int)OTPR_SCHEMA_v1_2.KIND_PR_SHC.Manual).ToString() : ((int)OTPR_SCHEMA_v1_2.KIND_PR_SHC.System).ToString());
+                otpr_schema.pr_sch = (is_manual ? ((int)OTPR_SCHEMA_v1_2.KIND_PR_SHC.MANUAL).ToString() : ((int)OTPR_SCHEMA_v1_2.KIND_PR_SHC.AUMOMATIC).ToString());
                 otpr_schemas.Add(otpr_schema);
             }
 
@@ -1506,14 +1506,14 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             if (cons_client is CONS_SENDER)
             {
-                otpr_client.type = ((int)OTPR_CLIENT_TYPE.ForeBearer).ToString();
+                otpr_client.type = ((int)OTPR_CLIENT_TYPE.SENDER).ToString();
                 var cons_sender = (CONS_SENDER)cons_client;
                 otpr_client.representative_pib = cons_sender.fio;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_2(cons_sender.LOC);
             }
             else if (cons_client is CONS_RECIPIENT)
             {
-                otpr_client.type = ((int)OTPR_CLIENT_TYPE.Recipient).ToString();
+                otpr_client.type = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString();
                 var cons_sender = (CONS_RECIPIENT)cons_client;
                 otpr_client.CLIENT_LOC = ToOtprClientLoc_v1_2(cons_sender.LOC);
             }

@@ -474,7 +474,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         CONS_PAYMENT cons_payment = PaysDB.OtprPay2ConsPay(otpr_pay.kod, otpr_pay.podkod);
                         if (cons_payment != null)
                         {
-                            if (cons_payment.direction == direction_type && payer.type == OTPR_PL_v1_13.TYPE.PAYED_BY_CASH_OFFICE.ToString("D"))
+                            if (cons_payment.direction == direction_type && payer.type == OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D"))
                             {
                                 cons_payment.direction = payer.type; //GU-57
                             }
@@ -575,7 +575,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 foreach (OTPR_TAKS_v1_13 otpr_taks in otpr.TAKS)
                 {
-                    if (otpr_taks.iskl_mode == OTPR_TAKS_v1_13.ISKL_MODE.MANUAL.ToString("D"))
+                    if (otpr_taks.iskl_mode == OTPR_TAKS_v1_13.ISKL_MODE.AUTOMATIC.ToString("D"))
                     {
                         if (String.IsNullOrEmpty(pay_info.tariff_code))
                         {
@@ -587,7 +587,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         }
                         pay_info.tariff_code += otpr_taks.iskl_tar;
                     }
-                    if (otpr_taks.iskl_mode == OTPR_TAKS_v1_13.ISKL_MODE.PROGRAMM.ToString("D"))
+                    if (otpr_taks.iskl_mode == OTPR_TAKS_v1_13.ISKL_MODE.MANUAL.ToString("D"))
                     {
                         if (String.IsNullOrEmpty(pay_info.hand_tariff_code))
                         {
@@ -599,24 +599,24 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         }
                         pay_info.hand_tariff_code += otpr_taks.iskl_tar;
                     }
-                    if (otpr_taks.coeff_type == OTPR_TAKS_v1_13.COEFF_TYPE.HILO.ToString("D"))
+                    if (otpr_taks.coeff_type == OTPR_TAKS_v1_13.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D"))
                     {
-                        if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D"))
+                        if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             pay_info.coeff_hilo = otpr_taks.coeff_value;
                         }
-                        else if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.PROGRAMM.ToString("D"))
+                        else if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             pay_info.hand_coeff_hilo = otpr_taks.coeff_value;
                         }
                     }
                     else
                     {
-                        if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D"))
+                        if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.AUTOMATIC.ToString("D"))
                         {
                             pay_info.coeff = otpr_taks.coeff_value;
                         }
-                        else if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.PROGRAMM.ToString("D"))
+                        else if (otpr_taks.coeff_mode == OTPR_TAKS_v1_13.COEFF_MODE.MANUAL.ToString("D"))
                         {
                             pay_info.hand_coeff = otpr_taks.coeff_value;
                         }
@@ -1074,7 +1074,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 return null;
             }
             String result = "";
-            String wanted_type = is_manual ? OTPR_SCHEMA_v1_13.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_13.KIND_PR_SHC.PROGRAMM.ToString("D");
+            String wanted_type = is_manual ? OTPR_SCHEMA_v1_13.KIND_PR_SHC.MANUAL.ToString("D") : OTPR_SCHEMA_v1_13.KIND_PR_SHC.AUMOMATIC.ToString("D");
             foreach (OTPR_SCHEMA_v1_13 schema in otpr_schemas)
             {
                 if (wanted_type == schema.pr_sch)
@@ -1100,7 +1100,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             }
 
             string SENDER_CLIENT_TYPE = OTPR_CLIENT_TYPE.SENDER.ToString("D");
-            string RECIPIENT_CLIENT_TYPE = OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+            string RECIPIENT_CLIENT_TYPE = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 
             CONS_RECIPIENT cons_rec;
             if (otpr_first_clients != null)
@@ -1217,9 +1217,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             if (otpr_payers != null)
             {
-                string DINAMIC_PAYER = OTPR_PL_v1_13.TYPE.DINAMIC.ToString("D");
-                string PAYED_BY_RW = OTPR_PL_v1_13.TYPE.PAYED_BY_RW.ToString("D");
-                string PAYED_BY_CASH_OFFICE = OTPR_PL_v1_13.TYPE.PAYED_BY_CASH_OFFICE.ToString("D");
+                string DINAMIC_PAYER = OTPR_PL_v1_13.TYPE.DEPARTURE_PAYER.ToString("D");
+                string PAYED_BY_RW = OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER.ToString("D");
+                string PAYED_BY_CASH_OFFICE = OTPR_PL_v1_13.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ.ToString("D");
                 CONS_PAYER payer;
                 CONS_PAYER_LOC loc;
                 foreach (OTPR_PL_v1_13 otpr_payer in otpr_payers)
@@ -1886,7 +1886,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cargo_recipient.strah_komp_recipient = otpr.strah_komp_recipient;
             cargo_recipient.name_komp_recipient = otpr.name_strah_komp_recipient;
             cargo_recipient.nom_polis_recipient = otpr.nom_strah_polis_recipient;
-            OTPR_CLIENT_v1_13 cargo_recipient_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECIPIENT);
+            OTPR_CLIENT_v1_13 cargo_recipient_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
             if (cargo_recipient_client != null)
             {
                 cargo_recipient.name = cargo_recipient_client.representative_pib;

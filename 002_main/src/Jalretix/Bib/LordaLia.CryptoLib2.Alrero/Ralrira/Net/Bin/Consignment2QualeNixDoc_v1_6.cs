@@ -21,31 +21,31 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			
 			switch (change_kind)
 			{
-			case Canonicals2.QualeNixDocChangeKind.ProjectSave:
+			case Canonicals2.QualeNixDocChangeKind.Project:
 				otpr = new Canonicals2.OTPR_As_ProjectDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.ResendSave:
+			case Canonicals2.QualeNixDocChangeKind.Resend:
 				otpr = new Canonicals2.OTPR_As_ResendDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.CreditSave:
+			case Canonicals2.QualeNixDocChangeKind.Review:
 				otpr = new Canonicals2.OTPR_As_ReviewedDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.Arrived:
+			case Canonicals2.QualeNixDocChangeKind.Arrive:
 				otpr = new Canonicals2.OTPR_As_ArrivedDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.UncreditSave:
+			case Canonicals2.QualeNixDocChangeKind.Uncredit:
 				otpr = new Canonicals2.OTPR_As_UncreditedDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.ForeignDoc:
+			case Canonicals2.QualeNixDocChangeKind.Foreign:
 				otpr = new Canonicals2.OTPR_As_ForeignDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.ProjectToEnteredDocSave:
+			case Canonicals2.QualeNixDocChangeKind.Entered:
 				otpr = new Canonicals2.OTPR_As_EnteredDoc_v1_6();
 				break;
 			case Canonicals2.QualeNixDocChangeKind.Exited:
 				otpr = new Canonicals2.OTPR_As_ExitedDoc_v1_6();
 				break;
-			case Canonicals2.QualeNixDocChangeKind.ProjectSent:
+			case Canonicals2.QualeNixDocChangeKind.Accept:
 				otpr = new Canonicals2.OTPR_As_AcceptedDoc_v1_6();
 				break;
 			default:
@@ -163,15 +163,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 		{
 			if (cons.credit_time != null || cons.finish_time != null)
 			{
-				return Canonicals2.QualeNixDocChangeKind.UncreditSave;
+				return Canonicals2.QualeNixDocChangeKind.Uncredit;
 			}
 			else if (cons.CARGO_RECIPIENT != null)
 			{
-				return Canonicals2.QualeNixDocChangeKind.CreditSave;
+				return Canonicals2.QualeNixDocChangeKind.Review;
 			}
 			else if (cons.message_time != null)
 			{
-				return Canonicals2.QualeNixDocChangeKind.Arrived;
+				return Canonicals2.QualeNixDocChangeKind.Arrive;
 			}
 			else if (cons.set_time != null)
 			{
@@ -181,15 +181,15 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					{
 						if (wagon.is_removed == "1")
 						{
-							return Canonicals2.QualeNixDocChangeKind.ResendSave;
+							return Canonicals2.QualeNixDocChangeKind.Resend;
 						}
 					}
 				}
-				return Canonicals2.QualeNixDocChangeKind.ProjectSent;
+				return Canonicals2.QualeNixDocChangeKind.Accept;
 			}
 			else
 			{
-				return Canonicals2.QualeNixDocChangeKind.ProjectSave;
+				return Canonicals2.QualeNixDocChangeKind.Project;
 			}
 		}
 		
@@ -459,8 +459,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 		{
 			if (cons_payments == null) return otpr;
 			
-			Canonicals2.OTPR_PL_v1_6 uz_otpr_payer = FindOtprPayer(otpr, Canonicals2.OTPR_PL_v1_6.TYPE.DEPARTURE);
-			Canonicals2.OTPR_PL_v1_6 uz_ant_payer = FindOtprPayer(otpr, Canonicals2.OTPR_PL_v1_6.TYPE.ARRIVAL);
+			Canonicals2.OTPR_PL_v1_6 uz_otpr_payer = FindOtprPayer(otpr, Canonicals2.OTPR_PL_v1_6.TYPE.DEPARTURE_PAYER);
+			Canonicals2.OTPR_PL_v1_6 uz_ant_payer = FindOtprPayer(otpr, Canonicals2.OTPR_PL_v1_6.TYPE.ARRIVAL_PAYER);
 			Canonicals2.OTPR_PL_v1_6 uz_dep_payer = FindOtprUzPayer (otpr, true);
 			
 			foreach (CONS_PAYMENT cons_pay in cons_payments)
@@ -496,7 +496,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 							if (otpr_pay.currency == null) otpr_pay.currency = "980";
 							otpr_pay.stn = cons_pay.stn;
 							otpr_pay.date = cons_pay.date;
-							otpr_pay.pr_avt = cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? Canonicals2.OTPR_PAY_v1_6.PR_AVT.MANUAL.ToString("D") : Canonicals2.OTPR_PAY_v1_6.PR_AVT.AUTO.ToString("D");
+							otpr_pay.pr_avt = cons_pay.hand_mode == CONS_PAYMENT.HAND_MODE.MANUAL.ToString("D") ? Canonicals2.OTPR_PAY_v1_6.PR_AVT.MANUAL.ToString("D") : Canonicals2.OTPR_PAY_v1_6.PR_AVT.AUTOMATIC.ToString("D");
 							
 							if (cons_pay.direction == CONS_PAYMENT.DIRECTION.DEPARTURE.ToString("D"))
 							{
@@ -625,7 +625,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					Canonicals2.OTPR_TAKS_v1_6 otpr_taks = new Canonicals2.OTPR_TAKS_v1_6();
 					otpr_taks.coeff_value = cons.PAY_INFO.coeff;
-					otpr_taks.coeff_mode = Canonicals2.OTPR_TAKS_v1_6.COEFF_MODE.AUTO.ToString("D");
+					otpr_taks.coeff_mode = Canonicals2.OTPR_TAKS_v1_6.COEFF_MODE.AUTOMATIC.ToString("D");
 					otpr_takss.Add(otpr_taks);
 				}
 				
@@ -641,8 +641,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					Canonicals2.OTPR_TAKS_v1_6 otpr_taks = new Canonicals2.OTPR_TAKS_v1_6();
 					otpr_taks.coeff_value = cons.PAY_INFO.coeff_hilo;
-					otpr_taks.coeff_mode = Canonicals2.OTPR_TAKS_v1_6.COEFF_MODE.AUTO.ToString("D");
-					otpr_taks.coeff_type = Canonicals2.OTPR_TAKS_v1_6.COEFF_TYPE.HILO.ToString("D");
+					otpr_taks.coeff_mode = Canonicals2.OTPR_TAKS_v1_6.COEFF_MODE.AUTOMATIC.ToString("D");
+					otpr_taks.coeff_type = Canonicals2.OTPR_TAKS_v1_6.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					otpr_takss.Add(otpr_taks);
 				}
 				
@@ -651,7 +651,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 					Canonicals2.OTPR_TAKS_v1_6 otpr_taks = new Canonicals2.OTPR_TAKS_v1_6();
 					otpr_taks.coeff_value = cons.PAY_INFO.hand_coeff_hilo;
 					otpr_taks.coeff_mode = Canonicals2.OTPR_TAKS_v1_6.COEFF_MODE.MANUAL.ToString("D");
-					otpr_taks.coeff_type = Canonicals2.OTPR_TAKS_v1_6.COEFF_TYPE.HILO.ToString("D");
+					otpr_taks.coeff_type = Canonicals2.OTPR_TAKS_v1_6.COEFF_TYPE.COEFF_TYPE3_UP_DOWN.ToString("D");
 					otpr_takss.Add(otpr_taks);
 				}
 				
@@ -659,7 +659,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					Canonicals2.OTPR_TAKS_v1_6 otpr_taks = new Canonicals2.OTPR_TAKS_v1_6();
 					otpr_taks.iskl_tar = cons.PAY_INFO.tariff_code;
-					otpr_taks.iskl_mode = Canonicals2.OTPR_TAKS_v1_6.ISKL_MODE.AUTO.ToString("D");
+					otpr_taks.iskl_mode = Canonicals2.OTPR_TAKS_v1_6.ISKL_MODE.AUTOMATIC.ToString("D");
 					otpr_takss.Add(otpr_taks);
 				}
 				
@@ -1009,7 +1009,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			
 			if (cargo_recipient.name != null)
 			{
-				Canonicals2.OTPR_CLIENT_v1_6 recipient_otpr = GetClient(otpr, Canonicals2.OTPR_CLIENT_TYPE.RECIPIENT);
+				Canonicals2.OTPR_CLIENT_v1_6 recipient_otpr = GetClient(otpr, Canonicals2.OTPR_CLIENT_TYPE.RECEPIENT);
 				if (recipient_otpr == null)
 				{
 					if (otpr.CLIENTS == null) otpr.CLIENTS = new List<Canonicals2.OTPR_CLIENT_v1_6>();
@@ -1574,7 +1574,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			{
 				Canonicals2.OTPR_SCHEMA_v1_6 otpr_schema = new Canonicals2.OTPR_SCHEMA_v1_6();
 				otpr_schema.carry_sch = cons_schema;
-				otpr_schema.pr_sch = is_manual ? Canonicals2.OTPR_SCHEMA_v1_6.KIND_PR_SHC.MANUAL.ToString("D") : Canonicals2.OTPR_SCHEMA_v1_6.KIND_PR_SHC.AUTO.ToString("D");
+				otpr_schema.pr_sch = is_manual ? Canonicals2.OTPR_SCHEMA_v1_6.KIND_PR_SHC.MANUAL.ToString("D") : Canonicals2.OTPR_SCHEMA_v1_6.KIND_PR_SHC.AUMOMATIC.ToString("D");
 				otpr_schemas.Add(otpr_schema);
 			}
 			
@@ -1635,7 +1635,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			}
 			else if (cons_client is CONS_RECIPIENT)
 			{
-				client.type = Canonicals2.OTPR_CLIENT_TYPE.RECIPIENT.ToString("D");
+				client.type = Canonicals2.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 				
 				CONS_RECIPIENT cons_recipient = cons_client as CONS_RECIPIENT;
 				client.CLIENT_LOC = ToOtprClientLoc_v1_6(cons_recipient.LOC);
@@ -1675,7 +1675,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			payer.podkod_exp = cons_payer.subcode;
 			payer.name_plat = cons_payer.name;
 			payer.sector_num = cons_payer.sector_num;
-			payer.type = cons_payer.direction ?? Canonicals2.OTPR_PL_v1_6.TYPE.TRANSIT.ToString("D");
+			payer.type = cons_payer.direction ?? Canonicals2.OTPR_PL_v1_6.TYPE.TRANSIT_PAYER.ToString("D");
 			
 			if (cons_payer.LOCALIZATION != null && cons_payer.LOCALIZATION.Count > 0)
 			{

@@ -479,7 +479,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             {
                 foreach (SA.OTPR_TAKS_v1_5 otpr_taks in otpr.TAKS)
                 {
-                    if (otpr_taks.iskl_mode == ((int)SA.OTPR_TAKS_v1_5.ISKL_MODE.ПО_ПЕРЕВОЗЧИКУ).ToString())
+                    if (otpr_taks.iskl_mode == ((int)SA.OTPR_TAKS_v1_5.ISKL_MODE.AUTOMATIC).ToString())
                     {
                         if (String.IsNullOrEmpty(cons_pay_info.tariff_code))
                             cons_pay_info.tariff_code = "";
@@ -487,7 +487,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                             cons_pay_info.tariff_code += ",";
                         cons_pay_info.tariff_code = cons_pay_info.tariff_code + otpr_taks.iskl_tar;
                     }
-                    if (otpr_taks.iskl_mode == ((int)SA.OTPR_TAKS_v1_5.ISKL_MODE.ВРУЧНУЮ).ToString())
+                    if (otpr_taks.iskl_mode == ((int)SA.OTPR_TAKS_v1_5.ISKL_MODE.MANUAL).ToString())
                     {
                         if (String.IsNullOrEmpty(cons_pay_info.hand_tariff_code))
                             cons_pay_info.hand_tariff_code = "";
@@ -496,18 +496,18 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         cons_pay_info.hand_tariff_code = cons_pay_info.hand_tariff_code + otpr_taks.iskl_tar;
                     }
 
-                    if (otpr_taks.coeff_type == ((int)SA.OTPR_TAKS_v1_5.COEFF_TYPE.ПОВЫШАЮЩИЙ_И_ПОНИЖАЮЩИЙ).ToString())
+                    if (otpr_taks.coeff_type == ((int)SA.OTPR_TAKS_v1_5.COEFF_TYPE.COEFF_TYPE3_UP_DOWN).ToString())
                     {
-                        if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.ПО_ПЕРЕВОЗЧИКУ).ToString())
+                        if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.AUTOMATIC).ToString())
                             cons_pay_info.coeff_hilo = otpr_taks.coeff_value;
-                        else if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.ВРУЧНУЮ).ToString())
+                        else if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.MANUAL).ToString())
                             cons_pay_info.hand_coeff_hilo = otpr_taks.coeff_value;
                     }
                     else
                     {
-                        if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.ПО_ПЕРЕВОЗЧИКУ).ToString())
+                        if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.AUTOMATIC).ToString())
                             cons_pay_info.coeff = otpr_taks.coeff_value;
-                        else if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.ВРУЧНУЮ).ToString())
+                        else if (otpr_taks.coeff_mode == ((int)SA.OTPR_TAKS_v1_5.COEFF_MODE.MANUAL).ToString())
                             cons_pay_info.hand_coeff = otpr_taks.coeff_value;
                     }
                 }
@@ -875,8 +875,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (otpr_schemas == null || otpr_schemas.Count == 0) return null;
 
             string result = "";
-            string pr_sch = is_manual ? ((int)SA.OTPR_SCHEMA_v1_5.KIND_PR_SHC.ВРУЧНУЮ).ToString() : 
-                                        ((int)SA.OTPR_SCHEMA_v1_5.KIND_PR_SHC.ПО_ПЕРЕВОЗЧИКУ).ToString();
+            string pr_sch = is_manual ? ((int)SA.OTPR_SCHEMA_v1_5.KIND_PR_SHC.MANUAL).ToString() : 
+                                        ((int)SA.OTPR_SCHEMA_v1_5.KIND_PR_SHC.AUMOMATIC).ToString();
             foreach (SA.OTPR_SCHEMA_v1_5 otpr_schema in otpr_schemas)
                 if (pr_sch == otpr_schema.pr_sch)
                 {
@@ -898,7 +898,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             CONS_RECIPIENT cons_recipient_arrival;
             foreach (SA.OTPR_CLIENT_v1_5 otpr_client in otpr_clients)
             {
-                if (otpr_client.type == ((int)SA.OTPR_CLIENT_TYPE.ОТПРАВИТЕЛЬ).ToString())
+                if (otpr_client.type == ((int)SA.OTPR_CLIENT_TYPE.SENDER).ToString())
                 {
                     cons_sender = new CONS_SENDER();
                     cons_sender.code = otpr_client.kod;
@@ -918,7 +918,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     cons_sender.fio = otpr_client.representative_pib;
                     cons_sender.LOC = OTPR_ClientLoc2CONS_Loc(otpr_client.CLIENT_LOC);
                 }
-                else if (otpr_client.type == ((int)SA.OTPR_CLIENT_TYPE.ПОЛУЧАТЕЛЬ).ToString())
+                else if (otpr_client.type == ((int)SA.OTPR_CLIENT_TYPE.RECEPIENT).ToString())
                 {
                     // Получатель по отправлению относится только к прямой перевозке
                     cons_recipient_departure = new CONS_RECIPIENT();
@@ -992,9 +992,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 foreach (SA.OTPR_PL_v1_5 otpr_payer in otpr_payers)
                 {
                     cons_payer = new CONS_PAYER();
-                    if (otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.ОТПРАВЛЕНИЕ).ToString() ||
-                        otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.БУДІВНИЦТВО).ToString() ||
-                        otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.ПЭ_ПАРАЛЛЕЛЬНО).ToString())
+                    if (otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.DEPARTURE_PAYER).ToString() ||
+                        otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.ARRIVAL_PAYER).ToString() ||
+                        otpr_payer.type == ((int)SA.OTPR_PL_v1_5.TYPE.ARRIVAL_PAYER_POINTED_BY_ENTERING_UZ).ToString())
                         cons_payer.direction = otpr_payer.type;
                     cons_payer.carrier_code = otpr_payer.carrier_kod; 
                     cons_payer.carrier_name = otpr_payer.carrier_name;
@@ -1455,7 +1455,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             cargo_recipient.warrant_date = otpr.date_dover;
             cargo_recipient.deliv_note = otpr.deliv_note;
             cargo_recipient.use_recipient_warrant = otpr.use_recipient_warrant;
-            SA.OTPR_CLIENT_v1_5 receiver = GetClient(otpr, SA.OTPR_CLIENT_TYPE.ПОЛУЧАТЕЛЬ);
+            SA.OTPR_CLIENT_v1_5 receiver = GetClient(otpr, SA.OTPR_CLIENT_TYPE.RECEPIENT);
             if (receiver != null)
                 cargo_recipient.name = receiver.representative_pib;
 

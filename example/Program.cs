@@ -18,6 +18,7 @@ namespace LordaLia.Example
             {
                 case "fdu92": return Fdu92Verb.Run(rest);
                 case "gu46": return Gu46Verb.Run(rest);
+                case "doc": return CanonicalVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -6,7 +6,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Общие сведения о дополнительном сборе
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[Serializable]
 	public class AdditionalPaymentInfo
 	{

@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 namespace LordaLia.WebOffice.Dom.Nsi
 {
 	[MapField("Acronym", "Name")]
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[Serializable]
 	public class Carrier
 	{

@@ -8,7 +8,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Типы контейнеров согласно CIM - <see cref="Container"/>
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[Serializable]
 	public class CimTypicalContainerCapacityInfo
 	{

@@ -9,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Тип коэффициента (DOCT_TRIP_COEFFICIENT)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[Serializable]
 	public class CoefficientTypeInfo
 	{

@@ -10,7 +10,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Відомості про комерційну умову - <see cref="Remarks"/>
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class CommercialConditionInfo

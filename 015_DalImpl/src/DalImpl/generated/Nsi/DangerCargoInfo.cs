@@ -9,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Приставки справочника "Опасные грузы" (DANGER_CARGO, другие названия - FM02, EISM, ann79_app, 79strnom_app, smgs_danger.dbf)
 	/// </summary>
-	[DataContract(Namespace=Utils.NamespaceOffice)]
+	[DataContract(Namespace=Dom.Utils.Utils.NamespaceOffice)]
 	[Serializable]
 	[MapField("OON_CODE", "UNCode")]
 	[MapField("DANGER_PROPER_NAME", "DangerProperName")]

@@ -12,7 +12,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Справочник "Причина изменения даты поставок" (DELIVERY_DATE_CHANGE)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[MayBeAmplified]
 	[Serializable]
 	public class DeliveryDateChangeInfo 

@@ -10,7 +10,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Тип задания расстояния (DIstanceSetting)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[Serializable]
 	public class DistanceSettingKind
 	{

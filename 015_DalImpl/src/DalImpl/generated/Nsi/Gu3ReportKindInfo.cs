@@ -8,7 +8,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Вид отчёта ГУ-3
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class Gu3ReportKindInfo

@@ -10,7 +10,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Вид погрузки
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class LoaderKindInfo

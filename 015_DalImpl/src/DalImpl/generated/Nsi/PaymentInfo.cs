@@ -8,7 +8,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Сведения о сборе
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class PaymentInfo

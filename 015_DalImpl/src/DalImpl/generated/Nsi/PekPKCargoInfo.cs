@@ -9,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// PEK_PK_CARGO_INFO
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class PekPKCargoInfo

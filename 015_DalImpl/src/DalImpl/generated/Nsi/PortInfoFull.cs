@@ -10,7 +10,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Расширенная информация о портах
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[MayBeAmplified]
 	[Serializable]
 	public class PortInfoFull

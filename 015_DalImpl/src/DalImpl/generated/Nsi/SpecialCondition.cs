@@ -10,7 +10,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Классификация "Особых условий" (SPEC_COND)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[Serializable]
 	[MayBeAmplified]
 	public class SpecialCondition

@@ -9,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Queri6_app
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[MayBeAmplified]
 	[Serializable]
 	public class WaterRegionInfo

@@ -1,0 +1,9 @@
+namespace LordaLia.Validation
+{
+    public interface IValidatorAttribute
+    {
+        ValidationMessage ValidationMessage { get; }
+
+        IValidator Validator { get; }
+    }//IValidatorAttribute
+}//LordaLia.Validation

@@ -16,6 +16,10 @@ namespace LordaLia.Example
             Array.Copy(args, 1, rest, 0, rest.Length);
             switch (args[0])
             {
+                case "validate": return ValidateVerb.Run(rest);
+                case "blank": return BlankVerb.Run(rest);
+                case "states": return StatesVerb.Run(rest);
+                case "page": return PageVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -19,6 +19,9 @@ namespace LordaLia.Validation
                 return true;
             if (_property_info == null || !_property_info.DeclaringType.IsAssignableFrom(source.GetType()))
                 return false;
+            // an indexer (e.g. List<T>.Item) holds no single value to validate
+            if (_property_info.GetIndexParameters().Length != 0)
+                return true;
             value = _property_info.GetValue(source, null);
             return true;
         }//GetValue

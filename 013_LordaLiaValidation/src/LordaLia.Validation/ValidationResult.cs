@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 namespace LordaLia.Validation
 {
@@ -34,6 +35,7 @@ namespace LordaLia.Validation
         }
 
         private Dictionary<string, ValidationMessage> _validation_message_overrides = new Dictionary<string, ValidationMessage>();
+        [XmlIgnore]
         public Dictionary<string, ValidationMessage> ValidationMessageOverrides
         {
             get { return _validation_message_overrides; }

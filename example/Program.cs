@@ -18,6 +18,10 @@ namespace LordaLia.Example
             {
                 case "fdu92": return Fdu92Verb.Run(rest);
                 case "gu46": return Gu46Verb.Run(rest);
+                case "validate": return ValidateVerb.Run(rest);
+                case "blank": return BlankVerb.Run(rest);
+                case "states": return StatesVerb.Run(rest);
+                case "page": return PageVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

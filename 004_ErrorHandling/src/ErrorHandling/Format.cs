@@ -24,7 +24,15 @@ namespace LordaLia.WCFErrorHandlers
                 && OperationContext.Current.RequestContext.RequestMessage.State != MessageState.Closed
             )
             {
-                return OperationContext.Current.RequestContext.RequestMessage.ToString();
+                try
+                {
+                    return OperationContext.Current.RequestContext.RequestMessage.ToString();
+                }
+                catch (InvalidOperationException)
+                {
+                    // the body was read by the operation formatter (Mono keeps no copy)
+                    return null;
+                }
             } else
             {
                 return null;
@@ -42,6 +50,7 @@ namespace LordaLia.WCFErrorHandlers
                 && OperationContext.Current.RequestContext != null
                 && OperationContext.Current.RequestContext.RequestMessage != null
                 && OperationContext.Current.RequestContext.RequestMessage.State != MessageState.Closed
+                && OperationContext.Current.IncomingMessageProperties.Security != null
                 && OperationContext.Current.ServiceSecurityContext != null
             )
             {

@@ -39,7 +39,7 @@ namespace LordaLia.WCFErrorHandlers
         /// <returns></returns>
         public bool HandleError(Exception error)
         {
-            return LogError(error);
+            return LogError(error is System.Reflection.TargetInvocationException ? error.InnerException : error);
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ namespace LordaLia.Example
                 case "blank": return BlankVerb.Run(rest);
                 case "states": return StatesVerb.Run(rest);
                 case "page": return PageVerb.Run(rest);
+                case "errors": return ErrorsVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -23,6 +23,7 @@ namespace LordaLia.Example
                 case "states": return StatesVerb.Run(rest);
                 case "page": return PageVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
+                case "doc": return CanonicalVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -16,10 +16,14 @@ namespace LordaLia.Example
             Array.Copy(args, 1, rest, 0, rest.Length);
             switch (args[0])
             {
+                case "fdu92": return Fdu92Verb.Run(rest);
+                case "gu46": return Gu46Verb.Run(rest);
                 case "validate": return ValidateVerb.Run(rest);
                 case "blank": return BlankVerb.Run(rest);
                 case "states": return StatesVerb.Run(rest);
                 case "page": return PageVerb.Run(rest);
+                case "errors": return ErrorsVerb.Run(rest);
+                case "doc": return CanonicalVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -33,6 +33,7 @@ namespace PreInform.DocService.Interface
             ConsCargoData = pkg.ConsCargoData;
             ConsTransType = pkg.ConsTransType;
             PiPackageToEDataList = pkg.PiPackageToEDataList;
+            AlreadySent = pkg.AlreadySent;
             EDataList = new List<EDataInfo>();
         }
 

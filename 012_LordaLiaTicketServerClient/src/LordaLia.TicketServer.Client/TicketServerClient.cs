@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Threading;
-using LordaLia.ITicketServer;
+using LordaLia.TicketServer;
 using LordaLia.TicketServer.Client.Properties;
 using System.ServiceModel;
 using System.Security.Cryptography.X509Certificates;
@@ -118,7 +118,7 @@ namespace LordaLia.TicketServer.Client
         {
             _timer.Change(-1, -1);
         }
-        private ChannelFactory<LordaLia.ITicketServer.ITicketServer> CreateChannel()
+        private ChannelFactory<LordaLia.TicketServer.ITicketServer> CreateChannel()
         {
             WSHttpBinding binding = new WSHttpBinding(SecurityMode.Transport)
             {
@@ -144,7 +144,7 @@ namespace LordaLia.TicketServer.Client
             };
             binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Certificate;
             binding.Security.Message.ClientCredentialType = MessageCredentialType.Certificate;
-            var factory = new ChannelFactory<LordaLia.ITicketServer.ITicketServer>(binding);
+            var factory = new ChannelFactory<LordaLia.TicketServer.ITicketServer>(binding);
 
             ClientCredentials credentials = factory.Endpoint.Behaviors.Find<ClientCredentials>();
             credentials.ServiceCertificate.Authentication.CertificateValidationMode = X509CertificateValidationMode.ChainTrust;
@@ -165,9 +165,8 @@ namespace LordaLia.TicketServer.Client
                 EndpointAddress endpoint = new EndpointAddress(Settings.Default.TicketServerUri);
                 using (var factory = CreateChannel())
                 {
-                    LordaLia.ITicketServer.ITicketServer channel = factory.CreateChannel(endpoint);
+                    LordaLia.TicketServer.ITicketServer channel = factory.CreateChannel(endpoint);
                     string result = channel.CheckConnection("TicketServerClient");
-                    factory.Close();
                     if (result == "TicketServer.CheckConnection: TicketServerClient")
                     {
                         return true;
@@ -193,7 +192,7 @@ namespace LordaLia.TicketServer.Client
                 EndpointAddress endpoint = new EndpointAddress(Settings.Default.TicketServerUri);
                 using (var factory = CreateChannel())
                 {
-                    LordaLia.ITicketServer.ITicketServer channel = factory.CreateChannel(endpoint);
+                    LordaLia.TicketServer.ITicketServer channel = factory.CreateChannel(endpoint);
                     TicketRequest request = new TicketRequest()
                     {
                         CUSubject = CUSubject,
@@ -204,7 +203,6 @@ namespace LordaLia.TicketServer.Client
                     };
                     BeforeRequest(this, request);
                     _Response = channel.GetTicket(request);
-                    factory.Close();
                 }           
             }
             catch (Exception e)

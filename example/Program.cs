@@ -17,6 +17,7 @@ namespace LordaLia.Example
             switch (args[0])
             {
                 case "ticket": return TicketVerb.Run(rest);
+                case "errors": return ErrorsVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

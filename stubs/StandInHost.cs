@@ -12,7 +12,11 @@ namespace LordaLia.Stubs
 {
     public static class StandInHost
     {
-        /// <summary>Opens a ServiceHost for the service instance on the address with the clients' binding.</summary>
+        /// <summary>
+        /// Opens a ServiceHost for the service instance on the address. The endpoints and their behaviours
+        /// (the 004 error handler) come from the host's config, relative to the address, and get the clients'
+        /// binding (Mono 6.8 reads no wsHttpBinding settings from config); without any there, one endpoint.
+        /// </summary>
         public static ServiceHost Open(object service, Type contract, Binding binding, string address)
         {
             var uri = new Uri(address);
@@ -21,7 +25,14 @@ namespace LordaLia.Stubs
                 PrepareMonoCertificate(uri.Port);
             }
             var host = new ServiceHost(service, uri);
-            host.AddServiceEndpoint(contract, binding, "");
+            if (host.Description.Endpoints.Count == 0)
+            {
+                host.AddServiceEndpoint(contract, binding, "");
+            }
+            foreach (var endpoint in host.Description.Endpoints)
+            {
+                endpoint.Binding = binding;
+            }
             host.Open();
             return host;
         }

@@ -22,6 +22,7 @@ namespace LordaLia.Example
                 case "blank": return BlankVerb.Run(rest);
                 case "states": return StatesVerb.Run(rest);
                 case "page": return PageVerb.Run(rest);
+                case "ticket": return TicketVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
                 case "doc": return CanonicalVerb.Run(rest);
                 default:

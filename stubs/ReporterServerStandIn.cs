@@ -47,7 +47,7 @@ namespace LordaLia.Stubs
         }
 
         /// <summary>Opens the stand-in on the address with the binding InfoDocServiceClient uses.</summary>
-        public ServiceHost Open(string address)
+        public ServiceHost Start(string address)
         {
             return StandInHost.Open(this, typeof(IInfoDocService), InfoDocServiceClient.CreateWSHttpBinding(false), address);
         }

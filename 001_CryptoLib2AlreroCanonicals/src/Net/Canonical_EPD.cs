@@ -13,7 +13,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals.Net
         //[XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.5", Type = typeof(QualeNixDoc_v1_5))]
         //[XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.6", Type = typeof(QualeNixDoc_v1_6))]
         //[XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.7", Type = typeof(QualeNixDoc_v1_7))]
-        //[XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.8", Type = typeof(QualeNixDoc_v1_8))]
+        [XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.8", Type = typeof(QualeNixDoc_v1_8))]
         [XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.2", Type = typeof(QualeNixDoc_v1_2))]
         //[XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.10", Type = typeof(QualeNixDoc_v1_10))]
         [XmlElement("qualenix-doc", Namespace = "uz:rwc:document:1.11", Type = typeof(QualeNixDoc_v1_11))]

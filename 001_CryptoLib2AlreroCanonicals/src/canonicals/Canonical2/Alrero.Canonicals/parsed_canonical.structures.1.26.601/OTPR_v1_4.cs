@@ -1407,4 +1407,25 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             AUTOMATIC=2,  // автоматический
         }
     }
+
+    [XmlRoot("SPEC_COND")]
+    public class OTPR_SPEC_COND_v1_4 : BaseOTPRTag_v1_4
+    {
+        [XmlAttribute] public string code;
+        [XmlAttribute] public string val;
+        [XmlAttribute] public string name_metal;
+        [XmlAttribute] public string name_val;
+
+        public OTPR_SPEC_COND_v1_4()
+        {
+        }
+
+        public OTPR_SPEC_COND_v1_4(string _code, string _val, string _name, string _name_metal, string _name_val)
+        {
+            this.code = _code;
+            this.val = _val;
+            this.name_metal = _name_metal;
+            this.name_val = _name_val;
+        }
+    }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using System.Xml;
-using LordaLia.CryptoLib2.Utils;
 using System.Xml.Xsl;
 
 namespace LordaLia.CryptoLib2.Alrero.Canonicals2

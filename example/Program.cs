@@ -23,6 +23,7 @@ namespace LordaLia.Example
                 case "states": return StatesVerb.Run(rest);
                 case "page": return PageVerb.Run(rest);
                 case "ticket": return TicketVerb.Run(rest);
+                case "reporter": return ReporterVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
                 case "doc": return CanonicalVerb.Run(rest);
                 default:

@@ -36,7 +36,7 @@ namespace LordaLia.Stubs
             DocumentInfo document = _documents.FirstOrDefault(d => d.DocId == id);
             if (document == null)
             {
-                throw new ArgumentException("Document " + id + " not found.");
+                throw new ApplicationException("Document " + id + " not found.");
             }
             return document;
         }

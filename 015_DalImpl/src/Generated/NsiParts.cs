@@ -4,18 +4,9 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 using LordaLia.Validation;
-using LordaLia.WebOffice.Dom.Mark;
-using LordaLia.WebOffice.Dom.Mark.Catalogs;
-using LordaLia.WebOffice.Dom.Mark.Documents;
-using LordaLia.WebOffice.Dom.Mark.Solutions;
-using LordaLia.WebOffice.Dom.Smgs;
-using LordaLia.WebOffice.Dom.Selectors;
-using LordaLia.WebOffice.Dom.MarkTerm;
 using LordaLia.WebOffice.Dom.MarkPublic;
 using LordaLia.WebOffice.Dom.Nsi;
 using LordaLia.WebOffice.Dom.Utils;
-using LordaLia.WebOffice.Dom.TariffWork;
-using LordaLia.WebOffice.Dom.Messaging;
 namespace LordaLia.WebOffice.Dom.Nsi
 {
     #region TransportContract

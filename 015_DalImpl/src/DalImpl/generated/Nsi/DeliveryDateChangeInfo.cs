@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
-using WebOffice.Errors;
 using LordaLia.WebOffice.Dom;
 
 

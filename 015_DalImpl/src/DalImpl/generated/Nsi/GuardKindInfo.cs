@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using LordaLia.WebOffice.Dom.Utils;
 using LordaLia.Validation;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 
 namespace LordaLia.WebOffice.Dom.Nsi
 {

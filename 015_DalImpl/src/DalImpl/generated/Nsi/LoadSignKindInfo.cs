@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
-using WebOffice.Errors;
 using System.Runtime.Serialization;
 
 namespace LordaLia.WebOffice.Dom.Nsi

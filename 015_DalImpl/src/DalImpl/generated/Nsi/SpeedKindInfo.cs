@@ -2,7 +2,6 @@ using System;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 using System.Xml.Serialization;
 
 namespace LordaLia.WebOffice.Dom.Nsi

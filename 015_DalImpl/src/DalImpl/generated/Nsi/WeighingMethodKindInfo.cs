@@ -2,7 +2,6 @@ using System;
 using LordaLia.WebOffice.Dom.Utils;
 using LordaLia.Validation;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 
 
 namespace LordaLia.WebOffice.Dom.Nsi

@@ -1,4 +1,3 @@
-using LordaLia.WebOffice.Dom.Attributes;
 
 namespace LordaLia.WebOffice.Dom.Nsi.Utils
 {

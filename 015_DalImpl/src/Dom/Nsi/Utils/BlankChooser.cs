@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using LordaLia.WebOffice.Dom.Attributes;
 
 namespace LordaLia.WebOffice.Dom.Nsi.Utils
 {

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
-using WebOffice.Errors;
 using LordaLia.WebOffice.Dom;
 
 
@@ -12,7 +11,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Справочник "Причина изменения даты поставок" (DELIVERY_DATE_CHANGE)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[MayBeAmplified]
 	[Serializable]
 	public class DeliveryDateChangeInfo 

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
-using WebOffice.Errors;
 using System.Runtime.Serialization;
 
 namespace LordaLia.WebOffice.Dom.Nsi
@@ -10,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Признак загрузки
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class LoadSignKindInfo

@@ -3,14 +3,13 @@ using System.Xml.Serialization;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 
 namespace LordaLia.WebOffice.Dom.Nsi
 {
 	/// <summary>
 	/// Классификация "Особых условий" (SPEC_COND)
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice)]
 	[Serializable]
 	[MayBeAmplified]
 	public class SpecialCondition

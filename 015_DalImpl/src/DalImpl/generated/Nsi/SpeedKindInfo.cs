@@ -2,7 +2,6 @@ using System;
 using LordaLia.Validation;
 using LordaLia.WebOffice.Dom.Utils;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 using System.Xml.Serialization;
 
 namespace LordaLia.WebOffice.Dom.Nsi
@@ -10,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Вид скорости
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class SpeedKindInfo

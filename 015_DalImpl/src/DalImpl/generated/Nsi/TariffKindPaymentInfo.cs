@@ -3,14 +3,13 @@ using System.Xml.Serialization;
 using LordaLia.WebOffice.Dom.Utils;
 using LordaLia.Validation;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 
 namespace LordaLia.WebOffice.Dom.Nsi
 {
 	/// <summary>
 	/// Вид Тарифного сбора
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class TariffKindPaymentInfo

@@ -2,7 +2,6 @@ using System;
 using LordaLia.WebOffice.Dom.Utils;
 using LordaLia.Validation;
 using System.Runtime.Serialization;
-using WebOffice.Errors;
 
 
 namespace LordaLia.WebOffice.Dom.Nsi
@@ -10,7 +9,7 @@ namespace LordaLia.WebOffice.Dom.Nsi
 	/// <summary>
 	/// Вид определения массы - <see cref="Consignment.WeightKind"/>
 	/// </summary>
-	[DataContract(Namespace = Utils.NamespaceOffice, IsReference = true)]
+	[DataContract(Namespace = Dom.Utils.Utils.NamespaceOffice, IsReference = true)]
 	[MayBeAmplified]
 	[Serializable]
 	public class WeighingMethodKindInfo

@@ -651,7 +651,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 			}
 			var ret = new System.Collections.Generic.List<OTPR_SENDER_DOC_v1_5>();
 			foreach (var cons_item in cons_sender_docs) {
-				ret.Add(new OTPR_SENDER_DOC_v1_5(cons_item.id, cons_item.description, cons_item.doc_count, cons_item.rw_smgs));
+				ret.Add(new OTPR_SENDER_DOC_v1_5(cons_item.id, cons_item.description, null, null, null, null, cons_item.rw_smgs, cons_item.doc_count));
 			}
 			return ret;
 		}

@@ -771,7 +771,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 			List<Canonicals2.OTPR_SENDER_DOC_v1_6> otpr_sender_docs = new List<Canonicals2.OTPR_SENDER_DOC_v1_6>();
 			foreach (CONS_SENDER_DOC cons_sender_doc in cons_sender_docs)
 			{
-				otpr_sender_docs.Add(new Canonicals2.OTPR_SENDER_DOC_v1_6(cons_sender_doc.id, cons_sender_doc.description, cons_sender_doc.doc_count, cons_sender_doc.rw_smgs));
+				otpr_sender_docs.Add(new Canonicals2.OTPR_SENDER_DOC_v1_6(cons_sender_doc.id, cons_sender_doc.description, null, null, null, null, cons_sender_doc.rw_smgs, cons_sender_doc.doc_count));
 			}
 			
 			return otpr_sender_docs;

@@ -26,6 +26,10 @@ namespace LordaLia.Example
                 case "reporter": return ReporterVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
                 case "doc": return CanonicalVerb.Run(rest);
+                case "canon": return CanonVerb.Run(rest);
+                case "ixnotra": return IxnotraVerb.Run(rest);
+                case "otpr": return OtprVerb.Run(rest);
+                case "sign": return SignVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -599,7 +599,7 @@ namespace LordaLia.WebOffice.Client
         //=====================================================================
         //PreInformHub
         //=====================================================================
-        public LordaLia.PreInform.DocService.Interface.EDataInfo SaveEData(LordaLia.PreInform.DocService.Interface.EDataInfo eDataInfo)
+        public PreInform.DocService.Interface.EDataInfo SaveEData(PreInform.DocService.Interface.EDataInfo eDataInfo)
         {
             return TryTwice(delegate ()
             {
@@ -607,7 +607,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.EDataHeader AddEDataToCoverDoc(LordaLia.PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.WebOffice.Dom.Core.CoverDocHeader coverDocHeader)
+        public PreInform.DocService.Interface.EDataHeader AddEDataToCoverDoc(PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.WebOffice.CoverDocHeader coverDocHeader)
         {
             return TryTwice(delegate ()
             {
@@ -615,7 +615,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.EDataHeader RemoveEDataFromCoverDoc(LordaLia.PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.WebOffice.Dom.Core.CoverDocHeader coverDocHeader)
+        public PreInform.DocService.Interface.EDataHeader RemoveEDataFromCoverDoc(PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.WebOffice.CoverDocHeader coverDocHeader)
         {
             return TryTwice(delegate ()
             {
@@ -623,7 +623,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.PiPackageHeader AddEDataToPiPackage(LordaLia.PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
+        public PreInform.DocService.Interface.PiPackageHeader AddEDataToPiPackage(PreInform.DocService.Interface.EDataHeader eDataHeader, PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
         {
             return TryTwice(delegate ()
             {
@@ -631,7 +631,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.PiPackageHeader RemoveEDataFromPiPackage(LordaLia.PreInform.DocService.Interface.EDataHeader eDataHeader, LordaLia.PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
+        public PreInform.DocService.Interface.PiPackageHeader RemoveEDataFromPiPackage(PreInform.DocService.Interface.EDataHeader eDataHeader, PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
         {
             return TryTwice(delegate ()
             {
@@ -639,7 +639,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public List<LordaLia.PreInform.DocService.Interface.EDataHeader> GetEDataChanges(ulong minRevision)
+        public List<PreInform.DocService.Interface.EDataHeader> GetEDataChanges(ulong minRevision)
         {
             return TryTwice(delegate()
             {
@@ -647,7 +647,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.EDataInfo GetEData(LordaLia.PreInform.DocService.Interface.EDataHeader eDataHeader)
+        public PreInform.DocService.Interface.EDataInfo GetEData(PreInform.DocService.Interface.EDataHeader eDataHeader)
         {
             return TryTwice(delegate()
             {
@@ -655,7 +655,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public List<LordaLia.PreInform.DocService.Interface.EDataInfo> GetEDataForCoverDoc(long coverDocId)
+        public List<PreInform.DocService.Interface.EDataInfo> GetEDataForCoverDoc(long coverDocId)
         {
             return TryTwice(delegate ()
             {
@@ -663,7 +663,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public List<LordaLia.PreInform.DocService.Interface.PiPackageHeader> GetPiPackageChanges(ulong minRevision)
+        public List<PreInform.DocService.Interface.PiPackageHeader> GetPiPackageChanges(ulong minRevision)
         {
             return TryTwice(delegate()
             {
@@ -671,7 +671,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.PiPackageInfo GetPiPackage(LordaLia.PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
+        public PreInform.DocService.Interface.PiPackageInfo GetPiPackage(PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
         {
             return TryTwice(delegate()
             {
@@ -679,7 +679,7 @@ namespace LordaLia.WebOffice.Client
             });
         }
 
-        public LordaLia.PreInform.DocService.Interface.PiPackageHeader SendPiPackage(LordaLia.PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
+        public PreInform.DocService.Interface.PiPackageHeader SendPiPackage(PreInform.DocService.Interface.PiPackageHeader piPackageHeader)
         {
             return TryTwice(delegate()
             {

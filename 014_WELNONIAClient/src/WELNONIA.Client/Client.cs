@@ -45,7 +45,7 @@ namespace LordaLia.WebOffice.Client
         {
             if (clientUserId == "SMS")
             {
-                if (ticketServerClient == null || ticketServerClient.ProgramState != ProgramStateList.Active)
+                if (ticketServerClient == null || ticketServerClient.ProgramState != ProgramStateList.NormalWork)
                     throw new System.UnauthorizedAccessException("Несанкціонований доступ.");
             }
             _ClientCertificate = clientCert;

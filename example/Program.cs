@@ -25,6 +25,7 @@ namespace LordaLia.Example
                 case "ticket": return TicketVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
                 case "doc": return CanonicalVerb.Run(rest);
+                case "hub": return HubVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -171,11 +172,12 @@ namespace LordaLia.Example
             else
             {
                 // the data contract's XML without its empty (nil) members
-                var xml = new XDocument();
-                using (XmlWriter writer = xml.CreateWriter())
+                var text = new StringWriter();
+                using (XmlWriter writer = XmlWriter.Create(text))
                 {
                     new DataContractSerializer(type).WriteObject(writer, result);
                 }
+                XDocument xml = XDocument.Parse(text.ToString());
                 XName nil = XName.Get("nil", "http://www.w3.org/2001/XMLSchema-instance");
                 xml.Descendants().Where(e => (string)e.Attribute(nil) == "true").Remove();
                 Console.WriteLine(xml.Root);

@@ -26,6 +26,7 @@ namespace LordaLia.Example
                 case "reporter": return ReporterVerb.Run(rest);
                 case "errors": return ErrorsVerb.Run(rest);
                 case "doc": return CanonicalVerb.Run(rest);
+                case "hub": return HubVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -18,6 +18,13 @@ namespace LordaLia.Tests
             { "1_3", b => QualeNixDoc_v1_3.Deserialize(b) },
             { "1_9", b => QualeNixDoc_v1_9.Deserialize(b) },
             { "1_11", b => QualeNixDoc_v1_11.Deserialize(b) },
+            { "1_4", b => QualeNixDoc_v1_4.Deserialize(b) },
+            { "1_5", b => QualeNixDoc_v1_5.Deserialize(b) },
+            { "1_6", b => QualeNixDoc_v1_6.Deserialize(b) },
+            { "1_7", b => QualeNixDoc_v1_7.Deserialize(b) },
+            { "1_10", b => QualeNixDoc_v1_10.Deserialize(b) },
+            { "1_12", b => QualeNixDoc_v1_12.Deserialize(b) },
+            { "1_13", b => QualeNixDoc_v1_13.Deserialize(b) },
         };
 
         private static readonly Dictionary<string, Func<IOTPR, IOTPR, QualeNixDocChangeKind, QualeNixDocChanges>> Differs = new Dictionary<string, Func<IOTPR, IOTPR, QualeNixDocChangeKind, QualeNixDocChanges>>
@@ -26,6 +33,13 @@ namespace LordaLia.Tests
             { "1_3", (p, l, k) => QualeNixDoc_v1_3.GetChanges((OTPR_v1_3)p, (OTPR_v1_3)l, k) },
             { "1_9", (p, l, k) => QualeNixDoc_v1_9.GetChanges((OTPR_v1_9)p, (OTPR_v1_9)l, k) },
             { "1_11", (p, l, k) => QualeNixDoc_v1_11.GetChanges((OTPR_v1_11)p, (OTPR_v1_11)l, k) },
+            { "1_4", (p, l, k) => QualeNixDoc_v1_4.GetChanges((OTPR_v1_4)p, (OTPR_v1_4)l, k) },
+            { "1_5", (p, l, k) => QualeNixDoc_v1_5.GetChanges((OTPR_v1_5)p, (OTPR_v1_5)l, k) },
+            { "1_6", (p, l, k) => QualeNixDoc_v1_6.GetChanges((OTPR_v1_6)p, (OTPR_v1_6)l, k) },
+            { "1_7", (p, l, k) => QualeNixDoc_v1_7.GetChanges((OTPR_v1_7)p, (OTPR_v1_7)l, k) },
+            { "1_10", (p, l, k) => QualeNixDoc_v1_10.GetChanges((OTPR_v1_10)p, (OTPR_v1_10)l, k) },
+            { "1_12", (p, l, k) => QualeNixDoc_v1_12.GetChanges((OTPR_v1_12)p, (OTPR_v1_12)l, k) },
+            { "1_13", (p, l, k) => QualeNixDoc_v1_13.GetChanges((OTPR_v1_13)p, (OTPR_v1_13)l, k) },
         };
 
         private static readonly Encoding Utf8 = new UTF8Encoding(false);
@@ -57,6 +71,13 @@ namespace LordaLia.Tests
         [InlineData("1_3")]
         [InlineData("1_9")]
         [InlineData("1_11")]
+        [InlineData("1_4")]
+        [InlineData("1_5")]
+        [InlineData("1_6")]
+        [InlineData("1_7")]
+        [InlineData("1_10")]
+        [InlineData("1_12")]
+        [InlineData("1_13")]
         public void DocumentOfEachVersionIsReadByItsNamespaceAndWrittenBackUnchanged(string version)
         {
             byte[] bytes = Load(version);
@@ -83,6 +104,13 @@ namespace LordaLia.Tests
         [InlineData("1_3")]
         [InlineData("1_9")]
         [InlineData("1_11")]
+        [InlineData("1_4")]
+        [InlineData("1_5")]
+        [InlineData("1_6")]
+        [InlineData("1_7")]
+        [InlineData("1_10")]
+        [InlineData("1_12")]
+        [InlineData("1_13")]
         public void ChainGivesChangesOfEachStepAndWhatWasSigned(string version)
         {
             QualeNixDoc doc = Deserializers[version](Load(version));
@@ -140,6 +168,21 @@ namespace LordaLia.Tests
             Assert.Equal(next.CanonicalData, next.SignedData[2].data);
             Assert.Equal(QualeNixDocChangeKind.Arrive, next.SignedData[2].change_kind);
             Assert.Equal(3, QualeNixDoc.UniversalDeserialize(next.Serialize(Utf8)).SignedData.Count);
+        }
+
+        [Theory]
+        [InlineData("1_10")]
+        [InlineData("1_11")]
+        [InlineData("1_12")]
+        [InlineData("1_13")]
+        public void AllStatesOTPRGivesTheOTPROfEveryStepFirstToLast(string version)
+        {
+            QualeNixDoc doc = Deserializers[version](Load(version));
+
+            List<IOTPR> states = doc.ToAllStatesOTPR();
+            Assert.Equal(new[] { "OTPR_As_ProjectDoc_v" + version, "OTPR_As_AcceptedDoc_v" + version }, states.Select(s => s.GetType().Name));
+            Assert.Equal(Utf8.GetString(doc.PrevDoc.ToOTPR().Serialize(Utf8)), Utf8.GetString(states[0].Serialize(Utf8)));
+            Assert.Equal(Utf8.GetString(doc.ToOTPR().Serialize(Utf8)), Utf8.GetString(states[1].Serialize(Utf8)));
         }
     }
 }

@@ -30,6 +30,7 @@ namespace LordaLia.Example
                 case "ixnotra": return IxnotraVerb.Run(rest);
                 case "otpr": return OtprVerb.Run(rest);
                 case "sign": return SignVerb.Run(rest);
+                case "hub": return HubVerb.Run(rest);
                 default:
                     Console.WriteLine("unknown verb: " + args[0]);
                     return 1;

@@ -17,6 +17,9 @@ using LordaLia.WebOffice.Dom.Core;
 using Xunit;
 using TicketSettings = LordaLia.TicketServer.Client.Properties.Settings;
 
+// the stand-in servers of the WCF tests share Mono's process-wide https listener and client state: tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LordaLia.Tests
 {
     /// <summary>

@@ -216,7 +216,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2 {
         [System.Xml.Serialization.XmlAttribute] public string fax;
         [System.Xml.Serialization.XmlAttribute] public string kod_adm;
         [System.Xml.Serialization.XmlAttribute] public string kod_plat;
-        public string mfo;
+        [System.Xml.Serialization.XmlAttribute] public string mfo;
         [System.Xml.Serialization.XmlAttribute] public string name_plat;
         [System.Xml.Serialization.XmlAttribute] public string okpo;
         [System.Xml.Serialization.XmlAttribute] public string podkod_exp;

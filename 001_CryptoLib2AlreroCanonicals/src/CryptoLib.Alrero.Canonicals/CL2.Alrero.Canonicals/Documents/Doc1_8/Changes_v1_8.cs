@@ -528,7 +528,11 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
                 if (change_tag.HasChildNodes)
                 {
                     foreach (XmlElement tag in change_tag.ChildNodes)
-                        Apply(otpr, otpr_tag, tag);
+                    {
+                        XmlElement otpr_child = otpr_tag[tag.LocalName, otpr_tag.NamespaceURI];
+                        if (otpr_child != null)
+                            Apply(otpr, otpr_child, tag);
+                    }
                 }
                 return otpr;
             }

@@ -214,7 +214,11 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             {
                 foreach (XmlElement tag_element in t_source_tag.ChildNodes)
                 {
-                    Apply(otpr, t_target_tag, tag_element);
+                    var t_child_tag = t_target_tag[tag_element.LocalName, t_target_tag.NamespaceURI];
+                    if (t_child_tag != null)
+                    {
+                        Apply(otpr, t_child_tag, tag_element);
+                    }
                 }
             }
 

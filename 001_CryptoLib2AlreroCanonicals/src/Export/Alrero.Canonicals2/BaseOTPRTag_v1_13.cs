@@ -21,11 +21,21 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 
             BindingFlags bindingFlags = BindingFlags.Public | BindingFlags.NonPublic | ((target != null) ? BindingFlags.Instance : BindingFlags.Static);
 
-            MethodInfo targetMethod = typeof(T).GetMethod(methodName, bindingFlags, null, types, null);
+            MethodInfo targetMethod = types.Contains(null) ? FindMethodForNullArgs(typeof(T), methodName, bindingFlags, types) : typeof(T).GetMethod(methodName, bindingFlags, null, types, null);
 
             if (targetMethod == null) { throw new InvalidOperationException(string.Format("Can't match overloaded method '{0}.{1}' with specified '{2}' parameter(s)", typeof(T).Name, methodName, args.Length)); }
 
             return targetMethod.Invoke(target, args);
+        }
+
+        private static MethodInfo FindMethodForNullArgs(Type type, string methodName, BindingFlags bindingFlags, Type[] types)
+        {
+            MethodInfo[] matches = type.GetMethods(bindingFlags).Where(m => m.Name == methodName && m.GetParameters().Length == types.Length
+                && m.GetParameters().Select((p, i) => types[i] == null
+                    ? (!p.ParameterType.IsValueType || Nullable.GetUnderlyingType(p.ParameterType) != null)
+                    : p.ParameterType.IsAssignableFrom(types[i])).All(b => b)).ToArray();
+
+            return (matches.Length == 1) ? matches[0] : null;
         }
 
         public static Type[] GetTypes(object[] args)

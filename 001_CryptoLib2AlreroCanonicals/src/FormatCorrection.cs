@@ -86,7 +86,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals.Net
 
 				if (dot_pos == -1)
 				{
-					return txt;
+					return Convert.ToInt64(txt + "00", 10).ToString("D");
 				}
 
 				string str_1 = dot_pos > 0 ? txt.Substring(0, dot_pos - 1) : "";

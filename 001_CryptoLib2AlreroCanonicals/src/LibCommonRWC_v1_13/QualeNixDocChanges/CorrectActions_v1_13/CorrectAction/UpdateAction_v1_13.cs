@@ -40,7 +40,11 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             {
                 foreach (XmlElement tag in change_tag.ChildNodes)
                 {
-                    Apply(otpr, to_change, tag);
+                    XmlElement child = to_change[tag.LocalName, to_change.NamespaceURI];
+                    if (child != null)
+                    {
+                        Apply(otpr, child, tag);
+                    }
                 }
             }
 

@@ -536,7 +536,11 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             Apply(otpr, otpr_tag, dataElement);
             if (dataElement.HasChildNodes)
                 foreach (XmlElement change_tag in dataElement.ChildNodes)
-                    Apply(otpr, otpr_tag, change_tag);
+                {
+                    XmlElement otpr_child = otpr_tag[change_tag.LocalName, otpr_tag.NamespaceURI];
+                    if (otpr_child != null)
+                        Apply(otpr, otpr_child, change_tag);
+                }
 
             return otpr;
         }

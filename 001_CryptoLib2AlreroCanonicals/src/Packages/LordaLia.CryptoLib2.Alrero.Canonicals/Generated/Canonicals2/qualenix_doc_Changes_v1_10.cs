@@ -478,7 +478,10 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2 {
       this.Apply(otpr, otpr_tag, change_tag);
       if (change_tag.HasChildNodes) { 
         foreach(XmlElement ch_tag in change_tag.ChildNodes) { 
-          this.Apply(otpr, otpr_tag, ch_tag);
+          XmlElement otpr_ch_tag = otpr_tag[ch_tag.LocalName, otpr_tag.NamespaceURI];
+          if (otpr_ch_tag != null) {
+            this.Apply(otpr, otpr_ch_tag, ch_tag);
+          }
         }
       }
       return otpr; 

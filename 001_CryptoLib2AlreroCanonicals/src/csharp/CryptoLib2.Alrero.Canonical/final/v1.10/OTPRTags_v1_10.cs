@@ -1141,7 +1141,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
         /// <summary>Код плательщика</summary>
         [XmlAttribute] public string kod_plat;
         /// <summary>МФО</summary>
-        public string mfo;
+        [XmlAttribute] public string mfo;
         /// <summary>Название плательщика</summary>
         [XmlAttribute] public string name_plat;
         /// <summary>Номер договора с перевозчиком</summary>

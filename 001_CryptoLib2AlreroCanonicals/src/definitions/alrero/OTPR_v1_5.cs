@@ -1291,7 +1291,7 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
         [XmlAttribute] public string fax;
         [XmlAttribute] public string kod_adm;
         [XmlAttribute] public string kod_plat;
-        public string mfo;
+        [XmlAttribute] public string mfo;
         [XmlAttribute] public string name_plat;
         [XmlAttribute] public string num_carrier_dog;
         [XmlAttribute] public string okpo;

@@ -1389,6 +1389,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         otpr.CLIENTS = new List<OTPR_CLIENT_v1_13>();
                     }
                     recipient_client = new OTPR_CLIENT_v1_13();
+                    recipient_client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                     otpr.CLIENTS.Add(recipient_client);
                 }
                 recipient_client.representative_pib = cargo_recipient.name;

@@ -1438,12 +1438,12 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (!FormatChecker.IsDate(ref plan_date))
                 throw new Exception();
 
-            if (branch.Length > 35)
+            if (branch != null && branch.Length > 35)
                 throw new Exception();
 
-            if (rw_note.Length > 400)
+            if (rw_note != null && rw_note.Length > 400)
                 throw new Exception();
-            if (optional_note.Length > 400)
+            if (optional_note != null && optional_note.Length > 400)
                 throw new Exception();
             if (!FormatChecker.IsDigital(ref trans_kind, 999))
                 throw new Exception();

@@ -1207,9 +1207,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 OTPR_CLIENT_v1_10 otpr_payer = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (otpr_payer == null)
                 {
-                    otpr.CLIENTS = new List<OTPR_CLIENT_v1_10>();
-                    otpr.CLIENTS.Add(new OTPR_CLIENT_v1_10());
-                    otpr_payer = otpr.CLIENTS[0];
+                    if (otpr.CLIENTS == null)
+                    {
+                        otpr.CLIENTS = new List<OTPR_CLIENT_v1_10>();
+                    }
+                    otpr_payer = new OTPR_CLIENT_v1_10();
+                    otpr_payer.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
+                    otpr.CLIENTS.Add(otpr_payer);
                 }
                 otpr_payer.representative_pib = cargo_recipient.name;
             }

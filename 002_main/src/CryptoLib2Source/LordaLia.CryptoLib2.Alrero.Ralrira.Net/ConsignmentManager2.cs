@@ -369,7 +369,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (_DiffConsAndQualeNixDoc == null)
             {
                 CONSIGNMENT cons = this.GetIxnotraConsignment();
-                QualeNixDoc prev_doc = this.GetIxnotraConsignment().DSA.qualeNixDoc;
+                QualeNixDoc prev_doc = cons != null && cons.DSA != null ? cons.DSA.qualeNixDoc : null;
                 if (prev_doc == null)
                     return null;//если тсд нет, то нет и изменений
                 if (prev_doc.GetType() == typeof(QualeNixDoc_v1_13))
@@ -971,7 +971,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_2.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1031,7 +1032,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_3.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1091,7 +1093,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_4.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1151,7 +1154,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_5.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1211,7 +1215,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_6.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1271,7 +1276,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_7.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1331,7 +1337,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_8.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1431,7 +1438,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_11.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1491,7 +1499,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_10.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }
@@ -1551,7 +1560,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     string target = string.Format("OTPR/CLIENT[{0}]", clientIndex);
                     QualeNixDoc_v1_9.WriteChangesInTag(changes, new_cl_xml.DocumentElement, old_cl_xml.DocumentElement, target);
                 }
-                changes.actions.Add(recipient_action);
+                if (recipient_action != null)
+                    changes.actions.Add(recipient_action);
             }
             return changes;
         }

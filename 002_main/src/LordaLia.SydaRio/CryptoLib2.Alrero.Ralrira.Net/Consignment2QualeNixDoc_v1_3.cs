@@ -561,7 +561,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (forwarding_route != null && curr_route != null)
             {
                 bool is_addon_sending = (cons.trans_kind == ((int)CONSIGNMENT.TRANS_KIND.ADDON_SENDING).ToString("D"));
-                if (is_addon_sending)
+                if (is_addon_sending && prev_route != null)
                 {
                     otpr.esr_otpr_real = prev_route.stn_from; // D.1407
                     var text = (otpr.TEXT == null ? new OTPR_TEXT_v1_3() : otpr.TEXT);
@@ -801,9 +801,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 var client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (client == null)
                 {
-                    otpr.CLIENTS = new List<OTPR_CLIENT_v1_3>();
-                    otpr.CLIENTS.Add(new OTPR_CLIENT_v1_3());
-                    client = otpr.CLIENTS[0];
+                    if (otpr.CLIENTS == null)
+                        otpr.CLIENTS = new List<OTPR_CLIENT_v1_3>();
+                    client = new OTPR_CLIENT_v1_3();
+                    client.type = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString("D");
+                    otpr.CLIENTS.Add(client);
                 }
                 client.representative_pib = cargo_recipient.name;
             }

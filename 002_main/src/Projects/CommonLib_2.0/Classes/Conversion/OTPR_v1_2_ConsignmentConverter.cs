@@ -899,9 +899,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 OTPR_CLIENT_v1_2 otpr_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (otpr_client == null)
                 {
-                    otpr.CLIENTS = new List<OTPR_CLIENT_v1_2>();
-                    otpr.CLIENTS.Add(new OTPR_CLIENT_v1_2());
-                    otpr_client = otpr.CLIENTS[0];
+                    if (otpr.CLIENTS == null)
+                        otpr.CLIENTS = new List<OTPR_CLIENT_v1_2>();
+                    otpr_client = new OTPR_CLIENT_v1_2();
+                    otpr_client.type = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString();
+                    otpr.CLIENTS.Add(otpr_client);
                 }
                 otpr_client.representative_pib = cargo_recipient.name;
             }

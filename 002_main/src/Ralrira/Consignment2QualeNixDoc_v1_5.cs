@@ -852,9 +852,12 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net {
 			if (cargo_recipient.name != null) {
 				var o_r = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 				if (o_r == null) {
-					otpr.CLIENTS = new System.Collections.Generic.List<OTPR_CLIENT_v1_5>();
-					otpr.CLIENTS.Add(new OTPR_CLIENT_v1_5());
-					o_r = otpr.CLIENTS[0];
+					if (otpr.CLIENTS == null) {
+						otpr.CLIENTS = new System.Collections.Generic.List<OTPR_CLIENT_v1_5>();
+					}
+					o_r = new OTPR_CLIENT_v1_5();
+					o_r.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
+					otpr.CLIENTS.Add(o_r);
 				}
 				o_r.representative_pib = cargo_recipient.name;
 			}

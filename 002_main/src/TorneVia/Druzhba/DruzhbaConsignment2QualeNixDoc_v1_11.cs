@@ -1207,9 +1207,13 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 OTPR_CLIENT_v1_11 representative_man = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (representative_man == null)
                 {
-                    otpr.CLIENTS = new List<OTPR_CLIENT_v1_11>();
-                    otpr.CLIENTS.Add(new OTPR_CLIENT_v1_11());
-                    representative_man = otpr.CLIENTS[0];
+                    if (otpr.CLIENTS == null)
+                    {
+                        otpr.CLIENTS = new List<OTPR_CLIENT_v1_11>();
+                    }
+                    representative_man = new OTPR_CLIENT_v1_11();
+                    representative_man.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
+                    otpr.CLIENTS.Add(representative_man);
                 }
                 representative_man.representative_pib = cargo_recipient.name;
             }

@@ -1017,9 +1017,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				OTPR_CLIENT_v1_9 client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
 				if (client == null)
 				{
-					otpr.CLIENTS = new List<OTPR_CLIENT_v1_9>();
-					otpr.CLIENTS.Add(new OTPR_CLIENT_v1_9());
-					client = otpr.CLIENTS[0];
+					if (otpr.CLIENTS == null)
+						otpr.CLIENTS = new List<OTPR_CLIENT_v1_9>();
+					client = new OTPR_CLIENT_v1_9();
+					client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
+					otpr.CLIENTS.Add(client);
 				}
 				client.representative_pib = cargo_recipient.name;
 			}

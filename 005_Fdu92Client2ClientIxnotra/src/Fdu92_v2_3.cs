@@ -149,7 +149,10 @@ namespace LordaLia.CryptoDoc.Fdu92
 				else if (this.Data as AgreedData_v1_2 != null)
 				{
 					ag1 = (this.Data as AgreedData_v1_2);
-					main = ((this.Data as AgreedData_v1_2).Approving.Data as ApprovingData_v1_2).doc;
+					BaseData_v1_2 inner = ag1.Approving.Data;
+					if (inner as OneSideAcceptedData_v1_2 != null)
+						inner = (inner as OneSideAcceptedData_v1_2).Approving.Data;
+					main = (inner as ApprovingData_v1_2).doc;
 				}
 				else if (this.Data as OneSideAcceptedData_v1_2 != null)
 				{

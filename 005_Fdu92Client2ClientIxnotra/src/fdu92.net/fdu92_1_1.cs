@@ -177,7 +177,12 @@ namespace LordaLia.CryptoDoc.Fdu92
 				}
 				else if (this.Data is AgreedData_v1_1)
 				{
-					fdu92Body = ((this.Data as AgreedData_v1_1).Approving.Data as ApprovingData_v1_1).doc;
+					EFdu92_v1_1 inner = (this.Data as AgreedData_v1_1).Approving;
+					if (inner.Data is OneSideAcceptedData_v1_1)
+					{
+						inner = (inner.Data as OneSideAcceptedData_v1_1).Approving;
+					}
+					fdu92Body = (inner.Data as ApprovingData_v1_1).doc;
 				}
 				else if (this.Data is OneSideAcceptedData_v1_1)
 				{

@@ -211,7 +211,7 @@ namespace LordaLia.CryptoDoc.Gu46
                         }
                         else
                         {
-                            len = maxLength - row.Length - 1;
+                            len = maxLength - row.Length - (separator == ' ' ? 1 : 0);
                         }
                     }
                     else if (maxLength < word.Length - startIndex)

@@ -579,7 +579,7 @@ namespace LordaLia.CryptoDoc.Gu46
             if (timeSpan != null)
             {
                 return string.Format(
-                    "{0}:{1}", timeSpan.Value.Hours.ToString("000"), timeSpan.Value.Minutes.ToString("00"));
+                    "{0}:{1}", ((int)timeSpan.Value.TotalHours).ToString("000"), timeSpan.Value.Minutes.ToString("00"));
             }
 
             return null;
@@ -635,7 +635,8 @@ namespace LordaLia.CryptoDoc.Gu46
             {
                 int hours;
                 int minutes;
-                if (int.TryParse(stringValue.Substring(0, 3), out hours)
+                if (stringValue.Length >= 5
+                    && int.TryParse(stringValue.Substring(0, 3), out hours)
                     && int.TryParse(stringValue.Substring(3, 2), out minutes))
                 {
                     return new TimeSpan(hours, minutes, 0);

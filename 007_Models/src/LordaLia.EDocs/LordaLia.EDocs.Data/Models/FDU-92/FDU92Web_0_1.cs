@@ -57,7 +57,7 @@ namespace LordaLia.EDocs.Data {
         [XmlElement(ElementName = "cargo_owner")]
         public string Target { get; set; }
 
-        [XmlElement(ElementName = "cargo_owner")]
+        [XmlElement(ElementName = "remark")]
         public string Remark { get; set; }
 
         [XmlElement(ElementName = "expended_count")]

@@ -86,7 +86,15 @@ namespace LordaLia.TicketServer
                 }
                 if (res && !string.IsNullOrEmpty(signerCertThumbprint))
                 {
-                    X509Certificate2Collection certClt = signedCms.Certificates.Find(X509FindType.FindByThumbprint, signerCertThumbprint, false);
+                    X509Certificate2Collection signerClt = new X509Certificate2Collection();
+                    foreach (SignerInfo signerInfo in signedCms.SignerInfos)
+                    {
+                        if (signerInfo.Certificate != null)
+                        {
+                            signerClt.Add(signerInfo.Certificate);
+                        }
+                    }
+                    X509Certificate2Collection certClt = signerClt.Find(X509FindType.FindByThumbprint, signerCertThumbprint, false);
                     res = certClt.Count > 0;
                 }
             }

@@ -58,7 +58,7 @@ namespace LordaLia.TicketServer
             {
                 System.Xml.Serialization.XmlSerializer ser = new XmlSerializer(typeof(TicketResponse));
                 ser.Serialize(ms, ticket);
-                res = ms.GetBuffer();
+                res = ms.ToArray();
             }
             return res;
         }

@@ -247,7 +247,7 @@ namespace LordaLia.TicketServer.Client
                 ProgramState = ProgramStateList.NormalWork;
             }
             TicketServerResponsed(this, _Response);
-            TicketData = _Response != null ? _Response.Data : null;
+            TicketData = _Response != null ? _Response.Data : TicketData;
         }        
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 
 namespace LordaLia.Validation
 {
@@ -45,6 +46,8 @@ namespace LordaLia.Validation
         #region Operations
         protected static bool _GatherMemberValidators(Type class_type, MemberTypes member_types)
         {
+            lock (_ReadyValidators)
+            {
             if (_ReadyValidators.ContainsKey(class_type))
                 return _ReadyValidators[class_type].not_empty;
             CompositeValidatorData new_gather = new CompositeValidatorData();
@@ -106,9 +109,12 @@ namespace LordaLia.Validation
             }//foreach methods
 
             return new_gather.not_empty;
+            }
         }//_GatherMemberValidators
         public static CompositeValidator TryCreate(Type class_type, MemberTypes member_types)
         {
+            lock (_ReadyValidators)
+            {
             if (!_GatherMemberValidators(class_type, member_types))
                 return null;
             CompositeValidatorData new_gather = _ReadyValidators[class_type];
@@ -159,6 +165,7 @@ namespace LordaLia.Validation
             }
             new_gather.instance._member_validators = new_gather.gathered_member_validators;
             return new_gather.instance;
+            }
         }//TryCreate
         #endregion //Operations
 
@@ -180,7 +187,7 @@ namespace LordaLia.Validation
             return Pass(composite_object, true, ref validation_result);
         }//Pass
 
-        HashSet<object> validated_objects = new HashSet<object>();
+        ThreadLocal<HashSet<object>> validated_objects = new ThreadLocal<HashSet<object>>(() => new HashSet<object>());
 
         public bool Pass(object composite_object, bool value_can_be_null, ref ValidationResult validation_result)
         {
@@ -194,10 +201,10 @@ namespace LordaLia.Validation
                 }
                 return value_can_be_null ^ Negated;
             }
-            if (validated_objects.Contains(composite_object))
+            if (validated_objects.Value.Contains(composite_object))
                 return true;
 
-            validated_objects.Add(composite_object);
+            validated_objects.Value.Add(composite_object);
 
             bool overall_success = true;
             foreach (KeyValuePair<string, ValidationMessage> kvp in _member_validation_messages)
@@ -220,7 +227,7 @@ namespace LordaLia.Validation
                 }
             }
             if (composite_object != null)
-                validated_objects.Remove(composite_object);
+                validated_objects.Value.Remove(composite_object);
             return overall_success ^ Negated;
         }//Pass
         #endregion //IValidator Members

@@ -25,6 +25,7 @@ namespace LordaLia.Validation
                 if (cv != null && Check(cv, data_path + "." + mv.MemberPath))
                     return true;
             }
+            composites.Remove(composite_validator);
             return false;
         }//Check
     }//CycleRefFinder

@@ -44,10 +44,11 @@ namespace LordaLia.Validation
 
             double abs_val = Math.Abs(Convert.ToDouble(value));
             double len_int_phrase = Math.Pow(10, _int_digits) - 1;
-            double len_frac_phrase = 1.0 / (Math.Pow(10, _frac_digits) - 1);
+            double len_frac_phrase = Math.Pow(10, _frac_digits);
+            double scaled_frac = (abs_val - Math.Truncate(abs_val)) * len_frac_phrase;
 
             bool result = (((_int_digits < 0 || abs_val <= len_int_phrase) &&
-                    (_frac_digits < 0 || abs_val - Math.Truncate(abs_val) <= len_frac_phrase)) ^ Negated);
+                    (_frac_digits < 0 || Math.Abs(scaled_frac - Math.Round(scaled_frac)) <= abs_val * len_frac_phrase * 1e-12)) ^ Negated);
 
             if (!result)
                 validation_result.FormatMessage(value, IntDigits, FracDigits);

@@ -18,7 +18,7 @@ namespace LordaLia.Validation
                 return Negated;
             if (value is IEnumerable)
                 return (value as IEnumerable).GetEnumerator().MoveNext() ^ Negated;
-            return Negated;
+            return !Negated;
         }//Pass
     }//MustExistValidator
 

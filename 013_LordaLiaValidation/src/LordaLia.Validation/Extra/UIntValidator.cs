@@ -29,7 +29,7 @@ namespace LordaLia.Validation
 
             long val_as_long_int;
             bool result = ((((value is UInt32 || value is UInt16 || value is UInt64) && (_max_digits < 0 || Convert.ToUInt64(value) <= Math.Pow(10, _max_digits) - 1)) ||
-                     (value is String && Int64.TryParse(value as String, out val_as_long_int) && (_max_digits < 0 || val_as_long_int <= Math.Pow(10, _max_digits) - 1))) ^ Negated);
+                     (value is String && Int64.TryParse(value as String, out val_as_long_int) && val_as_long_int >= 0 && (_max_digits < 0 || val_as_long_int <= Math.Pow(10, _max_digits) - 1))) ^ Negated);
 
             if (!result)
                 validation_result.FormatMessage(MaxDigits, value);

@@ -160,7 +160,7 @@ namespace LordaLia.WebOffice.Dom
             }
             set
             {
-                if ((value != null) && (value.KeyId == null))
+                if ((value != null) && (value.KeyId == null) && (value.Name == null))
                     throw new ArgumentException(string.Format("Cashier.KeyId cannot be null"));
                 NewDepartureCashier = value;
                 OldDepartureCashier = null;
@@ -190,7 +190,7 @@ namespace LordaLia.WebOffice.Dom
             }
             set 
             {
-                if ((value != null) && (value.KeyId == null))
+                if ((value != null) && (value.KeyId == null) && (value.Name == null))
                     throw new ArgumentException(string.Format("Cashier.KeyId cannot be null"));
                 NewArrivalCashier = value;
                 OldArrivalCashier = null;

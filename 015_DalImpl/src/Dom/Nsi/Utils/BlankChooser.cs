@@ -239,13 +239,13 @@ namespace LordaLia.WebOffice.Dom.Nsi.Utils
             [StationClass(Class = StationClass.Cim)]
             private bool IsCim
             {
-                get { return !OfUz && OfCimCountry; }
+                get { return !OfUz && OfCimCountry && !IsSmgsCimMinus && !IsSmgsCimPlus; }
             }
 
             [StationClass(Class = StationClass.Smgs)]
             private bool IsSmgs
             {
-                get { return !OfUz && SmgsCountries.Contains(Country) && !IsCim; }
+                get { return !OfUz && SmgsCountries.Contains(Country) && !IsCim && !IsSmgsCimMinus && !IsSmgsCimPlus; }
             }
 
             [StationClass(Class = StationClass.SmgsCimMinus)]

@@ -275,7 +275,7 @@ namespace LordaLia.WebOffice.Dom.Core
         if (!string.IsNullOrEmpty(Edrpou)) {
           var match = _edrpou_pattern.Match(Edrpou);
           if (match.Success && match.Groups.Count > 2 && !string.IsNullOrEmpty(match.Groups[2].Value)) {
-            _BusinessUnitNum = String.Format("{0:00000000}", match.Groups[2].Value);
+            _BusinessUnitNum = match.Groups[2].Value.PadLeft(8, '0');
           }
         }
         return _BusinessUnitNum;

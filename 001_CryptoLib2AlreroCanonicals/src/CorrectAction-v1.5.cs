@@ -204,8 +204,13 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 			{
 				foreach (XmlElement tag in change_tag.ChildNodes)
 				{
-					Apply(otpr, otpr_tag, tag);
+					XmlElement otpr_child = otpr_tag[tag.LocalName, otpr_tag.NamespaceURI];
+					if (otpr_child != null)
+					{
+						Apply(otpr, otpr_child, tag);
+					}
 				}
+
 			}
 
 			return otpr;

@@ -553,8 +553,13 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             {
                 foreach (XmlElement data_tag in new_data.ChildNodes)
                 {
-                    Apply(otpr, for_update, data_tag);
+                    XmlElement child_for_update = for_update[data_tag.LocalName, for_update.NamespaceURI];
+                    if (child_for_update != null)
+                    {
+                        Apply(otpr, child_for_update, data_tag);
+                    }
                 }
+
             }
 
             return otpr;

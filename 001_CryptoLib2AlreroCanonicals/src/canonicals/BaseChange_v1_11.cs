@@ -576,8 +576,13 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 			{
 				foreach (XmlElement child in change_tag.ChildNodes)
 				{
-					Apply(otpr, update_tag, child);
+					XmlElement update_child=update_tag[child.LocalName, update_tag.NamespaceURI];
+					if (update_child!=null)
+					{
+						Apply(otpr, update_child, child);
+					}
 				}
+
 			}
 			
 			return otpr;

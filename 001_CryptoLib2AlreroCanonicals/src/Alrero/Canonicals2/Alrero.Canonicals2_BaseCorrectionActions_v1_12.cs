@@ -167,8 +167,13 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
                 {
                     foreach (XmlElement add_tag in add_obj.ChildNodes)
                     {
-                        Apply(otpr, changed_tag, add_tag);
+                        var changed_child = changed_tag[add_tag.LocalName, changed_tag.NamespaceURI];
+                        if (changed_child != null)
+                        {
+                            Apply(otpr, changed_child, add_tag);
+                        }
                     }
+
                 }
                 return otpr;
             }

@@ -474,7 +474,12 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
 
             if (change_tag.HasChildNodes)
                 foreach (XmlElement child_tag in change_tag.ChildNodes)
-                    this.Apply(otpr, target_tag, child_tag);
+                {
+                    XmlElement target_child_tag = target_tag[child_tag.LocalName, target_tag.NamespaceURI];
+                    if (target_child_tag != null)
+                        this.Apply(otpr, target_child_tag, child_tag);
+                }
+
 
             return otpr;
         }

@@ -190,8 +190,13 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
                 {
                     foreach (XmlElement change_el in changes_root.ChildNodes)
                     {
-                        Apply(otpr, root_el, change_el);
+                        XmlElement child_el = root_el[change_el.LocalName, root_el.NamespaceURI];
+                        if (child_el != null)
+                        {
+                            Apply(otpr, child_el, change_el);
+                        }
                     }
+
                 }
             }
 

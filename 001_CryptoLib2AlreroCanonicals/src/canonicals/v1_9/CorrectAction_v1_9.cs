@@ -150,8 +150,12 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2 {
                     
                 Apply(otpr, otpr_tag, change_tag);
                 if (change_tag.HasChildNodes) {
-                    foreach (XmlElement tag in change_tag.ChildNodes)
-                        Apply(otpr, otpr_tag, tag);
+                    foreach (XmlElement tag in change_tag.ChildNodes) {
+                        XmlElement otpr_child = otpr_tag[tag.LocalName, otpr_tag.NamespaceURI];
+                        if (otpr_child != null)
+                            Apply(otpr, otpr_child, tag);
+                    }
+
                 }
                 return otpr;
             }

@@ -829,7 +829,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         otpr.CLIENTS = new List<OTPR_CLIENT_v1_4>();
                     }
                     representative = new OTPR_CLIENT_v1_4();
+                    representative.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                     otpr.CLIENTS.Add(representative);
+
                 }
                 representative.representative_pib = cargo_recipient.name;
             }

@@ -1051,7 +1051,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 						otpr.CLIENTS = new List<OTPR_CLIENT_v1_7>();
 					}
 					client_rec = new OTPR_CLIENT_v1_7();
+					client_rec.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 					otpr.CLIENTS.Add(client_rec);
+
 				}
 
 				client_rec.representative_pib = cargo_recipient.name;

@@ -957,9 +957,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if(otpr.CLIENTS == null)
                         otpr.CLIENTS = new List<OTPR_CLIENT_v1_8>();
                     client = new OTPR_CLIENT_v1_8();
+                    client.type = OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                     otpr.CLIENTS.Add(client);
                 }
                 client.representative_pib = cargo_recipient.name;
+
             }
             return otpr;
         }

@@ -1249,7 +1249,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         otpr.CLIENTS = new List<T.OTPR_CLIENT_v1_12>();
                     }
                     client = new T.OTPR_CLIENT_v1_12();
+                    client.type = T.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
                     otpr.CLIENTS.Add(client);
+
                 }
 
                 client.representative_pib = cargo_recipient.name;

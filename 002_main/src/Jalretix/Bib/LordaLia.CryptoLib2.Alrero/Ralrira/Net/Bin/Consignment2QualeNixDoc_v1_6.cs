@@ -1014,7 +1014,9 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 				{
 					if (otpr.CLIENTS == null) otpr.CLIENTS = new List<Canonicals2.OTPR_CLIENT_v1_6>();
 					recipient_otpr = new Canonicals2.OTPR_CLIENT_v1_6();
+					recipient_otpr.type = Canonicals2.OTPR_CLIENT_TYPE.RECEPIENT.ToString("D");
 					otpr.CLIENTS.Add(recipient_otpr);
+
 				}
 				
 				recipient_otpr.representative_pib = cargo_recipient.name;

@@ -651,9 +651,10 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (start_route!=null && cur_route != null)
             {
                 bool is_addon_sending = cons.trans_kind == ((int)CONSIGNMENT.TRANS_KIND.ADDON_SENDING).ToString();
-                if (is_addon_sending)
+                if (is_addon_sending && prev_route != null)
                 {
                     otpr.esr_otpr_real = prev_route.stn_from;
+
                     OTPR_TEXT_v1_2 text = otpr.TEXT != null ? otpr.TEXT : new OTPR_TEXT_v1_2();
                     text.name_esr_otpr_real = prev_route.name_from;
                     if (!text.IsEmpty()) otpr.TEXT = text;

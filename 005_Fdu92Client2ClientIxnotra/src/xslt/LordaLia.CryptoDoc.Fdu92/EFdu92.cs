@@ -142,8 +142,14 @@ namespace LordaLia.CryptoDoc.Fdu92
                 }
                 else if (this.Data is AgreedData)
                 {
-                    fdu_base = ((ApprovingData)(this.Data as AgreedData).Approving.Data).doc;
+                    EFdu92 approving = (this.Data as AgreedData).Approving;
+                    if (approving.Data is OneSideAcceptedData)
+                    {
+                        approving = (approving.Data as OneSideAcceptedData).Approving;
+                    }
+                    fdu_base = ((ApprovingData)approving.Data).doc;
                 }
+
                 else if (this.Data is OneSideAcceptedData)
                 {
                     fdu_base = ((ApprovingData)(this.Data as OneSideAcceptedData).Approving.Data).doc;

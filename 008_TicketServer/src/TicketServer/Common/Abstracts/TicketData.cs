@@ -21,7 +21,7 @@ namespace LordaLia.TicketServer
                 {
                     XmlSerializer ser = new XmlSerializer(typeof(TicketContent));
                     ser.Serialize(ms, ticket);
-                    res = ms.GetBuffer();
+                    res = ms.ToArray();
                 }
                 return res;
             }
@@ -155,7 +155,7 @@ namespace LordaLia.TicketServer
             {
                 XmlSerializer ser = new XmlSerializer(typeof(TicketData));
                 ser.Serialize(ms, ticket);
-                res = ms.GetBuffer();
+                res = ms.ToArray();
             }
             return res;
         }

@@ -16,7 +16,8 @@ namespace LordaLia.Validation
                 return Negated;
             if (value is IEnumerable)
                 return (value as IEnumerable).GetEnumerator().MoveNext() ^ Negated;
-            return Negated;
+            return !Negated;
         }//Pass
+
     }//NotEmptyValidator
 }//LordaLia.Validation

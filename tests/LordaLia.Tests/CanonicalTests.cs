@@ -146,6 +146,44 @@ namespace LordaLia.Tests
         [Theory]
         [InlineData("1_2")]
         [InlineData("1_3")]
+        [InlineData("1_4")]
+        [InlineData("1_5")]
+        [InlineData("1_6")]
+        [InlineData("1_7")]
+        [InlineData("1_8")]
+        [InlineData("1_9")]
+        [InlineData("1_10")]
+        [InlineData("1_11")]
+        [InlineData("1_12")]
+        [InlineData("1_13")]
+        public void UpdateWritesItsChildTagsOntoTheMatchingChildren(string version)
+        {
+            string text = Utf8.GetString(Load(version)).Replace("<OTPR date_otpr=\"11.12.2026 09:00:00\" />",
+                "<OTPR date_otpr=\"11.12.2026 09:00:00\"><VAGON nomer=\"52099999\" /></OTPR>");
+
+            XmlElement accepted = Xml(QualeNixDoc.UniversalDeserialize(Utf8.GetBytes(text)).ToOTPR().Serialize(Utf8));
+
+            Assert.Equal("", accepted.GetAttribute("nomer"));
+            Assert.Equal("52099999", ((XmlElement)accepted.GetElementsByTagName("VAGON")[0]).GetAttribute("nomer"));
+        }
+
+        [Fact]
+        public void PayersBankCodeIsReadWrittenAndComparedAsAnAttribute()
+        {
+            string text = Utf8.GetString(Load("1_12")).Replace("<PL kod_plat=\"7001\"", "<PL kod_plat=\"7001\" mfo=\"300001\"");
+            QualeNixDoc doc = QualeNixDoc_v1_12.Deserialize(Utf8.GetBytes(text));
+            Assert.Equal(text, Utf8.GetString(doc.Serialize(Utf8)));
+
+            IOTPR accepted = doc.ToOTPR();
+            XmlElement changedXml = Xml(accepted.Serialize(Utf8));
+            ((XmlElement)changedXml.GetElementsByTagName("PL")[0]).SetAttribute("mfo", "300002");
+            IOTPR changed = XmlParser.Deserialize<IOTPR>(Utf8.GetBytes(changedXml.OuterXml));
+            Assert.Equal(new[] { "update OTPR/PL[1]" }, Actions(Differs["1_12"](accepted, changed, QualeNixDocChangeKind.Arrive)));
+        }
+
+        [Theory]
+        [InlineData("1_2")]
+        [InlineData("1_3")]
         [InlineData("1_9")]
         [InlineData("1_11")]
         public void AddChangeAppendsAStepThatIsSignedLater(string version)

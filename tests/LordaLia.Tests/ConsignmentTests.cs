@@ -66,6 +66,7 @@ namespace LordaLia.Tests
             Assert.Equal("1234567", Attr(otpr, "//*[local-name()='OTPR']", "nom_doc"));
             Assert.Equal("52012345", Attr(otpr, "//*[local-name()='VAGON']", "nomer"));
             Assert.Equal(doc.CanonicalData, manager.BytesToBeSigned);
+            Assert.Null(manager.DiffConsAndQualeNixDoc);
         }
 
         [Theory]
@@ -153,6 +154,44 @@ namespace LordaLia.Tests
             Assert.Equal(carries_marks ? "12.12.2026" : null, Attr(cons, "PROLONGATION", "date_to"));
         }
 
+        [Theory]
+        [InlineData("1.2")]
+        [InlineData("1.3")]
+        [InlineData("1.4")]
+        [InlineData("1.5")]
+        [InlineData("1.6")]
+        [InlineData("1.7")]
+        [InlineData("1.8")]
+        [InlineData("1.9")]
+        [InlineData("1.10")]
+        [InlineData("1.11")]
+        [InlineData("1.12")]
+        [InlineData("1.13")]
+        public void Otpr_CargoRecipientWithoutRecipientClient_KeepsTheSenderAndComesBack(string version)
+        {
+            string text = Encoding.UTF8.GetString(Load("domestic"));
+            int recipient = text.IndexOf("  <RECIPIENT ");
+            text = text.Remove(recipient, text.IndexOf('\n', recipient) + 1 - recipient)
+                .Replace("</CONSIGNMENT>", "  <CARGO_RECIPIENT name=\"Сидоренко О.П.\" />\n</CONSIGNMENT>");
+
+            XmlElement cons = Xml(CONSIGNMENT.FromQualeNixDoc(ToVersion(CONSIGNMENT.Deserialize(Encoding.UTF8.GetBytes(text)), version)).Serialize(Utf8));
+
+            Assert.Equal("ТОВ Зерно-Експорт", Attr(cons, "SENDER", "name"));
+            Assert.Equal("Сидоренко О.П.", Attr(cons, "CARGO_RECIPIENT", "name"));
+        }
+
+        [Theory]
+        [InlineData("1.2")]
+        [InlineData("1.3")]
+        public void Otpr_AddOnSendingWithoutPreviousRoute_DepartsFromItsRoute(string version)
+        {
+            CONSIGNMENT cons = CONSIGNMENT.Deserialize(Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(Load("domestic")).Replace("trans_kind=\"0\"", "trans_kind=\"84\"")));
+
+            XmlElement otpr = Xml(ToVersion(cons, version).ToOTPR().Serialize(Utf8));
+
+            Assert.Equal("320308", otpr.GetAttribute("esr_otpr_real"));
+        }
+
         [Fact]
         public void Sign_SetsOnlyItsAttributes_AndSignsTheEmbeddedDocument()
         {
@@ -187,6 +226,7 @@ namespace LordaLia.Tests
         [InlineData("coeff=\"1.05\"", "coeff=\"1.05001\"", false)]
         [InlineData("coeff=\"1.05\"", "coeff=\"1234.5\"", false)]
         [InlineData("num=\"1234567\"", "num=\"123\"", false)]
+        [InlineData("branch=\"Київська дирекція\" rw_note=\"\" optional_note=\"\"", "", true)]
         public void CheckFormat_AcceptsGoodConsignment_RejectsBadValues(string from, string to, bool good)
         {
             string text = Encoding.UTF8.GetString(Load("domestic"));

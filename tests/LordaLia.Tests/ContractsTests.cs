@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Xml.Serialization;
+using LordaLia.EDocs.Data;
 using LordaLia.TransitWaybills;
 using LordaLia.Validation;
 using LordaLia.WebOffice;
@@ -90,6 +92,21 @@ namespace LordaLia.Tests
 
             var passed = new ValidationResult();
             Assert.True(validator.Pass(new CoverDocHeader { Name = "Сертифікат", ValidFrom = "01.12.2026", ValidTo = "31.12.2026" }, ref passed));
+        }
+
+        [Fact]
+        public void Fdu92WebPaymentKeepsItsTargetAndRemark()
+        {
+            var serializer = new XmlSerializer(typeof(FDU92Web));
+            var web = new FDU92Web { Payments = new System.Collections.Generic.List<FDU92Payment> { new FDU92Payment { Code = "32", Target = "8123457", Remark = "Зайва доба" } } };
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, web);
+            stream.Position = 0;
+
+            FDU92Payment back = ((FDU92Web)serializer.Deserialize(stream)).Payments[0];
+            Assert.Equal("8123457", back.Target);
+            Assert.Equal("Зайва доба", back.Remark);
+            Assert.True(back.Marked);
         }
 
         [Fact]

@@ -156,6 +156,26 @@ namespace LordaLia.Tests
             Assert.Equal(next.GetCanonicalData(), blocks[1].Data);
         }
 
+        [Theory]
+        [InlineData("1.0")]
+        [InlineData("1.1")]
+        [InlineData("1.2")]
+        public void SummaryOfNotesOnAOneSideDocumentComesFromItsApprovingDocument(string version)
+        {
+            var converter = new ConvertIxnotraFdu92();
+            IEFdu92 approving = version == "1.0" ? (IEFdu92)converter.ToEFdu92Approving(Ixnotra())
+                : version == "1.1" ? (IEFdu92)converter.ToEFdu92_v1_1_Approving(Ixnotra())
+                : converter.ToEFdu92_v1_2_Approving(Ixnotra(), null);
+            IEFdu92 agreed = EFdu92Manager.AddNotes(EFdu92Manager.AddActGu23(approving, "5", "03.03.2024"), new[] { new Note("fdu92/general", "сума") });
+
+            string number, date, total_sum, stn, stn_name, cargo_owner, cargo_owner_name, payer, payer_name;
+            agreed.GetSummaryInfo(out number, out date, out total_sum, out stn, out stn_name, out cargo_owner, out cargo_owner_name, out payer, out payer_name);
+
+            Assert.Equal(Fdu92Status.Agreed, agreed.GetStatus());
+            Assert.Equal("1234", number);
+            Assert.Equal("19200", total_sum);
+        }
+
         [Fact]
         public void HistoryPayersComeByNumberBeforeCurrentPayer()
         {

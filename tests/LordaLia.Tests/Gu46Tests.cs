@@ -142,6 +142,8 @@ namespace LordaLia.Tests
             Assert.Equal("750", ValueConverter.NullableTimeSpanToNarrowStringValue(new TimeSpan(12, 30, 0)));
             Assert.Equal(new TimeSpan(12, 30, 0), ValueConverter.DateStringValueToNullableTimeSpan("12-30", '-'));
             Assert.Equal(new TimeSpan(12, 30, 0), ValueConverter.DateStringValueToNullableTimeSpan("01230", null));
+            Assert.Null(ValueConverter.DateStringValueToNullableTimeSpan("", null));
+            Assert.Equal("026:15", ValueConverter.NullableTimeSpanToStringValue(new TimeSpan(26, 15, 0)));
 
             Assert.True(ValueConverter.StringValueToNullableBool("1"));
             Assert.Null(ValueConverter.StringValueToNullableBool(null));
@@ -163,6 +165,7 @@ namespace LordaLia.Tests
             Assert.Equal(new[] { "one two", "three" }, StringUtils.DividingByLines("one two three", 7, ' '));
             Assert.Equal(new[] { "abcd", "efgh", "ij" }, StringUtils.DividingByLines("abcdefghij", 4, ' '));
             Assert.Equal(new[] { "ab;cd;", "ef" }, StringUtils.DividingByLines("ab;cd;ef", 6, ';'));
+            Assert.Equal(new[] { "ab;cde", "fghijk", "lm" }, StringUtils.DividingByLines("ab;cdefghijklm", 6, ';'));
             Assert.Throws<ArgumentOutOfRangeException>(() => StringUtils.DividingByLines("a", 0, ' '));
         }
     }

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Text;
+using System.Threading;
 using LordaLia.Stubs;
 using LordaLia.TicketServer;
 using LordaLia.TicketServer.Client;
@@ -131,6 +132,26 @@ namespace LordaLia.Tests
             Assert.Equal(1, responses);
             Assert.Equal(expected == ProgramStateList.NormalWork, client.TicketData != null);
             Assert.Equal(expected != ProgramStateList.NormalWork, client.Error != null);
+        }
+
+        [Fact]
+        public void ARefreshThatFailsKeepsTheTicketItHas()
+        {
+            var client = _server.NewClient("CN=LordaLia Test Client");
+            client.Start(true);
+            byte[] ticket = client.TicketData;
+            Assert.NotNull(ticket);
+
+            Settings.Default["TicketServerUri"] = TicketServerFixture.Unused;
+            var refreshed = new ManualResetEvent(false);
+            client.TicketServerResponsed += (c, r) => refreshed.Set();
+            client.Start(false);
+            Assert.True(refreshed.WaitOne(TimeSpan.FromSeconds(30)));
+            Thread.Sleep(500);
+            client.Stop();
+
+            Assert.Equal(ProgramStateList.TempOfflineWork, client.ProgramState);
+            Assert.Equal(ticket, client.TicketData);
         }
 
         [Fact]

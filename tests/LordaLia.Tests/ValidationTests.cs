@@ -40,6 +40,20 @@ namespace LordaLia.Tests
         }
 
         [Theory]
+        [InlineData("12.5", "310", true)]
+        [InlineData("12.55", "310", false)]
+        [InlineData("12", "-310", false)]
+        public void NumbersPassByTheirDigitsAndSign(string brutto_weight, string route_number, bool passes)
+        {
+            Consignment content = ReadContent("doc-valid.xml");
+            content.BruttoWeight = decimal.Parse(brutto_weight, System.Globalization.CultureInfo.InvariantCulture);
+            content.RouteNumber = route_number;
+
+            var result = new ValidationResult();
+            Assert.Equal(passes, CompositeValidator.TryCreate(typeof(Consignment), MemberTypes.Property).Pass(content, ref result));
+        }
+
+        [Theory]
         [InlineData(null, true)]
         [InlineData("320006", true)]
         [InlineData("32000612", true)]

@@ -33,6 +33,7 @@ namespace LordaLia.Tests
         [InlineData("moskva", "kyiv", "Smgs/Manual1/Import", "Smgs/Manual1/Import", "SngImport")]
         [InlineData("moskva", "moskva", "Smgs/Policy/Transit", "null", "Transit")]
         [InlineData("kyiv", "chop", "null", "null", null)]
+        [InlineData("vilnius", "berlin", "Smgs, Cim/CIM/Transit", "null", "Transit")]
         public void BlankIsChosenForAPairOfStations(string from_name, string to_name, string blank, string departure_blank, string trans_type)
         {
             var from = Read<Station>("station-" + from_name + ".xml");
@@ -85,6 +86,8 @@ namespace LordaLia.Tests
             Assert.Equal(3, document.Revision);
             Assert.Equal("Львів", document.Content.EndStation.Name);
 
+            document.Content.OldDepartureCashier = new OldCashier { LastName = "Коваль", FirstName = "Іван", MiddleName = "Петрович" };
+
             var serializer = new XmlSerializer(typeof(ConsignmentDocument));
             var xml = new StringWriter();
             serializer.Serialize(xml, document);
@@ -93,6 +96,7 @@ namespace LordaLia.Tests
             Assert.Equal(3, again.Revision);
             Assert.Equal("12345678", again.Content.DocumentNumber);
             Assert.Equal("804", again.Content.StartStation.RailwayAdministration.Country.Code);
+            Assert.Equal("Коваль Іван Петрович", again.Content.DepartureCashier.Name);
         }
 
         [Fact]

@@ -651,9 +651,10 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (start_route!=null && cur_route != null)
             {
                 bool is_addon_sending = cons.trans_kind == ((int)CONSIGNMENT.TRANS_KIND.ADDON_SENDING).ToString();
-                if (is_addon_sending)
+                if (is_addon_sending && prev_route != null)
                 {
                     otpr.esr_otpr_real = prev_route.stn_from;
+
                     OTPR_TEXT_v1_2 text = otpr.TEXT != null ? otpr.TEXT : new OTPR_TEXT_v1_2();
                     text.name_esr_otpr_real = prev_route.name_from;
                     if (!text.IsEmpty()) otpr.TEXT = text;
@@ -899,9 +900,11 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                 OTPR_CLIENT_v1_2 otpr_client = GetClient(otpr, OTPR_CLIENT_TYPE.RECEPIENT);
                 if (otpr_client == null)
                 {
-                    otpr.CLIENTS = new List<OTPR_CLIENT_v1_2>();
-                    otpr.CLIENTS.Add(new OTPR_CLIENT_v1_2());
-                    otpr_client = otpr.CLIENTS[0];
+                    if (otpr.CLIENTS == null)
+                        otpr.CLIENTS = new List<OTPR_CLIENT_v1_2>();
+                    otpr_client = new OTPR_CLIENT_v1_2();
+                    otpr_client.type = ((int)OTPR_CLIENT_TYPE.RECEPIENT).ToString();
+                    otpr.CLIENTS.Add(otpr_client);
                 }
                 otpr_client.representative_pib = cargo_recipient.name;
             }

@@ -613,8 +613,8 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                     if (prev_route != null && forwarding_route != null)
                     {
                         old_pereadr.esr_nazn_real_old = prev_route.stn_to; // D.1673
-                        old_pereadr.name_nazn_real_old = prev_route.name_to; // AOP-4630
-                        old_pereadr.admin_nazn_real_old = prev_route.rw_to; // AOP-4245?
+                        old_pereadr.name_nazn_real_old = prev_route.name_to;
+                        old_pereadr.admin_nazn_real_old = prev_route.rw_to;
                         var last_uz_station = prev_route.LastOutUZ();
                         if (last_uz_station != null)
                             old_pereadr.esr_nazn_old = last_uz_station.code; // D.1674
@@ -686,7 +686,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             if (cons_joint.direction == ((int)CONS_JOINT.JOINT_DIRECTION.ENTER).ToString("D"))
             {
                 otpr_joint.esr_in = cons_joint.stn; // D.1476
-                otpr_joint.esr_name_in = cons_joint.name; // AOP-1445
+                otpr_joint.esr_name_in = cons_joint.name;
                 otpr_joint.kod_adp = cons_joint.rw_id; // D.1474
                 if (cons_joint.cross_time != null)
                     otpr_joint.date_in = cons_joint.cross_time.Substring(0, 10); // D.1479?
@@ -701,7 +701,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             else  // CONS_JOINT.JOINT_DIRECTION.EXIT
             {
                 otpr_joint.esr_out = cons_joint.stn; // D.1486
-                otpr_joint.esr_name_out = cons_joint.name; // AOP-1446
+                otpr_joint.esr_name_out = cons_joint.name;
                 otpr_joint.kod_adp = cons_joint.rw_id; // D.1474, D.1484
                 if (cons_joint.cross_time != null)
                     otpr_joint.date_out = cons_joint.cross_time.Substring(0, 10); // D.1489
@@ -1050,7 +1050,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
             otpr_wagon.kol_conductor = cons_wagon.cond_cnt;
             otpr_wagon.negab_do = cons_wagon.size_overage_tools;
             otpr_wagon.negab_rs = cons_wagon.size_overage_ps;
-            otpr_wagon.rod_vag = RodWagonDB.ConsRod2Otpr(cons_wagon.rod); // AOP-3179
+            otpr_wagon.rod_vag = RodWagonDB.ConsRod2Otpr(cons_wagon.rod);
             otpr_wagon.etsng_old = cons_wagon.cg_old;
             otpr_wagon.gng_old = cons_wagon.gng_old;
             otpr_wagon.is_removed = cons_wagon.is_removed;
@@ -1069,7 +1069,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
 
             if (cons_wagon.CARGOS != null && cons_wagon.CARGOS.Count > 0)
             {
-                otpr_wagon.negab_v = cons_wagon.CARGOS[0].size_overage_cargo; // AOP-5617
+                otpr_wagon.negab_v = cons_wagon.CARGOS[0].size_overage_cargo;
                 otpr_wagon.CARGOS = new List<OTPR_COLLECT_V_v1_3>();
                 foreach (var cn in cons_wagon.CARGOS)
                 {

@@ -483,7 +483,7 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                      }
 
 
-                     if(otpr_pay.nom_doc != null)//Создание вспомогательного документа IN#127591
+                     if(otpr_pay.nom_doc != null)//Создание вспомогательного документа
                      {
                          pay.money_type = ((int)CONS_PAYMENT.MONEY_TYPE.CASH).ToString();
                          
@@ -824,7 +824,6 @@ namespace LordaLia.CryptoLib2.Alrero.Ralrira.Net
                         cons.num_old = route.PEREADR_INFO.nom_perv_doc;
 
 
-                        //IN#127702
                         if(route.PEREADR_INFO.date_pereadr != null)
                         {
                             //Создание REDIRECT, если есть переадрес

@@ -324,8 +324,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? TotalVatProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(TotalVat, "############0");
-            set => TotalVat = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(TotalVat, ValueConverter.FormatDouble13);
+            set => TotalVat = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -364,8 +364,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? DistanceProperty
         {
-            get => ValueConverter.StringValueToNullableDouble(Distance, "#####0.000");
-            set => Distance = ValueConverter.NullableDoubleToStringValue(value, "#####0.000");
+            get => ValueConverter.StringValueToNullableDouble(Distance, ValueConverter.FormatDouble6p3);
+            set => Distance = ValueConverter.NullableDoubleToStringValue(value, ValueConverter.FormatDouble6p3);
         }
 
         /// <summary>
@@ -374,8 +374,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? DistanceClProperty
         {
-            get => ValueConverter.StringValueToNullableDouble(DistanceCl, "#####0.000");
-            set => DistanceCl = ValueConverter.NullableDoubleToStringValue(value, "#####0.000");
+            get => ValueConverter.StringValueToNullableDouble(DistanceCl, ValueConverter.FormatDouble6p3);
+            set => DistanceCl = ValueConverter.NullableDoubleToStringValue(value, ValueConverter.FormatDouble6p3);
         }
 
         /// <summary>
@@ -384,8 +384,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? DistanceUzProperty
         {
-            get => ValueConverter.StringValueToNullableDouble(DistanceUz, "#####0.000");
-            set => DistanceUz = ValueConverter.NullableDoubleToStringValue(value, "#####0.000");
+            get => ValueConverter.StringValueToNullableDouble(DistanceUz, ValueConverter.FormatDouble6p3);
+            set => DistanceUz = ValueConverter.NullableDoubleToStringValue(value, ValueConverter.FormatDouble6p3);
         }
 
         /// <summary>
@@ -394,8 +394,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? TotalSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(TotalSum, "############0");
-            set => TotalSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(TotalSum, ValueConverter.FormatDouble13);
+            set => TotalSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -404,8 +404,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? ManevrSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(ManevrSum, "############0");
-            set => ManevrSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(ManevrSum, ValueConverter.FormatDouble13);
+            set => ManevrSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -414,8 +414,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? GiveTakeSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(GiveTakeSum, "############0");
-            set => GiveTakeSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(GiveTakeSum, ValueConverter.FormatDouble13);
+            set => GiveTakeSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -817,8 +817,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? UsingSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(UsingSum, "############0");
-            set => UsingSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(UsingSum, ValueConverter.FormatDouble13);
+            set => UsingSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -827,8 +827,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? ExchangeRateFrProperty
         {
-            get => ValueConverter.StringValueToNullableDouble(ExchangeRateFr, "#######0.000000");
-            set => ExchangeRateFr = ValueConverter.NullableDoubleToStringValue(value, "#######0.000000");
+            get => ValueConverter.StringValueToNullableDouble(ExchangeRateFr, ValueConverter.FormatDouble8p4);
+            set => ExchangeRateFr = ValueConverter.NullableDoubleToStringValue(value, ValueConverter.FormatDouble8p4);
         }
 
         /// <summary>
@@ -949,8 +949,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? ManevPaymentProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(ManevPayment, "############0");
-            set => ManevPayment = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(ManevPayment, ValueConverter.FormatDouble13);
+            set => ManevPayment = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -1023,8 +1023,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? ReportDateSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(ReportDateSum, "############0");
-            set => ReportDateSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(ReportDateSum, ValueConverter.FormatDouble13);
+            set => ReportDateSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -1033,8 +1033,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? ReportDateAllSumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(ReportDateAllSum, "############0");
-            set => ReportDateAllSum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(ReportDateAllSum, ValueConverter.FormatDouble13);
+            set => ReportDateAllSum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
 
         /// <summary>
@@ -1090,8 +1090,8 @@ namespace LordaLia.CryptoDoc.Gu46
         [XmlIgnore]
         public double? SumProperty
         {
-            get => ValueConverter.KopekStringValueToNullableDouble(Sum, "############0");
-            set => Sum = ValueConverter.NullableDoubleToKopekStringValue(value, "############0");
+            get => ValueConverter.KopekStringValueToNullableDouble(Sum, ValueConverter.FormatDouble13);
+            set => Sum = ValueConverter.NullableDoubleToKopekStringValue(value, ValueConverter.FormatDouble13);
         }
     }
 

@@ -48,123 +48,123 @@ namespace LordaLia.Validation
         {
             lock (_ReadyValidators)
             {
-            if (_ReadyValidators.ContainsKey(class_type))
-                return _ReadyValidators[class_type].not_empty;
-            CompositeValidatorData new_gather = new CompositeValidatorData();
-            _ReadyValidators[class_type] = new_gather;
+                if (_ReadyValidators.ContainsKey(class_type))
+                    return _ReadyValidators[class_type].not_empty;
+                CompositeValidatorData new_gather = new CompositeValidatorData();
+                _ReadyValidators[class_type] = new_gather;
 
 
-            if (class_type.IsPrimitive)
-                return false;
-            if ((member_types & MemberTypes.Property) != 0)
-            {
-                foreach (PropertyInfo pi in class_type.GetProperties(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (class_type.IsPrimitive)
+                    return false;
+                if ((member_types & MemberTypes.Property) != 0)
                 {
-                    IValueAccessor pa = new PropertyAccessor(pi);
-                    foreach (Attribute a in System.Attribute.GetCustomAttributes(pi))
+                    foreach (PropertyInfo pi in class_type.GetProperties(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
-                        if (a is IValidatorAttribute)
+                        IValueAccessor pa = new PropertyAccessor(pi);
+                        foreach (Attribute a in System.Attribute.GetCustomAttributes(pi))
                         {
-                            IValidatorAttribute va = a as IValidatorAttribute;
-                            new_gather.gathered_member_validators.Add(new MemberValidator(pa, va.ValidationMessage, va.Validator));
-                            new_gather.not_empty = true;
+                            if (a is IValidatorAttribute)
+                            {
+                                IValidatorAttribute va = a as IValidatorAttribute;
+                                new_gather.gathered_member_validators.Add(new MemberValidator(pa, va.ValidationMessage, va.Validator));
+                                new_gather.not_empty = true;
+                            }
                         }
+                        new_gather.not_empty |= _GatherMemberValidators(pi.PropertyType, member_types);
                     }
-                    new_gather.not_empty |= _GatherMemberValidators(pi.PropertyType, member_types);
-                }
-            }//foreach properties
-            if ((member_types & MemberTypes.Field) != 0)
-            {
-                foreach (FieldInfo fi in class_type.GetFields(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                }//foreach properties
+                if ((member_types & MemberTypes.Field) != 0)
                 {
-                    IValueAccessor fa = new FieldAccessor(fi);
-                    foreach (Attribute a in System.Attribute.GetCustomAttributes(fi))
+                    foreach (FieldInfo fi in class_type.GetFields(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
-                        if (a is IValidatorAttribute)
+                        IValueAccessor fa = new FieldAccessor(fi);
+                        foreach (Attribute a in System.Attribute.GetCustomAttributes(fi))
                         {
-                            IValidatorAttribute va = a as IValidatorAttribute;
-                            new_gather.gathered_member_validators.Add(new MemberValidator(fa, va.ValidationMessage, va.Validator));
-                            new_gather.not_empty = true;
+                            if (a is IValidatorAttribute)
+                            {
+                                IValidatorAttribute va = a as IValidatorAttribute;
+                                new_gather.gathered_member_validators.Add(new MemberValidator(fa, va.ValidationMessage, va.Validator));
+                                new_gather.not_empty = true;
+                            }
                         }
+                        new_gather.not_empty |= _GatherMemberValidators(fi.FieldType, member_types);
                     }
-                    new_gather.not_empty |= _GatherMemberValidators(fi.FieldType, member_types);
-                }
-            }//foreach fields
-            if ((member_types & MemberTypes.Method) != 0)
-            {
-                foreach (MethodInfo mi in class_type.GetMethods(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                }//foreach fields
+                if ((member_types & MemberTypes.Method) != 0)
                 {
-                    IValueAccessor ma = new MethodAccessor(mi);
-                    foreach (Attribute a in System.Attribute.GetCustomAttributes(mi))
+                    foreach (MethodInfo mi in class_type.GetMethods(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
-                        if (a is IValidatorAttribute)
+                        IValueAccessor ma = new MethodAccessor(mi);
+                        foreach (Attribute a in System.Attribute.GetCustomAttributes(mi))
                         {
-                            IValidatorAttribute va = a as IValidatorAttribute;
-                            new_gather.gathered_member_validators.Add(new MemberValidator(ma, va.ValidationMessage, va.Validator));
-                            new_gather.not_empty = true;
+                            if (a is IValidatorAttribute)
+                            {
+                                IValidatorAttribute va = a as IValidatorAttribute;
+                                new_gather.gathered_member_validators.Add(new MemberValidator(ma, va.ValidationMessage, va.Validator));
+                                new_gather.not_empty = true;
+                            }
                         }
+                        new_gather.not_empty |= _GatherMemberValidators(mi.ReturnType, member_types);
                     }
-                    new_gather.not_empty |= _GatherMemberValidators(mi.ReturnType, member_types);
-                }
-            }//foreach methods
+                }//foreach methods
 
-            return new_gather.not_empty;
+                return new_gather.not_empty;
             }
         }//_GatherMemberValidators
         public static CompositeValidator TryCreate(Type class_type, MemberTypes member_types)
         {
             lock (_ReadyValidators)
             {
-            if (!_GatherMemberValidators(class_type, member_types))
-                return null;
-            CompositeValidatorData new_gather = _ReadyValidators[class_type];
-            if (new_gather.instance != null)
-                return new_gather.instance;
-            new_gather.instance = new CompositeValidator();
-            foreach (MemberValidationMessageAttribute mvma_attr in class_type.GetCustomAttributes(typeof(MemberValidationMessageAttribute), true))
-            {
-                new_gather.instance._member_validation_messages.Add(mvma_attr.MemberPathValidationMessage);
-            }
-
-            if ((member_types & MemberTypes.Field) != 0)
-            {
-                foreach (FieldInfo fi in class_type.GetFields())
+                if (!_GatherMemberValidators(class_type, member_types))
+                    return null;
+                CompositeValidatorData new_gather = _ReadyValidators[class_type];
+                if (new_gather.instance != null)
+                    return new_gather.instance;
+                new_gather.instance = new CompositeValidator();
+                foreach (MemberValidationMessageAttribute mvma_attr in class_type.GetCustomAttributes(typeof(MemberValidationMessageAttribute), true))
                 {
-                    IValueAccessor fa = new FieldAccessor(fi);
-                    CompositeValidator inner_validator = CompositeValidator.TryCreate(fi.FieldType, member_types);
-                    if (inner_validator != null)
-                        new_gather.gathered_member_validators.Add(new MemberValidator(fa, new ValidationMessage(), inner_validator));
+                    new_gather.instance._member_validation_messages.Add(mvma_attr.MemberPathValidationMessage);
                 }
-            }
-            if ((member_types & MemberTypes.Property) != 0)
-            {
-                foreach (PropertyInfo pi in class_type.GetProperties())
-                {
-                    IValueAccessor pa = new PropertyAccessor(pi);
-                    CompositeValidator inner_validator = CompositeValidator.TryCreate(pi.PropertyType, member_types);
-                    if (inner_validator != null)
-                        new_gather.gathered_member_validators.Add(new MemberValidator(pa, new ValidationMessage(), inner_validator));
-                }
-            }
 
-            if ((member_types & MemberTypes.Method) != 0)
-            {
-                foreach (MethodInfo mi in class_type.GetMethods())
+                if ((member_types & MemberTypes.Field) != 0)
                 {
-                    if (mi.Name.StartsWith("get_"))
+                    foreach (FieldInfo fi in class_type.GetFields())
                     {
-                        string getter_name = mi.Name.Substring(4);
-                        if (new_gather.gathered_member_validators.Exists(x => getter_name == x.MemberPath))
-                            continue;
+                        IValueAccessor fa = new FieldAccessor(fi);
+                        CompositeValidator inner_validator = CompositeValidator.TryCreate(fi.FieldType, member_types);
+                        if (inner_validator != null)
+                            new_gather.gathered_member_validators.Add(new MemberValidator(fa, new ValidationMessage(), inner_validator));
                     }
-                    IValueAccessor ma = new MethodAccessor(mi);
-                    CompositeValidator inner_validator = CompositeValidator.TryCreate(mi.ReturnType, member_types);
-                    if (inner_validator != null)
-                        new_gather.gathered_member_validators.Add(new MemberValidator(ma, new ValidationMessage(), inner_validator));
                 }
-            }
-            new_gather.instance._member_validators = new_gather.gathered_member_validators;
-            return new_gather.instance;
+                if ((member_types & MemberTypes.Property) != 0)
+                {
+                    foreach (PropertyInfo pi in class_type.GetProperties())
+                    {
+                        IValueAccessor pa = new PropertyAccessor(pi);
+                        CompositeValidator inner_validator = CompositeValidator.TryCreate(pi.PropertyType, member_types);
+                        if (inner_validator != null)
+                            new_gather.gathered_member_validators.Add(new MemberValidator(pa, new ValidationMessage(), inner_validator));
+                    }
+                }
+
+                if ((member_types & MemberTypes.Method) != 0)
+                {
+                    foreach (MethodInfo mi in class_type.GetMethods())
+                    {
+                        if (mi.Name.StartsWith("get_"))
+                        {
+                            string getter_name = mi.Name.Substring(4);
+                            if (new_gather.gathered_member_validators.Exists(x => getter_name == x.MemberPath))
+                                continue;
+                        }
+                        IValueAccessor ma = new MethodAccessor(mi);
+                        CompositeValidator inner_validator = CompositeValidator.TryCreate(mi.ReturnType, member_types);
+                        if (inner_validator != null)
+                            new_gather.gathered_member_validators.Add(new MemberValidator(ma, new ValidationMessage(), inner_validator));
+                    }
+                }
+                new_gather.instance._member_validators = new_gather.gathered_member_validators;
+                return new_gather.instance;
             }
         }//TryCreate
         #endregion //Operations

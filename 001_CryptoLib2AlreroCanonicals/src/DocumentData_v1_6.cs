@@ -46,11 +46,11 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             settings.Encoding = m_canonical_encoding;
 
             using (MemoryStream strm = new MemoryStream())
-            using (XmlWriter wrrr = XmlWriter.Create(strm, settings))
+            using (XmlWriter writer = XmlWriter.Create(strm, settings))
             {
                 XmlSerializer ser = new XmlSerializer(GetType(), "uz:rwc:document:1.6");
 
-                ser.Serialize(wrrr, this, ns);
+                ser.Serialize(writer, this, ns);
 
                 return strm.ToArray();
             }

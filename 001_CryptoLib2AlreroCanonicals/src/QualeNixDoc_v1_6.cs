@@ -594,9 +594,9 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
             settings.Encoding = new UTF8Encoding(false);
 
             using (MemoryStream strm = new MemoryStream())
-            using (XmlWriter wrrr = XmlWriter.Create(strm, settings))
+            using (XmlWriter writer = XmlWriter.Create(strm, settings))
             {
-                doc.Save(wrrr);
+                doc.Save(writer);
 
                 return strm.ToArray();
             }
@@ -643,9 +643,9 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
                 settings.Encoding = System.Text.Encoding.UTF8;
 
                 using (MemoryStream strm = new MemoryStream())
-                using (XmlWriter wrrr = XmlWriter.Create(strm, settings))
+                using (XmlWriter writer = XmlWriter.Create(strm, settings))
                 {
-                    temp_doc.Save(wrrr);
+                    temp_doc.Save(writer);
 
                     OTPR_v1_6 otpr_ = OTPR_v1_6.Deserialize(strm.ToArray());
 

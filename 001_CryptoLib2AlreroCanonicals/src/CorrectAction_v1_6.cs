@@ -143,6 +143,17 @@ namespace LordaLia.CryptoLib2.Alrero.Canonicals2
                     t_target_tag.ParentNode.RemoveChild(t_target_tag);
                 }
             }
+            else if (t_source_tag != null && t_source_tag.HasChildNodes)
+            {
+                foreach (System.Xml.XmlElement t_source_child in t_source_tag.ChildNodes)
+                {
+                    var t_target_child = t_target_tag[t_source_child.LocalName, t_target_tag.NamespaceURI];
+                    if (t_target_child != null)
+                    {
+                        t_target_tag.RemoveChild(t_target_child);
+                    }
+                }
+            }
             else
             {
                t_target_tag.ParentNode.RemoveChild(t_target_tag);

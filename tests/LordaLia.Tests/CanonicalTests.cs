@@ -168,6 +168,17 @@ namespace LordaLia.Tests
         }
 
         [Fact]
+        public void DeleteWithChildTagsOnlyRemovesThoseChildTags()
+        {
+            string text = Utf8.GetString(Load("1_6")).Replace("</insert>", "</insert><delete target=\"OTPR\"><OTPR><VAGON /></OTPR></delete>");
+
+            XmlElement accepted = Xml(QualeNixDoc.UniversalDeserialize(Utf8.GetBytes(text)).ToOTPR().Serialize(Utf8));
+
+            Assert.Equal("11.12.2026 09:00:00", accepted.GetAttribute("date_otpr"));
+            Assert.Equal(1, accepted.GetElementsByTagName("VAGON").Count);
+        }
+
+        [Fact]
         public void PayersBankCodeIsReadWrittenAndComparedAsAnAttribute()
         {
             string text = Utf8.GetString(Load("1_12")).Replace("<PL kod_plat=\"7001\"", "<PL kod_plat=\"7001\" mfo=\"300001\"");

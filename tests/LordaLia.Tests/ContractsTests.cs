@@ -110,6 +110,21 @@ namespace LordaLia.Tests
         }
 
         [Fact]
+        public void NoticeHeaderWritesItsDirectionAndWagonsForPickUp()
+        {
+            var serializer = new XmlSerializer(typeof(NoticeHeader_1_0));
+            var header = new NoticeHeader_1_0 { DirectionName = "Київська", DirectionNumber = "3", WagonsForPickUp = new System.Collections.Generic.List<Wagon_0_1> { new Wagon_0_1 { Number = "52012345" } } };
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, header);
+            Assert.Contains("direction_name=\"Київська\"", Encoding.UTF8.GetString(stream.ToArray()));
+            stream.Position = 0;
+
+            var back = (NoticeHeader_1_0)serializer.Deserialize(stream);
+            Assert.Equal("Київська", back.DirectionName);
+            Assert.Equal("52012345", back.WagonsForPickUp.Single().Number);
+        }
+
+        [Fact]
         public void TransitWaybillAndCoverDocContractsRoundTrip()
         {
             var tw = new PartialTW

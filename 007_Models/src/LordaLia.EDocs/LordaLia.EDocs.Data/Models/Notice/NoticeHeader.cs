@@ -46,9 +46,9 @@ namespace LordaLia.EDocs.Data
         public string BranchCode { get; set; }
         [XmlAttribute("branch_name")]
         public string BranchName { get; set; }
-        [XmlAttribute("direction_name")]
-        public string DirectionNumber { get; set; }
         [XmlAttribute("direction_number")]
+        public string DirectionNumber { get; set; }
+        [XmlAttribute("direction_name")]
         public string DirectionName { get; set; }
         [XmlAttribute("gu45_number")]
         public string GU45Number { get; set; }
@@ -60,8 +60,8 @@ namespace LordaLia.EDocs.Data
         public string Employee { get; set; }
         [XmlAttribute("confirming_employee")]
         public string ConfirmingEmployee { get; set; }
-        [XmlAttribute("wagons_for_pickup")]
-        public IEnumerable<Wagon_0_1> WagonsForPickUp { get; set; }
+        [XmlArray("wagons_for_pickup"), XmlArrayItem("wagon")]
+        public List<Wagon_0_1> WagonsForPickUp { get; set; }
     }
 
     [XmlRoot(ElementName = "wagon", Namespace = "uz:rwc:notice:1.0")]

@@ -66,5 +66,26 @@ namespace LordaLia.Tests
             Assert.Equal(passes, CompositeValidator.TryCreate(typeof(Station), MemberTypes.Property).Pass(station, ref result));
             Assert.All(result.AllResults, r => Assert.Equal("EsrCode", r.MemberPath));
         }
+
+        public class Sender
+        {
+            public Agent Agent { get; set; }
+            [NotNullValidator]
+            public string Code { get; set; }
+        }
+
+        public class Agent
+        {
+            public Sender Principal { get; set; }
+        }
+
+        [Fact]
+        public void AValueReachedBackThroughATypeWithoutRulesIsValidated()
+        {
+            var sender = new Sender { Code = "7001", Agent = new Agent { Principal = new Sender() } };
+            var result = new ValidationResult();
+            Assert.False(CompositeValidator.TryCreate(typeof(Sender), MemberTypes.Property).Pass(sender, ref result));
+            Assert.Equal("Agent.Principal.Code", result.AllResults.Single().MemberPath);
+        }
     }
 }

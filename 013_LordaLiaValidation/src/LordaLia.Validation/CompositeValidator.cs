@@ -13,11 +13,14 @@ namespace LordaLia.Validation
         protected class CompositeValidatorData
         {
             public bool not_empty;
+            public int open_depth = -1; // place in _OpenGathers while the gathering is not final
             public CompositeValidator instance;
             public List<MemberValidator> gathered_member_validators = new List<MemberValidator>();
         }//CompositeValidatorData
 
         protected static Dictionary<Type, CompositeValidatorData> _ReadyValidators = new Dictionary<Type, CompositeValidatorData>();
+        private static List<CompositeValidatorData> _OpenGathers = new List<CompositeValidatorData>();
+        private static int _OpenLow;
 
         #region Properties
         private List<MemberValidator> _member_validators;
@@ -49,13 +52,20 @@ namespace LordaLia.Validation
             lock (_ReadyValidators)
             {
                 if (_ReadyValidators.ContainsKey(class_type))
+                {
+                    if (_ReadyValidators[class_type].open_depth >= 0)
+                        _OpenLow = Math.Min(_OpenLow, _ReadyValidators[class_type].open_depth);
                     return _ReadyValidators[class_type].not_empty;
+                }
                 CompositeValidatorData new_gather = new CompositeValidatorData();
                 _ReadyValidators[class_type] = new_gather;
 
 
                 if (class_type.IsPrimitive)
                     return false;
+                int outer_low = _OpenLow;
+                _OpenLow = new_gather.open_depth = _OpenGathers.Count;
+                _OpenGathers.Add(new_gather);
                 if ((member_types & MemberTypes.Property) != 0)
                 {
                     foreach (PropertyInfo pi in class_type.GetProperties(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -108,6 +118,18 @@ namespace LordaLia.Validation
                     }
                 }//foreach methods
 
+                // the types that refer back to this one while it was gathered get its result
+                if (_OpenLow == new_gather.open_depth)
+                {
+                    List<CompositeValidatorData> closed_gathers = _OpenGathers.GetRange(new_gather.open_depth, _OpenGathers.Count - new_gather.open_depth);
+                    _OpenGathers.RemoveRange(new_gather.open_depth, closed_gathers.Count);
+                    foreach (CompositeValidatorData closed_gather in closed_gathers)
+                    {
+                        closed_gather.not_empty = new_gather.not_empty;
+                        closed_gather.open_depth = -1;
+                    }
+                }
+                _OpenLow = Math.Min(outer_low, _OpenLow);
                 return new_gather.not_empty;
             }
         }//_GatherMemberValidators
